@@ -1,0 +1,2 @@
+public class C_PopupWindowCredits : C_PopupWindow {
+}

@@ -1,0 +1,194 @@
+using UnityEngine;
+
+/*
+ * 
+ * 
+ *  Information Management and Network Manegment here
+ * 
+ * 
+ */
+
+public class C_ServerNetworkLogic : MonoBehaviour 
+{
+    private string mFileLocation;
+    private string mFileName;
+    private string mCardLocation;
+    private string mData;
+
+    private C_Database mDatabase;
+    private C_ServerInformation mServerInformation;
+    private C_ServerGameLogic mServerGameLogic; 
+    private C_ClientAccountStorage mClientData;
+    private C_CardsInformation mCardInformation;
+
+    public int mServer01Port = 25001;
+    
+    public void Start()
+    {
+        //Compute path and put data in path *get ROOT path first (related to code)-> add path to database
+        string lRootPath = Application.dataPath;
+
+        if(Application.platform == RuntimePlatform.OSXPlayer)
+        {
+            //path to related root path for OSX builds
+            lRootPath += "/../../";
+        }
+        else if(Application.platform == RuntimePlatform.WindowsPlayer)
+        {
+            //path to related root path for WIN builds
+            lRootPath += "/../";
+        }
+
+        //Put final path in variables
+        mFileLocation = lRootPath + "/Database/Users/";
+        mCardLocation = lRootPath + "/Data/";
+
+        //Initialize Server Variables!
+        mClientData = new C_ClientAccountStorage();
+        mServerInformation = new C_ServerInformation();
+        mServerGameLogic = new C_ServerGameLogic();
+        mDatabase = new C_Database();
+        mCardInformation = new C_CardsInformation();
+        mCardInformation.Initialize(mCardLocation);
+
+        mServerInformation.InitializeServerInformation();
+        mDatabase.InitializeDatabase(mFileLocation);
+        mServerGameLogic.InitializeServerGameLogic(mCardInformation, mDatabase);
+
+        mDatabase.GetSerializedPlayerDeck("gasdgasgaa");
+    }
+    
+    public void OnGUI()
+    {
+        GUI.BeginGroup(new Rect(Screen.width / 2f - 300, Screen.height / 2f - 300, 600, 600));
+        GUI.Box(new Rect(0, 0, 600, 600), "Card Game Server");
+        //StartServer
+        if (GUI.Button(new Rect(200, 50, 200, 50), "Start Server On Port: " + mServer01Port))
+        {
+            StartServer();
+        }
+        //StopServer
+        if (GUI.Button(new Rect(200, 100, 200, 50), "Stop Server. Warning!"))
+        {
+            StopServer();
+        }
+        GUI.EndGroup();
+    }
+    
+    public void StartServer()
+    {
+        //Initialize Server in specific port
+        Network.InitializeServer(32, mServer01Port, false);
+    }
+    
+    public void StopServer()
+    {
+        Network.Disconnect();
+    }
+
+    [RPC]
+    public void Login(string lUsername, string lPassword, NetworkPlayer lPlayer)
+    {
+        string lSerializedUsernameData = mDatabase.GetPlayerStringStoredData(lUsername);
+
+        if (lSerializedUsernameData.ToString() != string.Empty)
+        {
+            C_ClientAccountStorage lClient = mDatabase.GetClientAccountStorage(lSerializedUsernameData.ToString());
+            if (lClient.mAccount.mPassword == lPassword && lClient.mAccount.mIsMember)
+            {
+                string lUsernameForClientsRPC = (string.Empty);
+
+                GetComponent<NetworkView>().RPC("Login", lPlayer, lUsername, lUsernameForClientsRPC, lPlayer);
+            }
+        }
+    }
+
+    [RPC]
+    public void Register(string lUsername, string lPassword, string lEmail, int lAge, NetworkPlayer lPlayer)
+    {
+        if (Network.isServer)
+        {
+            if (!mDatabase.CheckExists(lUsername))
+            {
+                FlushClientData();
+
+                mClientData.mAccount.mUsername = lUsername;
+                mClientData.mAccount.mPassword = lPassword;
+                mClientData.mAccount.mEmail = lEmail;
+                mClientData.mAccount.mAge = lAge;
+
+                mClientData.mAccount.mIsMember = true;
+
+                mDatabase.WriteData(lUsername, mClientData);
+            }
+            else
+            {
+                string lAdditionalInformation = (string.Empty);
+
+                GetComponent<NetworkView>().RPC("RegisterError", lPlayer, lUsername, lAdditionalInformation, lPlayer, "Username Already Taken");
+            }
+
+        }
+    }
+
+    private void FlushClientData()
+    {
+    }
+
+    [RPC]
+    public void RegisterError(string lUsername, string lPassword, NetworkPlayer lPlayer, string lErrorType)
+    {
+    }
+
+    [RPC]
+    public void GetNews(string lUsername, NetworkPlayer lPlayer)
+    {
+        string lAdditionalInformation = (string.Empty);
+
+        GetComponent<NetworkView>().RPC("GetNews", lPlayer, lUsername, lAdditionalInformation, lPlayer, "news are: ");
+
+    }
+
+    [RPC]
+    public void GetNotifications(string lUsername, NetworkPlayer lPlayer)
+    {
+        string lAdditionalInformation = (string.Empty);
+
+        GetComponent<NetworkView>().RPC("GetNotifications", lPlayer, lUsername, lAdditionalInformation, lPlayer, "notifications are: ");
+    }
+
+    [RPC]
+    public void MakeCombat(string lUsername, NetworkPlayer lPlayer1, NetworkPlayer lPlayer2)
+    {
+        string lDeck1;
+        string lDeck2;
+
+        string lBuffer;
+
+        lDeck1 = mDatabase.GetSerializedPlayerDeck(mServerInformation.GetPlayerFromNetworkPlayer(lPlayer1));
+        lDeck2 = mDatabase.GetSerializedPlayerDeck(mServerInformation.GetPlayerFromNetworkPlayer(lPlayer2));
+
+        lBuffer = mServerGameLogic.DoCombatServer(lDeck1, lDeck2);
+
+        GetComponent<NetworkView>().RPC("DoCombat", lPlayer1, lBuffer);
+    }
+
+    private void OnServerInitialized()
+    {
+
+    }
+
+    private void OnPlayerConnected(NetworkPlayer player)
+    {
+    }
+
+    private void OnPlayerDisconnected(NetworkPlayer player)
+    {
+        Network.RemoveRPCs(player);
+    }
+
+    private void OnFailedToConnect(NetworkConnectionError error)
+    {
+        Debug.Log("Server Error: " + error);
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using DG.Tweening;
+using System.Net.Sockets;
+using TMPro;
+
+/// <summary>
+/// A default instance is Regenerate at level 0 with NormalTiming, not None.
+/// </summary>
+public struct EAbilityLevel
+{
+    public EAbilities sAbility;
+    public int sAbilityLevel;
+    public EWhenAbilitiesGetFired sAbilityTiming;
+}
