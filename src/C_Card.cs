@@ -231,12 +231,12 @@ public class C_Card {
     }
     /// <summary>
     /// Lowers current life and returns the damage actually taken. Only the first matching Protect
-    /// (for AttackEffect) or MagicProtect (for SpellEffect) is applied. Example: 5 attack damage
+    /// (for Combat) or MagicProtect (for SpellEffect) is applied. Example: 5 attack damage
     /// against Protect 2 takes 3; against Protect 7 it takes 0. Other damage types, such as
     /// CreatureEffect, are not reduced. Life is not clamped, so it can go below zero.
     /// </summary>
     public int TakeDamage(C_Card aAttackingCard, int aDamageToTake, EDamageType aDamageType) {
-        if (aDamageType == EDamageType.AttackEffect) {
+        if (aDamageType == EDamageType.Combat) {
             for (int i = 0; i < GetAbilities().Count; i++) {
                 if (GetAbilities()[i].sAbility == EAbilities.Protect) {
                     aDamageToTake -= GetAbilities()[i].sAbilityLevel;

@@ -161,7 +161,7 @@ public class C_CardsInformation : MonoBehaviour {
             }
             break;
             case EFilterType.ColorGreen:
-            if (mCardList[aCardToGet].GetCardFaction() == ECardFaction.Praus) {
+            if (mCardList[aCardToGet].GetCardFaction() == ECardFaction.Alenia) {
                 return mCardList[aCardToGet];
             }
             break;

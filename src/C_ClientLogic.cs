@@ -92,7 +92,7 @@ public class C_ClientLogic : MonoBehaviour {
     {
         if(Network.isClient)
         {
-           
+            mLoggedIn = true;
         }
     }
     

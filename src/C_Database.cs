@@ -37,6 +37,7 @@ public class C_Database
 
 	public void WriteData(string aFileName, C_ClientAccountStorage aDataToWrite)
 	{
+		mDatabaseWrapper.CreateXML(aFileName + mAccountDataSuffix, aDataToWrite);
 	}
 
 

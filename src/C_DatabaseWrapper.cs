@@ -62,6 +62,10 @@ public class C_DatabaseWrapper
 	
 	public void CreateXML(string FileName, C_ClientAccountStorage aDataToWrite) 
 	{
+		Directory.CreateDirectory(mFileLocation);
+		StreamWriter locWriter = File.CreateText(mFileLocation + FileName);
+		locWriter.Write(SerializeObject(aDataToWrite));
+		locWriter.Close();
 	}
 
 	public string LoadXML(string FileName) 

@@ -593,7 +593,7 @@ public class C_GameAnimator : MonoBehaviour
             }
         }
 
-        if (aAnimationFinish == EAnimationFinish.ChangeGameState)
+        if (aAnimationFinish == EAnimationFinish.ChangeState)
         {
             mMainGameController.ChangeActualGameState(aGameStateToChange);
         }

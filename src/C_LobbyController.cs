@@ -141,7 +141,7 @@ public class C_LobbyController : C_GenericController
         }
         else
         {
-            string lError = Gamedonia.getLastError().ToString();
+            string lError = Gamedonia.Gamedonia.getLastError().ToString();
             Debug.Log(lError);
         }
     }
@@ -170,7 +170,7 @@ public class C_LobbyController : C_GenericController
         {
         } else
         {
-            string lError = Gamedonia.getLastError().ToString();
+            string lError = Gamedonia.Gamedonia.getLastError().ToString();
         }
     }
 
@@ -196,7 +196,7 @@ public class C_LobbyController : C_GenericController
         }
         else
         {
-            string lError = Gamedonia.getLastError().ToString();
+            string lError = Gamedonia.Gamedonia.getLastError().ToString();
         }
     }
 
@@ -502,6 +502,7 @@ public class C_LobbyController : C_GenericController
             return GetClick();
         }
         CheckTime();
+        CheckChat();
         return EGameState.Lobby;
     }
 
@@ -584,7 +585,7 @@ public class C_LobbyController : C_GenericController
         }
         else
         {
-            Debug.Log(Gamedonia.getLastError().ToString());
+            Debug.Log(Gamedonia.Gamedonia.getLastError().ToString());
         }
     }
     #endregion

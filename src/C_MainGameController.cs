@@ -1221,6 +1221,7 @@ public class C_MainGameController : MonoBehaviour
         mHasDoneTutorial = bool.Parse(((Dictionary<string, object>)aUser.profile)["hasEndedTutorial"].ToString());
         SetTodayClaimedPvpReward(bool.Parse(((Dictionary<string, object>)aUser.profile)["todayClaimedReward"].ToString()));
         mMenuBattlegroundController.SetTodayVictories(int.Parse(((Dictionary<string, object>)aUser.profile)["todayWins"].ToString()));
+        DoGiftBoxThings(aUser);
 
         Dictionary<string, object> lInputParameters = new Dictionary<string, object>();
 

@@ -133,6 +133,7 @@ public class C_ServerNetworkLogic : MonoBehaviour
 
     private void FlushClientData()
     {
+        mClientData = new C_ClientAccountStorage();
     }
 
     [RPC]

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Does Unity's part for one scene: loads it, runs frames and carries out the player's typed
+/// commands (see Help). Tests drive the game in-process through Execute, as the player does.
+/// </summary>
+public class Host
+{
+    public const string Help = "commands: screen | click NAME | hover NAME | unhover NAME | type NAME TEXT | key Escape|Return | "
+        + "mouse | wait SECONDS | press LABEL | field N TEXT | send OBJECT METHOD ARG | quit";
+    /// <summary>Seconds of game time run after each command.</summary>
+    public const float cSettle = 0.2f;
+
+    public GameObject Root { get; private set; }
+    /// <summary>True after `quit` or Application.Quit.</summary>
+    public bool Done { get { return mQuit || Engine.QuitRequested; } }
+    private bool mQuit;
+
+    /// <summary>Resets the engine and loads the scene of aMode: "game", "server" or "client".</summary>
+    public Host(string aMode = "game")
+    {
+        Engine.Reset();
+        Application.dataPath = FindAssets();
+        Engine.LoadScene(() => Root = aMode == "game" ? MainScene.Build() : MainScene.BuildLegacy(aMode == "server"));
+        Engine.Run(cSettle);
+    }
+
+    /// <summary>The Assets folder: the first one holding Resources, walking up from the current
+    /// directory, then from the program's own folder.</summary>
+    public static string FindAssets()
+    {
+        foreach (string lStart in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+        {
+            for (DirectoryInfo d = new DirectoryInfo(lStart); d != null; d = d.Parent)
+            {
+                if (Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources")))
+                {
+                    return Path.Combine(d.FullName, "Assets");
+                }
+            }
+        }
+        return Application.dataPath;
+    }
+
+    /// <summary>Carries out one command line and returns what it printed (lines ending in \n).</summary>
+    public string Execute(string aCommand)
+    {
+        StringBuilder lOut = new StringBuilder();
+        string[] lWords = (aCommand ?? string.Empty).Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        string lArgs = lWords.Length > 1 ? lWords[1] : string.Empty;
+        float lRun = cSettle;
+        switch (lWords.Length > 0 ? lWords[0] : string.Empty)
+        {
+            case "":
+                return string.Empty;
+            case "screen":
+                Screen(lOut);
+                lRun = 0;
+                break;
+            case "click":
+            case "hover":
+            case "unhover":
+                tk2dUIItem lItem = FindItem(lArgs);
+                if (lItem == null)
+                {
+                    lOut.AppendLine("error: no clickable button " + lArgs);
+                }
+                else if (lWords[0] == "click")
+                {
+                    lItem.Click();
+                }
+                else if (lWords[0] == "hover")
+                {
+                    lItem.HoverOver();
+                }
+                else
+                {
+                    lItem.HoverOut();
+                }
+                break;
+            case "type":
+                string[] lNameText = lArgs.Split(new[] { ' ' }, 2);
+                tk2dUITextInput lInput = Find<tk2dUITextInput>(lNameText[0], i => true);
+                if (lInput == null)
+                {
+                    lOut.AppendLine("error: no text input " + lNameText[0]);
+                }
+                else
+                {
+                    lInput.Text = lNameText.Length > 1 ? lNameText[1] : string.Empty;
+                }
+                break;
+            case "key":
+                if (Enum.TryParse(lArgs, true, out KeyCode lKey))
+                {
+                    Engine.PressKey(lKey);
+                }
+                else
+                {
+                    lOut.AppendLine("error: no key " + lArgs);
+                }
+                break;
+            case "mouse":
+                Engine.PressMouse();
+                break;
+            case "wait":
+                if (float.TryParse(lArgs, NumberStyles.Float, CultureInfo.InvariantCulture, out float lSeconds))
+                {
+                    lRun = lSeconds;
+                }
+                else
+                {
+                    lOut.AppendLine("error: wait needs seconds");
+                }
+                break;
+            case "press":
+                Engine.PressGuiButton(lArgs);
+                break;
+            case "field":
+                string[] lField = lArgs.Split(new[] { ' ' }, 2);
+                if (int.TryParse(lField[0], out int lNumber))
+                {
+                    Engine.SetGuiField(lNumber, lField.Length > 1 ? lField[1] : string.Empty);
+                }
+                else
+                {
+                    lOut.AppendLine("error: field needs a number");
+                }
+                break;
+            case "send":
+                string[] lSend = lArgs.Split(new[] { ' ' }, 3);
+                GameObject lTarget = lSend.Length > 1 ? GameObject.Find(lSend[0]) : null;
+                if (lTarget == null)
+                {
+                    lOut.AppendLine("error: no object " + lSend[0]);
+                }
+                else if (lSend.Length > 2)
+                {
+                    lTarget.SendMessage(lSend[1], lSend[2]);
+                }
+                else
+                {
+                    lTarget.SendMessage(lSend[1]);
+                }
+                break;
+            case "quit":
+                mQuit = true;
+                lRun = 0;
+                break;
+            default:
+                lOut.AppendLine("error: unknown command. " + Help);
+                lRun = 0;
+                break;
+        }
+        if (lRun > 0)
+        {
+            Engine.Run(lRun);
+        }
+        return lOut.ToString();
+    }
+
+    /// <summary>What is visible: texts, buttons that take clicks, text inputs, sprites (alpha and
+    /// rotation when not plain) and what the last OnGUI drew.</summary>
+    private static void Screen(StringBuilder aOut)
+    {
+        foreach (Component c in Visible(typeof(tk2dTextMesh)))
+        {
+            aOut.AppendLine("text " + c.name + ": " + ((tk2dTextMesh)c).text.Replace("\n", "\\n"));
+        }
+        foreach (Component c in Visible(typeof(tk2dUITextInput)))
+        {
+            aOut.AppendLine("input " + c.name + ": " + ((tk2dUITextInput)c).Text);
+        }
+        foreach (Component c in Visible(typeof(tk2dUIItem)))
+        {
+            if (((tk2dUIItem)c).IsClickable)
+            {
+                aOut.AppendLine("button " + c.name);
+            }
+        }
+        foreach (Component c in Visible(typeof(tk2dSprite)))
+        {
+            tk2dSprite lSprite = (tk2dSprite)c;
+            string lName = lSprite.GetCurrentSpriteDef().name;
+            float lAngle = c.transform.eulerAngles.z;
+            aOut.AppendLine("sprite " + c.name + (lName != string.Empty ? " [" + lName + "]" : string.Empty)
+                + (lSprite.color.a != 1f ? " alpha=" + lSprite.color.a.ToString("0.###", CultureInfo.InvariantCulture) : string.Empty)
+                + (lAngle != 0f ? " rotation=" + lAngle.ToString("0.#", CultureInfo.InvariantCulture) : string.Empty));
+        }
+        foreach (GuiItem lGui in Engine.GuiItems)
+        {
+            if (lGui.Kind != "BeginGroup" && lGui.Kind != "EndGroup")
+            {
+                aOut.AppendLine("gui " + lGui);
+            }
+        }
+    }
+
+    private static List<Component> Visible(Type aType)
+    {
+        List<Component> lFound = new List<Component>();
+        foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfTypeAll(aType))
+        {
+            if (o is Component c && c.gameObject.activeInHierarchy)
+            {
+                lFound.Add(c);
+            }
+        }
+        return lFound;
+    }
+
+    /// <summary>A shown button of that name whose collider is on.</summary>
+    public static tk2dUIItem FindItem(string aName)
+    {
+        return Find<tk2dUIItem>(aName, i => i.IsClickable);
+    }
+
+    private static T Find<T>(string aName, Predicate<T> aTest) where T : Component
+    {
+        foreach (Component c in Visible(typeof(T)))
+        {
+            if (c.name == aName && aTest((T)c))
+            {
+                return (T)c;
+            }
+        }
+        return null;
+    }
+}

@@ -1,0 +1,444 @@
+// Stand-in for UnityEngine's object model (the engine is not to be had): Object, GameObject,
+// Component, Behaviour, MonoBehaviour and coroutines. The player loop that drives them is Engine.cs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        private string mName = "";
+        internal bool mDestroyed;
+
+        public virtual string name
+        {
+            get { return mName; }
+            set { mName = value; }
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().Name + ")";
+        }
+
+        public override bool Equals(object aOther)
+        {
+            return ReferenceEquals(this, aOther);
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        internal static bool IsNull(Object aObject)
+        {
+            return ReferenceEquals(aObject, null) || aObject.mDestroyed;
+        }
+
+        // As in Unity, a destroyed object compares equal to null.
+        public static bool operator ==(Object a, Object b)
+        {
+            bool lANull = IsNull(a), lBNull = IsNull(b);
+            return lANull || lBNull ? lANull && lBNull : ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        public static implicit operator bool(Object aObject)
+        {
+            return !IsNull(aObject);
+        }
+
+        public static Object Instantiate(Object aOriginal)
+        {
+            return Engine.Clone(aOriginal, null);
+        }
+
+        public static T Instantiate<T>(T aOriginal) where T : Object
+        {
+            return (T)Engine.Clone(aOriginal, null);
+        }
+
+        public static T Instantiate<T>(T aOriginal, Transform aParent) where T : Object
+        {
+            return (T)Engine.Clone(aOriginal, aParent);
+        }
+
+        public static void Destroy(Object aObject)
+        {
+            Engine.Destroy(aObject);
+        }
+
+        /// <summary>Every object or component of the type, inactive ones included.</summary>
+        public static Object[] FindObjectsOfTypeAll(Type aType)
+        {
+            return Engine.FindComponents(aType, true).ToArray();
+        }
+
+        /// <summary>Components of the type on active objects only.</summary>
+        public static Object[] FindObjectsOfType(Type aType)
+        {
+            return Engine.FindComponents(aType, false).ToArray();
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            List<Object> lFound = Engine.FindComponents(typeof(T), false);
+            return lFound.Count > 0 ? (T)lFound[0] : null;
+        }
+    }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public class GameObject : Object
+    {
+        internal readonly List<Component> mComponents = new List<Component>();
+        internal bool mActiveSelf = true;
+        public string tag = "Untagged";
+        public int layer;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string aName)
+        {
+            name = aName;
+            Transform lTransform = new Transform();
+            lTransform.mGameObject = this;
+            mComponents.Add(lTransform);
+            Engine.Register(this);
+        }
+
+        public GameObject(string aName, params Type[] aComponents) : this(aName)
+        {
+            foreach (Type lType in aComponents)
+            {
+                AddComponent(lType);
+            }
+        }
+
+        public Transform transform
+        {
+            get { return (Transform)mComponents[0]; }
+        }
+
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
+        public bool activeSelf
+        {
+            get { return mActiveSelf; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.mParent)
+                {
+                    if (!t.mGameObject.mActiveSelf)
+                    {
+                        return false;
+                    }
+                }
+                return !mDestroyed;
+            }
+        }
+
+        public void SetActive(bool aValue)
+        {
+            if (mActiveSelf == aValue)
+            {
+                return;
+            }
+            bool lWasActive = activeInHierarchy;
+            mActiveSelf = aValue;
+            Engine.ActiveChanged(this, lWasActive);
+        }
+
+        public bool CompareTag(string aTag)
+        {
+            return tag == aTag;
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type aType)
+        {
+            Component lComponent = (Component)Activator.CreateInstance(aType, true);
+            lComponent.mGameObject = this;
+            mComponents.Add(lComponent);
+            Engine.Added(lComponent);
+            return lComponent;
+        }
+
+        public T GetComponent<T>()
+        {
+            return (T)(object)GetComponent(typeof(T));
+        }
+
+        public Component GetComponent(Type aType)
+        {
+            foreach (Component lComponent in mComponents)
+            {
+                if (aType.IsInstanceOfType(lComponent))
+                {
+                    return lComponent;
+                }
+            }
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> lFound = new List<T>();
+            foreach (Component lComponent in mComponents)
+            {
+                if (lComponent is T t)
+                {
+                    lFound.Add(t);
+                }
+            }
+            return lFound.ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool aIncludeInactive = false)
+        {
+            T[] lFound = GetComponentsInChildren<T>(aIncludeInactive);
+            return lFound.Length > 0 ? lFound[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool aIncludeInactive = false)
+        {
+            List<T> lFound = new List<T>();
+            CollectInChildren(lFound, aIncludeInactive);
+            return lFound.ToArray();
+        }
+
+        private void CollectInChildren<T>(List<T> aFound, bool aIncludeInactive)
+        {
+            if (!aIncludeInactive && !activeInHierarchy)
+            {
+                return;
+            }
+            aFound.AddRange(GetComponents<T>());
+            foreach (Transform lChild in transform.mChildren)
+            {
+                lChild.mGameObject.CollectInChildren(aFound, aIncludeInactive);
+            }
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.mParent)
+            {
+                T lFound = t.mGameObject.GetComponent<T>();
+                if (lFound != null)
+                {
+                    return lFound;
+                }
+            }
+            return default(T);
+        }
+
+        public void SendMessage(string aMethodName)
+        {
+            Engine.SendMessage(this, aMethodName, null, false, SendMessageOptions.RequireReceiver);
+        }
+
+        public void SendMessage(string aMethodName, object aValue, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
+        {
+            Engine.SendMessage(this, aMethodName, aValue, true, aOptions);
+        }
+
+        public void SendMessage(string aMethodName, SendMessageOptions aOptions)
+        {
+            Engine.SendMessage(this, aMethodName, null, false, aOptions);
+        }
+
+        /// <summary>The first active object of that name (or path "a/b").</summary>
+        public static GameObject Find(string aName)
+        {
+            return Engine.Find(aName);
+        }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject mGameObject;
+        internal bool mAwoken, mEnableCalled, mStarted;
+
+        public GameObject gameObject
+        {
+            get { return mGameObject; }
+        }
+
+        public Transform transform
+        {
+            get { return mGameObject == null ? null : mGameObject.transform; }
+        }
+
+        // As in Unity, a component's name is its object's name.
+        public override string name
+        {
+            get { return mGameObject == null ? base.name : mGameObject.name; }
+            set
+            {
+                if (mGameObject == null)
+                {
+                    base.name = value;
+                }
+                else
+                {
+                    mGameObject.name = value;
+                }
+            }
+        }
+
+        public string tag
+        {
+            get { return mGameObject.tag; }
+            set { mGameObject.tag = value; }
+        }
+
+        public bool CompareTag(string aTag)
+        {
+            return mGameObject.tag == aTag;
+        }
+
+        public T GetComponent<T>()
+        {
+            return mGameObject == null ? default(T) : mGameObject.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type aType)
+        {
+            return mGameObject == null ? null : mGameObject.GetComponent(aType);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return mGameObject.GetComponents<T>();
+        }
+
+        public T GetComponentInChildren<T>(bool aIncludeInactive = false)
+        {
+            return mGameObject.GetComponentInChildren<T>(aIncludeInactive);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool aIncludeInactive = false)
+        {
+            return mGameObject.GetComponentsInChildren<T>(aIncludeInactive);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return mGameObject.GetComponentInParent<T>();
+        }
+
+        public void SendMessage(string aMethodName)
+        {
+            mGameObject.SendMessage(aMethodName);
+        }
+
+        public void SendMessage(string aMethodName, object aValue, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
+        {
+            mGameObject.SendMessage(aMethodName, aValue, aOptions);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool mEnabled = true;
+
+        public bool enabled
+        {
+            get { return mEnabled; }
+            set
+            {
+                if (mEnabled != value)
+                {
+                    mEnabled = value;
+                    Engine.EnabledChanged(this);
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return mEnabled && mGameObject != null && mGameObject.activeInHierarchy; }
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public Coroutine StartCoroutine(IEnumerator aRoutine)
+        {
+            return Engine.StartCoroutine(this, aRoutine);
+        }
+
+        public void StopCoroutine(Coroutine aRoutine)
+        {
+            if (aRoutine != null)
+            {
+                Engine.StopCoroutines(this, aRoutine);
+            }
+        }
+
+        public void StopCoroutine(IEnumerator aRoutine)
+        {
+            if (aRoutine != null)
+            {
+                Engine.StopCoroutines(this, aRoutine);
+            }
+        }
+
+        public void StopAllCoroutines()
+        {
+            Engine.StopCoroutines(this, null);
+        }
+
+        public static void print(object aMessage)
+        {
+            Debug.Log(aMessage);
+        }
+    }
+
+    public class YieldInstruction
+    {
+    }
+
+    /// <summary>A running coroutine; yielding it waits until it ends.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour mOwner;
+        internal IEnumerator mRoutine;
+        internal object mWait;
+        internal double mResumeAt;
+        internal Coroutine mWaiter;
+        internal bool mDone, mStopped;
+        internal int mSteppedFrame = -1;
+    }
+
+    /// <summary>Waits that many seconds of scaled game time.</summary>
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float mSeconds;
+
+        public WaitForSeconds(float aSeconds)
+        {
+            mSeconds = aSeconds;
+        }
+    }
+}

@@ -1,0 +1,300 @@
+// Stand-in for UnityEngine's value types and maths (the engine is not to be had): Vector2, Vector3,
+// Quaternion, Color, Rect, Mathf, Random.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x, y;
+
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static implicit operator Vector3(Vector2 v)
+        {
+            return new Vector3(v.x, v.y, 0f);
+        }
+
+        public static implicit operator Vector2(Vector3 v)
+        {
+            return new Vector2(v.x, v.y);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+        }
+    }
+
+    public struct Vector3
+    {
+        public float x, y, z;
+
+        public Vector3(float x, float y, float z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public Vector3(float x, float y) : this(x, y, 0f)
+        {
+        }
+
+        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
+        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
+
+        public float magnitude
+        {
+            get { return (float)Math.Sqrt(x * x + y * y + z * z); }
+        }
+
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return a + (b - a) * t;
+        }
+
+        public static float Distance(Vector3 a, Vector3 b)
+        {
+            return (a - b).magnitude;
+        }
+
+        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
+        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
+        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
+        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
+        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+
+        public override bool Equals(object aOther)
+        {
+            return aOther is Vector3 v && x == v.x && y == v.y && z == v.z;
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(x, y, z);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+        }
+    }
+
+    /// <summary>A rotation; Euler angles in degrees, applied z, then x, then y, as in Unity.</summary>
+    public struct Quaternion
+    {
+        public float x, y, z, w;
+
+        public Quaternion(float x, float y, float z, float w)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            this.w = w;
+        }
+
+        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+        public static Quaternion AngleAxis(float aAngle, Vector3 aAxis)
+        {
+            float lLength = aAxis.magnitude;
+            if (lLength < 1e-6f)
+            {
+                return identity;
+            }
+            double lHalf = aAngle * Math.PI / 360.0;
+            float s = (float)Math.Sin(lHalf) / lLength;
+            return new Quaternion(aAxis.x * s, aAxis.y * s, aAxis.z * s, (float)Math.Cos(lHalf));
+        }
+
+        public static Quaternion Euler(float aX, float aY, float aZ)
+        {
+            return AngleAxis(aY, new Vector3(0, 1, 0)) * AngleAxis(aX, new Vector3(1, 0, 0)) * AngleAxis(aZ, new Vector3(0, 0, 1));
+        }
+
+        public static Quaternion Euler(Vector3 aAngles)
+        {
+            return Euler(aAngles.x, aAngles.y, aAngles.z);
+        }
+
+        public static Quaternion Inverse(Quaternion q)
+        {
+            return new Quaternion(-q.x, -q.y, -q.z, q.w);
+        }
+
+        public static Quaternion operator *(Quaternion a, Quaternion b)
+        {
+            return new Quaternion(
+                a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+                a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
+                a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
+                a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+        }
+
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double lSinX = -2.0 * (y * z - w * x);
+                double lX = Math.Asin(Math.Max(-1.0, Math.Min(1.0, lSinX)));
+                double lY = Math.Atan2(2.0 * (x * z + w * y), 1.0 - 2.0 * (x * x + y * y));
+                double lZ = Math.Atan2(2.0 * (x * y + w * z), 1.0 - 2.0 * (x * x + z * z));
+                return new Vector3(Degrees(lX), Degrees(lY), Degrees(lZ));
+            }
+        }
+
+        private static float Degrees(double aRadians)
+        {
+            double lDegrees = aRadians * 180.0 / Math.PI % 360.0;
+            return (float)(lDegrees < -1e-4 ? lDegrees + 360.0 : Math.Abs(lDegrees) < 1e-4 ? 0.0 : lDegrees);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
+        }
+    }
+
+    public struct Color
+    {
+        public float r, g, b, a;
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public Color(float r, float g, float b) : this(r, g, b, 1f)
+        {
+        }
+
+        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+        public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+
+        public static Color Lerp(Color a, Color b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+        }
+
+        public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
+        public static bool operator !=(Color a, Color b) { return !(a == b); }
+
+        public override bool Equals(object aOther)
+        {
+            return aOther is Color c && this == c;
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(r, g, b, a);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        }
+    }
+
+    public struct Rect
+    {
+        public float x, y, width, height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+        }
+    }
+
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
+
+        public static float Clamp(float aValue, float aMin, float aMax)
+        {
+            return aValue < aMin ? aMin : aValue > aMax ? aMax : aValue;
+        }
+
+        public static int Clamp(int aValue, int aMin, int aMax)
+        {
+            return aValue < aMin ? aMin : aValue > aMax ? aMax : aValue;
+        }
+
+        public static float Clamp01(float aValue)
+        {
+            return Clamp(aValue, 0f, 1f);
+        }
+
+        public static float Abs(float aValue)
+        {
+            return Math.Abs(aValue);
+        }
+
+        public static int Abs(int aValue)
+        {
+            return Math.Abs(aValue);
+        }
+
+        public static float Floor(float aValue)
+        {
+            return (float)Math.Floor(aValue);
+        }
+    }
+
+    /// <summary>Unity's random numbers; InitState makes a run repeatable.</summary>
+    public static class Random
+    {
+        private static System.Random sRandom = new System.Random();
+
+        public static void InitState(int aSeed)
+        {
+            sRandom = new System.Random(aSeed);
+        }
+
+        /// <summary>A float in [min, max].</summary>
+        public static float Range(float aMin, float aMax)
+        {
+            return aMin + (float)sRandom.NextDouble() * (aMax - aMin);
+        }
+
+        /// <summary>An int in [min, max) (max excluded, as in Unity).</summary>
+        public static int Range(int aMin, int aMax)
+        {
+            return aMax <= aMin ? aMin : sRandom.Next(aMin, aMax);
+        }
+
+        public static float value
+        {
+            get { return (float)sRandom.NextDouble(); }
+        }
+    }
+}

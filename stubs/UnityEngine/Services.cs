@@ -1,0 +1,300 @@
+// Stand-in for UnityEngine's static services (the engine is not to be had): Time, Input, Screen,
+// Application, PlayerPrefs, Resources, TextAsset, Debug. Their state is set by Engine.cs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    /// <summary>Virtual time: each frame adds Engine.Step seconds (scaled by timeScale for game time).</summary>
+    public static class Time
+    {
+        internal static double sTime, sRealtime;
+        internal static float sDeltaTime;
+        internal static int sFrameCount;
+
+        public static float timeScale = 1f;
+        public static float time { get { return (float)sTime; } }
+        public static float deltaTime { get { return sDeltaTime; } }
+        public static float unscaledDeltaTime { get { return Engine.Step; } }
+        public static float realtimeSinceStartup { get { return (float)sRealtime; } }
+        public static float unscaledTime { get { return (float)sRealtime; } }
+        public static int frameCount { get { return sFrameCount; } }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
+    }
+
+    /// <summary>Answers what the host pressed (Engine.PressKey, PressMouse) for exactly one frame.</summary>
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>();
+        internal static readonly HashSet<int> sButtonsDown = new HashSet<int>();
+
+        public static Vector3 mousePosition
+        {
+            get { return Engine.MousePosition; }
+        }
+
+        public static bool GetKeyDown(KeyCode aKey)
+        {
+            return sKeysDown.Contains(aKey);
+        }
+
+        public static bool GetKey(KeyCode aKey)
+        {
+            return sKeysDown.Contains(aKey);
+        }
+
+        public static bool GetMouseButtonDown(int aButton)
+        {
+            return sButtonsDown.Contains(aButton);
+        }
+
+        public static bool GetMouseButton(int aButton)
+        {
+            return sButtonsDown.Contains(aButton);
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get { return 1024; } }
+        public static int height { get { return 768; } }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7 }
+
+    public static class Application
+    {
+        /// <summary>The game's Assets folder; the host sets it.</summary>
+        public static string dataPath = Path.GetFullPath("Assets");
+
+        public static RuntimePlatform platform
+        {
+            get { return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXEditor : RuntimePlatform.WindowsEditor; }
+        }
+
+        public static bool isEditor { get { return true; } }
+        public static bool isWebPlayer { get { return false; } }
+        public static bool isMobilePlatform { get { return false; } }
+
+        public static void Quit()
+        {
+            Engine.QuitRequested = true;
+        }
+
+        /// <summary>Prints the script a web page would run.</summary>
+        public static void ExternalEval(string aScript)
+        {
+            Console.WriteLine("ExternalEval: " + aScript);
+        }
+
+        /// <summary>Prints the call a web page would receive, strings quoted.</summary>
+        public static void ExternalCall(string aFunctionName, params object[] aArgs)
+        {
+            List<string> lArgs = new List<string>();
+            foreach (object lArg in aArgs)
+            {
+                lArgs.Add(lArg is string s ? "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"" : Convert.ToString(lArg, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            Console.WriteLine("ExternalCall: " + aFunctionName + "(" + string.Join(", ", lArgs) + ")");
+        }
+    }
+
+    /// <summary>Key/value settings kept in the file Engine.PlayerPrefsPath, written on every change.</summary>
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, string> sValues;
+
+        private static Dictionary<string, string> Values
+        {
+            get
+            {
+                if (sValues == null)
+                {
+                    sValues = new Dictionary<string, string>();
+                    if (File.Exists(Engine.PlayerPrefsPath))
+                    {
+                        foreach (string lLine in File.ReadAllLines(Engine.PlayerPrefsPath))
+                        {
+                            int lTab = lLine.IndexOf('\t');
+                            if (lTab > 0)
+                            {
+                                sValues[Unescape(lLine.Substring(0, lTab))] = Unescape(lLine.Substring(lTab + 1));
+                            }
+                        }
+                    }
+                }
+                return sValues;
+            }
+        }
+
+        /// <summary>Forgets the values held in memory; the next read loads the file again.</summary>
+        internal static void Forget()
+        {
+            sValues = null;
+        }
+
+        public static bool HasKey(string aKey)
+        {
+            return Values.ContainsKey(aKey);
+        }
+
+        public static string GetString(string aKey, string aDefault = "")
+        {
+            return Values.TryGetValue(aKey, out string lValue) ? lValue : aDefault;
+        }
+
+        public static void SetString(string aKey, string aValue)
+        {
+            Values[aKey] = aValue ?? "";
+            Save();
+        }
+
+        public static void DeleteKey(string aKey)
+        {
+            Values.Remove(aKey);
+            Save();
+        }
+
+        public static void DeleteAll()
+        {
+            Values.Clear();
+            Save();
+        }
+
+        public static void Save()
+        {
+            StringBuilder lText = new StringBuilder();
+            foreach (KeyValuePair<string, string> lPair in Values)
+            {
+                lText.Append(Escape(lPair.Key)).Append('\t').Append(Escape(lPair.Value)).Append('\n');
+            }
+            string lFolder = Path.GetDirectoryName(Path.GetFullPath(Engine.PlayerPrefsPath));
+            Directory.CreateDirectory(lFolder);
+            File.WriteAllText(Engine.PlayerPrefsPath, lText.ToString());
+        }
+
+        private static string Escape(string aText)
+        {
+            return aText.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
+        }
+
+        private static string Unescape(string aText)
+        {
+            StringBuilder lText = new StringBuilder();
+            for (int i = 0; i < aText.Length; i++)
+            {
+                char c = aText[i];
+                if (c == '\\' && i + 1 < aText.Length)
+                {
+                    c = aText[++i];
+                    c = c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c;
+                }
+                lText.Append(c);
+            }
+            return lText.ToString();
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        private readonly string mText;
+
+        public TextAsset() : this("")
+        {
+        }
+
+        public TextAsset(string aText)
+        {
+            mText = aText;
+        }
+
+        public string text
+        {
+            get { return mText; }
+        }
+
+        public override string ToString()
+        {
+            return mText;
+        }
+    }
+
+    /// <summary>Loads text assets from dataPath/Resources/&lt;path&gt;.xml, .txt or .json.</summary>
+    public static class Resources
+    {
+        private static readonly string[] sExtensions = { ".xml", ".txt", ".json" };
+
+        public static Object Load(string aPath)
+        {
+            return Load(aPath, typeof(Object));
+        }
+
+        public static Object Load(string aPath, Type aType)
+        {
+            if (!aType.IsAssignableFrom(typeof(TextAsset)))
+            {
+                return null;
+            }
+            foreach (string lExtension in sExtensions)
+            {
+                string lFile = Path.Combine(Application.dataPath, "Resources", aPath + lExtension);
+                if (File.Exists(lFile))
+                {
+                    TextAsset lAsset = new TextAsset(File.ReadAllText(lFile));
+                    lAsset.name = Path.GetFileName(aPath);
+                    return lAsset;
+                }
+            }
+            return null;
+        }
+
+        public static T Load<T>(string aPath) where T : Object
+        {
+            return Load(aPath, typeof(T)) as T;
+        }
+
+        /// <summary>Every object or component of the type, inactive ones included.</summary>
+        public static Object[] FindObjectsOfTypeAll(Type aType)
+        {
+            return Object.FindObjectsOfTypeAll(aType);
+        }
+
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return Engine.FindComponents(typeof(T), true).ConvertAll(o => (T)o).ToArray();
+        }
+    }
+
+    /// <summary>Prints to the console; errors and exceptions are also kept in Engine.Errors.</summary>
+    public static class Debug
+    {
+        public static void Log(object aMessage, Object aContext = null)
+        {
+            Console.WriteLine(aMessage);
+        }
+
+        public static void LogWarning(object aMessage, Object aContext = null)
+        {
+            Console.WriteLine("Warning: " + aMessage);
+        }
+
+        public static void LogError(object aMessage, Object aContext = null)
+        {
+            Engine.sErrors.Add(Convert.ToString(aMessage));
+            Console.WriteLine("Error: " + aMessage);
+        }
+
+        public static void LogException(Exception aException, Object aContext = null)
+        {
+            Engine.sErrors.Add(aException.GetType().Name + ": " + aException.Message);
+            Console.WriteLine("Exception: " + aException);
+        }
+    }
+}

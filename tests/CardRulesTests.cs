@@ -1,0 +1,88 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The card rules and the card files, through the game's own classes.</summary>
+public class CardRulesTests
+{
+    const string Cards =
+        "<Cards>" +
+        "<Card><xName>Guard</xName><xID>1</xID><xType>Creature</xType><xCost>2</xCost><xDamage>1</xDamage><xLife>6</xLife>" +
+        "<xFaction>Alenia</xFaction><xRarity>Common</xRarity><xFoil>false</xFoil>" +
+        "<Abilities><xAbility><xEffect>Protect</xEffect><xLevel>2</xLevel></xAbility></Abilities></Card>" +
+        "<Card><xName>Miner</xName><xID>2</xID><xType>Creature</xType><xCost>5</xCost><xDamage>3</xDamage><xLife>3</xLife>" +
+        "<xFaction>Mirya</xFaction><xRarity>Basic</xRarity><xFoil>true</xFoil></Card>" +
+        "</Cards>";
+    const string Captains =
+        "<Captains><Card><xName>Injros</xName><xID>3</xID><xType>Captain</xType><xLife>30</xLife><xFaction>Alenia</xFaction>" +
+        "<Abilities><xAbility><xEffect>Haste</xEffect><xLevel>1</xLevel><xTiming>CreatureEnterGame</xTiming></xAbility></Abilities></Card></Captains>";
+
+    static C_CardsInformation Load()
+    {
+        string lFolder = Path.Combine(Path.GetTempPath(), "cards-" + Path.GetRandomFileName()) + "/";
+        Directory.CreateDirectory(lFolder);
+        File.WriteAllText(lFolder + "Cards.xml", Cards);
+        File.WriteAllText(lFolder + "Tokens.xml", "<Tokens/>");
+        File.WriteAllText(lFolder + "Captains.xml", Captains);
+        C_CardsInformation lInformation = new GameObject("Cards").AddComponent<C_CardsInformation>();
+        lInformation.Initialize(lFolder);
+        return lInformation;
+    }
+
+    [Fact]
+    public void ReadsCardsCaptainsAndAbilitiesFromTheFiles()
+    {
+        C_CardsInformation lInformation = Load();
+        Assert.Equal(2, lInformation.GetTotalCards());
+        C_Card lGuard = lInformation.GetCard(1);
+        Assert.Equal("Guard", lGuard.GetCardName());
+        Assert.Equal(6, lGuard.GetCurrentLife());
+        Assert.Equal(EAbilities.Protect, lGuard.GetAbilities()[0].sAbility);
+        Assert.True(lInformation.GetCard(2).GetCardFoil());
+        C_Card lCaptain = lInformation.GetCaptain(3);
+        Assert.Equal(ECardType.Captain, lCaptain.GetCardType());
+        Assert.Equal(EWhenAbilitiesGetFired.CreatureEnterGame, lCaptain.GetAbilities()[0].sAbilityTiming);
+    }
+
+    [Fact]
+    public void FiltersKeepOnlyTheirFactionOrCost()
+    {
+        C_CardsInformation lInformation = Load();
+        Assert.NotNull(lInformation.GetCardWithFilters(EFilterType.ColorGreen, 1));
+        Assert.Null(lInformation.GetCardWithFilters(EFilterType.ColorGreen, 2));
+        Assert.NotNull(lInformation.GetCardWithFilters(EFilterType.ColorBrown, 2));
+        Assert.NotNull(lInformation.GetCardWithFilters(EFilterType.CostFive, 2));
+        Assert.Null(lInformation.GetCardWithFilters(EFilterType.CostFive, 1));
+    }
+
+    [Fact]
+    public void ProtectLowersCombatDamageButNotOtherDamage()
+    {
+        C_Card lGuard = Load().GetCard(1);
+        Assert.Equal(3, lGuard.TakeDamage(null, 5, EDamageType.Combat));
+        Assert.Equal(0, lGuard.TakeDamage(null, 1, EDamageType.Combat));
+        Assert.Equal(2, lGuard.TakeDamage(null, 2, EDamageType.CreatureEffect));
+        Assert.Equal(1, lGuard.GetCurrentLife());
+    }
+
+    [Theory]
+    [InlineData(EasingType.Linear)]
+    [InlineData(EasingType.Sine)]
+    [InlineData(EasingType.Quadratic)]
+    [InlineData(EasingType.Quintic)]
+    public void EasingRunsFromZeroThroughHalfToOne(EasingType aType)
+    {
+        Assert.Equal(0f, Easing.EaseInOut(0, aType), 4);
+        Assert.Equal(0.5f, Easing.EaseInOut(0.5, aType), 4);
+        Assert.Equal(1f, Easing.EaseInOut(1, aType), 4);
+        Assert.Equal(1f, Easing.EaseInOut(1.7, aType), 4);
+        Assert.True(Easing.EaseInOut(0.25, aType) <= 0.25f);
+    }
+
+    [Fact]
+    public void StepEasingJumpsAtTheMiddle()
+    {
+        Assert.Equal(0f, Easing.EaseInOut(0.49, EasingType.Step));
+        Assert.Equal(1f, Easing.EaseInOut(0.5, EasingType.Step));
+    }
+}
