@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Bounds, which src/ reaches only through tk2dTextMesh (belongs with the engine stand-in; move it there if that gains one).
+// Stand-in for UnityEngine's Bounds (the engine is not to be had); src/ reaches it through tk2dTextMesh.
 namespace UnityEngine
 {
     /// <summary>An axis-aligned box given by its centre and size.</summary>
