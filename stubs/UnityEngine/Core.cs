@@ -85,12 +85,6 @@ namespace UnityEngine
         {
             return Engine.FindComponents(aType, false).ToArray();
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            List<Object> lFound = Engine.FindComponents(typeof(T), false);
-            return lFound.Count > 0 ? (T)lFound[0] : null;
-        }
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -200,58 +194,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> lFound = new List<T>();
-            foreach (Component lComponent in mComponents)
-            {
-                if (lComponent is T t)
-                {
-                    lFound.Add(t);
-                }
-            }
-            return lFound.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool aIncludeInactive = false)
-        {
-            T[] lFound = GetComponentsInChildren<T>(aIncludeInactive);
-            return lFound.Length > 0 ? lFound[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool aIncludeInactive = false)
-        {
-            List<T> lFound = new List<T>();
-            CollectInChildren(lFound, aIncludeInactive);
-            return lFound.ToArray();
-        }
-
-        private void CollectInChildren<T>(List<T> aFound, bool aIncludeInactive)
-        {
-            if (!aIncludeInactive && !activeInHierarchy)
-            {
-                return;
-            }
-            aFound.AddRange(GetComponents<T>());
-            foreach (Transform lChild in transform.mChildren)
-            {
-                lChild.mGameObject.CollectInChildren(aFound, aIncludeInactive);
-            }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.mParent)
-            {
-                T lFound = t.mGameObject.GetComponent<T>();
-                if (lFound != null)
-                {
-                    return lFound;
-                }
-            }
-            return default(T);
-        }
-
         public void SendMessage(string aMethodName)
         {
             Engine.SendMessage(this, aMethodName, null, false, SendMessageOptions.RequireReceiver);
@@ -306,17 +248,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return mGameObject.tag; }
-            set { mGameObject.tag = value; }
-        }
-
-        public bool CompareTag(string aTag)
-        {
-            return mGameObject.tag == aTag;
-        }
-
         public T GetComponent<T>()
         {
             return mGameObject == null ? default(T) : mGameObject.GetComponent<T>();
@@ -325,26 +256,6 @@ namespace UnityEngine
         public Component GetComponent(Type aType)
         {
             return mGameObject == null ? null : mGameObject.GetComponent(aType);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return mGameObject.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool aIncludeInactive = false)
-        {
-            return mGameObject.GetComponentInChildren<T>(aIncludeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool aIncludeInactive = false)
-        {
-            return mGameObject.GetComponentsInChildren<T>(aIncludeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return mGameObject.GetComponentInParent<T>();
         }
 
         public void SendMessage(string aMethodName)
@@ -374,11 +285,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return mEnabled && mGameObject != null && mGameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -407,11 +313,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this, null);
-        }
-
-        public static void print(object aMessage)
-        {
-            Debug.Log(aMessage);
         }
     }
 

@@ -470,7 +470,8 @@ namespace UnityEngine
         {
             if (aRoutine == null || aOwner.mGameObject == null || !aOwner.mGameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + aOwner.name + "' is inactive!");
+                Debug.LogError(aRoutine == null ? "StartCoroutine: no routine given"
+                    : "Coroutine couldn't be started because the game object '" + aOwner.name + "' is inactive!");
                 return null;
             }
             Coroutine lCoroutine = new Coroutine { mOwner = aOwner, mRoutine = aRoutine };

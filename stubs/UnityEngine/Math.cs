@@ -24,11 +24,6 @@ namespace UnityEngine
         {
             return new Vector2(v.x, v.y);
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-        }
     }
 
     public struct Vector3
@@ -58,11 +53,6 @@ namespace UnityEngine
         {
             t = Mathf.Clamp01(t);
             return a + (b - a) * t;
-        }
-
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            return (a - b).magnitude;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -158,11 +148,6 @@ namespace UnityEngine
             double lDegrees = aRadians * 180.0 / Math.PI % 360.0;
             return (float)(lDegrees < -1e-4 ? lDegrees + 360.0 : Math.Abs(lDegrees) < 1e-4 ? 0.0 : lDegrees);
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
-        }
     }
 
     public struct Color
@@ -222,11 +207,6 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
         }
     }
 
@@ -290,11 +270,6 @@ namespace UnityEngine
         public static int Range(int aMin, int aMax)
         {
             return aMax <= aMin ? aMin : sRandom.Next(aMin, aMax);
-        }
-
-        public static float value
-        {
-            get { return (float)sRandom.NextDouble(); }
         }
     }
 }

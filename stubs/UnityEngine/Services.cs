@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float time { get { return (float)sTime; } }
         public static float deltaTime { get { return sDeltaTime; } }
-        public static float unscaledDeltaTime { get { return Engine.Step; } }
         public static float realtimeSinceStartup { get { return (float)sRealtime; } }
         public static float unscaledTime { get { return (float)sRealtime; } }
         public static int frameCount { get { return sFrameCount; } }
@@ -51,11 +50,6 @@ namespace UnityEngine
         }
 
         public static bool GetMouseButtonDown(int aButton)
-        {
-            return sButtonsDown.Contains(aButton);
-        }
-
-        public static bool GetMouseButton(int aButton)
         {
             return sButtonsDown.Contains(aButton);
         }
@@ -265,11 +259,6 @@ namespace UnityEngine
         {
             return Object.FindObjectsOfTypeAll(aType);
         }
-
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object
-        {
-            return Engine.FindComponents(typeof(T), true).ConvertAll(o => (T)o).ToArray();
-        }
     }
 
     /// <summary>Prints to the console; errors and exceptions are also kept in Engine.Errors.</summary>
@@ -294,7 +283,17 @@ namespace UnityEngine
         public static void LogException(Exception aException, Object aContext = null)
         {
             Engine.sErrors.Add(aException.GetType().Name + ": " + aException.Message);
-            Console.WriteLine("Exception: " + aException);
+            List<string> lLines = new List<string>();
+            foreach (string lLine in aException.ToString().Split('\n'))
+            {
+                string lTrimmed = lLine.TrimStart();
+                if (!lTrimmed.StartsWith("at System.Reflection.") && !lTrimmed.StartsWith("at UnityEngine.Engine.")
+                    && !lTrimmed.StartsWith("at InvokeStub_"))
+                {
+                    lLines.Add(lLine.TrimEnd('\r'));
+                }
+            }
+            Console.WriteLine("Exception: " + string.Join("\n", lLines));
         }
     }
 }

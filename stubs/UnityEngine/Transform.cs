@@ -65,6 +65,7 @@ namespace UnityEngine
             return mChildren[aIndex];
         }
 
+        /// <summary>The children (a copy: the tree may change while they are walked).</summary>
         public IEnumerator GetEnumerator()
         {
             return new List<Transform>(mChildren).GetEnumerator();
