@@ -170,7 +170,11 @@ public class Host
     {
         foreach (Component c in Visible(typeof(tk2dTextMesh)))
         {
-            aOut.AppendLine("text " + c.name + ": " + ((tk2dTextMesh)c).text.Replace("\n", "\\n"));
+            tk2dTextMesh lText = (tk2dTextMesh)c;
+            if (lText.text != string.Empty && lText.color.a > 0f)
+            {
+                aOut.AppendLine("text " + c.name + ": " + lText.text.Replace("\n", "\\n") + Alpha(lText.color));
+            }
         }
         foreach (Component c in Visible(typeof(tk2dUITextInput)))
         {
@@ -188,9 +192,20 @@ public class Host
             tk2dSprite lSprite = (tk2dSprite)c;
             string lName = lSprite.GetCurrentSpriteDef().name;
             float lAngle = c.transform.eulerAngles.z;
-            aOut.AppendLine("sprite " + c.name + (lName != string.Empty ? " [" + lName + "]" : string.Empty)
-                + (lSprite.color.a != 1f ? " alpha=" + lSprite.color.a.ToString("0.###", CultureInfo.InvariantCulture) : string.Empty)
+            if (lSprite.color.a <= 0f)
+            {
+                continue;
+            }
+            aOut.AppendLine("sprite " + c.name + (lName != string.Empty ? " [" + lName + "]" : string.Empty) + Alpha(lSprite.color)
                 + (lAngle != 0f ? " rotation=" + lAngle.ToString("0.#", CultureInfo.InvariantCulture) : string.Empty));
+        }
+        foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfTypeAll(typeof(AudioSource)))
+        {
+            AudioSource lSource = (AudioSource)o;
+            if (lSource.isPlaying)
+            {
+                aOut.AppendLine("audio " + lSource.name + " playing" + (lSource.mute ? " muted" : string.Empty));
+            }
         }
         foreach (GuiItem lGui in Engine.GuiItems)
         {
@@ -199,6 +214,11 @@ public class Host
                 aOut.AppendLine("gui " + lGui);
             }
         }
+    }
+
+    private static string Alpha(Color aColor)
+    {
+        return aColor.a < 1f ? " alpha=" + aColor.a.ToString("0.###", CultureInfo.InvariantCulture) : string.Empty;
     }
 
     private static List<Component> Visible(Type aType)
@@ -214,7 +234,13 @@ public class Host
         return lFound;
     }
 
-    /// <summary>A shown button of that name whose collider is on.</summary>
+    /// <summary>The object's path from its root, "Root/A/B".</summary>
+    public static string PathOf(Transform aTransform)
+    {
+        return aTransform.parent == null ? aTransform.name : PathOf(aTransform.parent) + "/" + aTransform.name;
+    }
+
+    /// <summary>A shown button of that name (or ending in that path, e.g. "Opponent/Hand/HandCard0") whose collider is on.</summary>
     public static tk2dUIItem FindItem(string aName)
     {
         return Find<tk2dUIItem>(aName, i => i.IsClickable);
@@ -224,7 +250,7 @@ public class Host
     {
         foreach (Component c in Visible(typeof(T)))
         {
-            if (c.name == aName && aTest((T)c))
+            if ((c.name == aName || aName.Contains('/') && PathOf(c.transform).EndsWith("/" + aName)) && aTest((T)c))
             {
                 return (T)c;
             }

@@ -172,9 +172,9 @@ public static class MainScene
                 ((Component)lField.GetValue(lBoosters)).gameObject.SetActive(false);
             }
         }
-        foreach (Transform lChild in lTutorial.transform)
+        for (int i = 0; i < lTutorial.transform.childCount; i++)
         {
-            lChild.gameObject.SetActive(false);
+            lTutorial.transform.GetChild(i).gameObject.SetActive(false);
         }
         foreach (string lScreen in new[] { "Lobby", "Campaign", "DeckCreation", "BattlegroundMenu", "CardsSelector", "Tutorial" })
         {
