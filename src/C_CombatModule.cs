@@ -64,6 +64,9 @@ public class C_CombatModule : MonoBehaviour {
 
 	public bool mDebugging;
 
+    // True only while DoCombatServer runs: each number is then drawn and recorded, not read.
+    private bool mServer;
+
     public C_CombatModule()
     {
 
@@ -119,11 +122,19 @@ public class C_CombatModule : MonoBehaviour {
     private void AddNumberToRandomNumberContainer(int aNumToAdd)
     {
 		DebugMe("+++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++ADDING NUMBER: " + aNumToAdd);
-        mRandomNumberContainer = mRandomNumberContainer + aNumToAdd.ToString() + "*";
+        mRandomNumberContainer = mRandomNumberContainer + aNumToAdd.ToString() + "-";
     }
 
+    /// <summary>
+    /// Server entry point: plays the whole match as player 1's client will, drawing and recording
+    /// each random number, and returns the recorded string for the clients to replay.
+    /// </summary>
     public string DoCombatServer(string aDeckPlayer1, string aDeckPlayer2)
     {
+        RecycleCombatModule();
+        mServer = true;
+        DoCombat(aDeckPlayer1, aDeckPlayer2, true);
+        mServer = false;
         return mRandomNumberContainer;
     }
 
@@ -310,12 +321,13 @@ public class C_CombatModule : MonoBehaviour {
 
         DebugMe("random stack: " + mRandomNumberContainer);
 
-		gameObject.SetActive(true);
-
-
         // Animations start only after the whole simulation is done. The object is activated first
-        // because StartCoroutine needs an active GameObject.
-        StartCoroutine(mGameAnimator.DoAllAnimations(mAnimationStructList, mAnimationEndStruct));
+        // because StartCoroutine needs an active GameObject. The server has no animator.
+        if (mGameAnimator != null)
+        {
+            gameObject.SetActive(true);
+            StartCoroutine(mGameAnimator.DoAllAnimations(mAnimationStructList, mAnimationEndStruct));
+        }
 
 
         return lReturnValue;
@@ -852,6 +864,7 @@ public class C_CombatModule : MonoBehaviour {
                         lCreatureToCreate.SetEnteredGameThisTurn(true);
                         if (lPositionToInsert != -1)
                         {
+                            AddToAnimationList(EAnimationType.PlayCreature, lPositionToInsert, lCreatureToCreate, lTurn);
                             DoAbilities(lCreatureToCreate, lTurn, aActivePlayerDeck, aActivePlayerHand, aActivePlayerDiscard, aActivePlayerBattleground,
                                 aDefendingPlayerDeck, aDefendingPlayerHand, aDefendingPlayerDiscard, aDefendingPlayerBattleground,
                                 ref aActivePlayerHP, ref aDefendingPlayerHP, aActivePlayerCaptain, aDefendingPlayerCaptain
@@ -1014,10 +1027,10 @@ public class C_CombatModule : MonoBehaviour {
                         //mget/enemic
                         if (lRandom != -1)
                         {
-                            if (lRandom <= lTargetNrStorage)
+                            if (lRandom < lTargetNrStorage)
                             {
                                 //my side
-                                if (lRandom == lTargetNrStorage)
+                                if (lRandom == lTargetNrStorage - 1)
                                 {
                                     ModifyPlayerHP(aActivePlayerCaptain, ref aActivePlayerHP, -aCardToPlay.GetAbilities()[i].sAbilityLevel, aCardToPlay, lTurn, GetDamageTypeFromCard(aCardToPlay), true);
                                 }
@@ -1150,10 +1163,10 @@ public class C_CombatModule : MonoBehaviour {
                         //mget/enemic
                         if (lRandom != -1)
                         {
-                            if (lRandom <= lTargetNrStorage)
+                            if (lRandom < lTargetNrStorage)
                             {
                                 //my side
-                                if (lRandom == lTargetNrStorage)
+                                if (lRandom == lTargetNrStorage - 1)
                                 {
                                     ModifyPlayerHP(aActivePlayerCaptain, ref aActivePlayerHP, aCardToPlay.GetAbilities()[i].sAbilityLevel, aCardToPlay, lTurn, GetDamageTypeFromCard(aCardToPlay), true);
                                 }
@@ -1495,9 +1508,9 @@ public class C_CombatModule : MonoBehaviour {
 
     /// <summary>
     /// When the defending slot is filled, the two creatures fight. Any change in the attacker's
-    /// life comes from TakeDamage on the defender, and it is shown on the attacker's side by the
-    /// swapped turn numbers. Otherwise the attacker's damage goes straight to the enemy captain's
-    /// HP.
+    /// life comes from the defender's Thorns (in DoDamage), and it is shown on the attacker's side.
+    /// Otherwise the attacker's damage goes straight to the enemy captain's HP, whose Thorns hurt
+    /// the attacker the same way.
     /// </summary>
     void Attack(C_Card aAttackingCard, C_Card aDefendingCard, ref int aAttackingPlayerHp, ref int aDefendingPlayerHp, int aPositionAttacking, int lTurn, C_Card aActivePlayerCaptain, C_Card aDefendingPlayerCaptain)
     {
@@ -1509,14 +1522,7 @@ public class C_CombatModule : MonoBehaviour {
 
             if (lHPBefore != aAttackingCard.GetCurrentLife())
             {
-                if (lTurn == 1)
-                {
-                    AddToAnimationList(EAnimationType.TakeDamage, aPositionAttacking, aAttackingCard, 2, (lHPBefore - aAttackingCard.GetCurrentLife()), true);
-                }
-                else
-                {
-                    AddToAnimationList(EAnimationType.TakeDamage, aPositionAttacking, aAttackingCard, 1, (lHPBefore - aAttackingCard.GetCurrentLife()), true);
-                }
+                AddToAnimationList(EAnimationType.TakeDamage, aPositionAttacking, aAttackingCard, lTurn, (lHPBefore - aAttackingCard.GetCurrentLife()), true);
             }
             CheckCreatureDeathAndDoAbilities(aDefendingCard, aPositionAttacking, lTurn);
         }
@@ -1527,14 +1533,7 @@ public class C_CombatModule : MonoBehaviour {
 
             if (lHPBefore != aAttackingCard.GetCurrentLife())
             {
-                if (lTurn == 1)
-                {
-                    AddToAnimationList(EAnimationType.TakeDamage, aPositionAttacking, aAttackingCard, 2, (lHPBefore - aAttackingCard.GetCurrentLife()), true);
-                }
-                else
-                {
-                    AddToAnimationList(EAnimationType.TakeDamage, aPositionAttacking, aAttackingCard, 1, (lHPBefore - aAttackingCard.GetCurrentLife()), true);
-                }
+                AddToAnimationList(EAnimationType.TakeDamage, aPositionAttacking, aAttackingCard, lTurn, (lHPBefore - aAttackingCard.GetCurrentLife()), true);
             }
         }
 
@@ -1565,7 +1564,7 @@ public class C_CombatModule : MonoBehaviour {
     /// </summary>
     void CheckCreatureDeathAndDoAbilities(C_Card aCreatureToCheck, int aPosition, int lTurn)
     {
-        if (aCreatureToCheck.GetLife() <= 0)
+        if (aCreatureToCheck.GetCurrentLife() <= 0)
         {
             for (int j = 0; j < aCreatureToCheck.GetAbilities().Count; j++)
             {
@@ -1575,7 +1574,7 @@ public class C_CombatModule : MonoBehaviour {
                     if (lResurrect == 1)
                     {
                         AddToAnimationList(EAnimationType.Resurrect, aPosition, aCreatureToCheck, lTurn);
-                        aCreatureToCheck.SetLife(1);
+                        aCreatureToCheck.SetCurrentLife(1);
                     }
                 }
             }
@@ -1596,7 +1595,7 @@ public class C_CombatModule : MonoBehaviour {
             {
                 C_Card lCard1 = PopCardElementAndPutItAtTheEndOfTheList(aActivePlayerBattleground, i);
                 AddToAnimationList(EAnimationType.RemoveFromBattleground, i, lCard1, lTurn);
-                lCard1 = mCardsInformation.GetCard(lCard1.GetCardId());
+                lCard1 = lCard1.GetCardType() == ECardType.Token ? mCardsInformation.GetToken(lCard1.GetCardId()) : mCardsInformation.GetCard(lCard1.GetCardId());
                 InsertCardInFirstSlotStackMode(ref lCard1, aActivePlayerDiscard);
                 AddToAnimationList(EAnimationType.Discard, 0, lCard1, lTurn);
                 i--;
@@ -1616,7 +1615,7 @@ public class C_CombatModule : MonoBehaviour {
                     lTurnToPut = 1;
                 }
                 AddToAnimationList(EAnimationType.RemoveFromBattleground, i, lCard2, lTurnToPut);
-                lCard2 = mCardsInformation.GetCard(lCard2.GetCardId());
+                lCard2 = lCard2.GetCardType() == ECardType.Token ? mCardsInformation.GetToken(lCard2.GetCardId()) : mCardsInformation.GetCard(lCard2.GetCardId());
                 InsertCardInFirstSlotStackMode(ref lCard2, aDefendingPlayerDiscard);
                 AddToAnimationList(EAnimationType.Discard, 0, lCard2, lTurnToPut);
                 i--;
@@ -1829,6 +1828,12 @@ public class C_CombatModule : MonoBehaviour {
     /// </summary>
     public int PopNumberFromRandomContainer(int aNumOfTargets)
     {
+        if (mServer)
+        {
+            int lNumber = UnityEngine.Random.Range(0, 10000);
+            AddNumberToRandomNumberContainer(lNumber);
+            return lNumber % aNumOfTargets;
+        }
         int lResult = -1;
         bool lReturn = false;
         for (int i = 0; i < mRandomNumberContainer.Length && !lReturn && aNumOfTargets != 0; i++)

@@ -209,8 +209,10 @@ public class C_GameAnimator : MonoBehaviour
     public void PauseCombat(C_CardGraphic aCardToShow)
     {
         mMainGameController.PauseCombat(true);
-        mPausedCard.SetCardValues(mCardsInformation.GetCard(aCardToShow.GetCardId()));
-        mPausedAbilities.text = mCardsInformation.GetCard(aCardToShow.GetCardId()).GetTextFromAbilities();
+        C_Card lCard = aCardToShow.mCardType == ECardType.Captain ? mCardsInformation.GetCaptain(aCardToShow.GetCardId())
+            : aCardToShow.mCardType == ECardType.Token ? mCardsInformation.GetToken(aCardToShow.GetCardId()) : mCardsInformation.GetCard(aCardToShow.GetCardId());
+        mPausedCard.SetCardValues(lCard);
+        mPausedAbilities.text = lCard.GetTextFromAbilities();
         PauseItemsAndTimeScaleSetTo(true);
     }
 

@@ -13,6 +13,7 @@ public class C_ServerGameLogic
                                           C_Database aDatabase)
     {
         mCombatModule = new C_CombatModule();
+        mCombatModule.InitializeModule(aDatabase, aCardInformation, null);
     }
 
     public string DoCombatServer(string aDeck1, string aDeck2)

@@ -96,6 +96,7 @@ public class C_ServerNetworkLogic : MonoBehaviour
             C_ClientAccountStorage lClient = mDatabase.GetClientAccountStorage(lSerializedUsernameData.ToString());
             if (lClient.mAccount.mPassword == lPassword && lClient.mAccount.mIsMember)
             {
+                mServerInformation.AddPlayer(lUsername, lPlayer);
                 string lUsernameForClientsRPC = (string.Empty);
 
                 GetComponent<NetworkView>().RPC("Login", lPlayer, lUsername, lUsernameForClientsRPC, lPlayer);
