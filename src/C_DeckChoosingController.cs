@@ -503,6 +503,7 @@ public class C_DeckChoosingController : C_GenericController
             return;
         }
 
+        AllCardsTo(false);
 
         for (int i = 0; i < aDeckCards.Length; i++)
         {

@@ -34,7 +34,7 @@ public class C_PopupWindowShopConfirmation : C_PopupWindow
         mGoldCostTextMesh.text = mGoldCost.ToString();
         mEssenceCostTextMesh.text = mEssenceCost.ToString();
 
-        SetWindowStats(aTextToPut, aOnlyOkButton, aActivateNow);
+        SetWindowStats(mWindowText.text, aOnlyOkButton, aActivateNow);
     }
 
     /// <summary>
