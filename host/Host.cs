@@ -31,10 +31,11 @@ public class Host
     }
 
     /// <summary>The Assets folder: the first one holding Resources, walking up from the current
-    /// directory, then from the program's own folder.</summary>
-    public static string FindAssets()
+    /// directory, then from the program's own folder, then from this source file's (a build
+    /// with HelperOut puts the program outside the tree).</summary>
+    public static string FindAssets([System.Runtime.CompilerServices.CallerFilePath] string aSource = "")
     {
-        foreach (string lStart in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+        foreach (string lStart in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(aSource) ?? "." })
         {
             for (DirectoryInfo d = new DirectoryInfo(lStart); d != null; d = d.Parent)
             {

@@ -163,6 +163,7 @@ public static class MainScene
             Fill(lComponent);
         }
         Route(lAnimator.mReturnToGame, null, null);
+        Find<C_PopupWindowCredits>().mWindowText.text = "Credits";
         Find<C_AudioController>().mVolumeOff.gameObject.SetActive(false);
         C_OpenBoostersController lBoosters = Find<C_OpenBoostersController>();
         foreach (FieldInfo lField in typeof(C_OpenBoostersController).GetFields())

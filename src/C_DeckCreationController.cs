@@ -188,6 +188,7 @@ public class C_DeckCreationController : C_GenericController
                     ControlButtonsTo(false);
                     mMainGameController.ActivateSelector(ESelectorPossibilities.ConstructingDeck);
 					mCaptain.gameObject.SetActive(true);
+					mWarnings.gameObject.SetActive(true);
                 }
             }
         }
@@ -482,7 +483,7 @@ public class C_DeckCreationController : C_GenericController
         //if no empty card found, means it needs to be disactivated
         if (lEmptyCard == false)
         {
-            mDeckList[mDeckList.Count - 1].gameObject.SetActive(false);
+            mDeckList[mDeckList.Count - 1].SetValidCard(false);
         }
     }
 

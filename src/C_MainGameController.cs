@@ -1230,7 +1230,7 @@ public class C_MainGameController : MonoBehaviour
         GamedoniaScripts.Run("logineveryday", lInputParameters, OnLoginEveryday);
 
 
-        mBarManager.InitializeBar(this,mUserInfo.sGolds.ToString(),mUserInfo.sEssences.ToString(),mUserInfo.sName,"Level" + mUserInfo.sLevel.ToString(),0.5f,0.5f,5,10,300);
+        mBarManager.InitializeBar(this,mUserInfo.sGolds.ToString(),mUserInfo.sEssences.ToString(),mUserInfo.sName,"Level " + mUserInfo.sLevel.ToString(),0.5f,0.5f,5,10,300);
     }
 
     public void OnUserPointsChanged(int aPointsEarned)

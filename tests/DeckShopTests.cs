@@ -143,6 +143,24 @@ public class DeckShopTests
     }
 
     [Fact]
+    public void DeckRules_AfterChoosingACaptainWarnAndCountOnlyTheCardsShown()
+    {
+        Host lHost = Login();
+        NewDeck(lHost);
+        // Nuala needs 6 Alenia: four Kaar cards (one of each owned), a refused second copy.
+        string lScreen = Run(lHost, "click CardCaptain", "click CaptainChoosing3", "click Filter9", "click CardCollection0",
+            "click CardCollection1", "click CardCollection2", "click CardCollection3", "click CardCollection0");
+        Assert.Contains("Don't have enough copies of this card", Texts(lScreen, "Warnings"));
+        // Six Alenia fill the deck; removing one leaves nine cards with five Alenia: refused.
+        lScreen = Run(lHost, "wait 6", "click Filter7", "click CardCollection0", "click CardCollection1", "click CardCollection2",
+            "click CardCollection3", "click CardCollection4", "click CardCollection5", "click CardDeck4", "click Save", "wait 1");
+        Assert.Equal(9, Buttons(lScreen, "CardDeck"));
+        Assert.Contains("Don't have the minimum faction cards in the deck", Texts(lScreen, "Warnings"));
+        Assert.Equal("L", Find<C_DeckChoosingController>().GetPlayerDeck(1));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void CollectionBrowser_FiltersAndPages()
     {
         Host lHost = Login();
