@@ -331,10 +331,10 @@ public class C_TutorialManager : C_GenericController {
 				"AleniaWolf",
 				string.Empty);
 
-			// Grants the starter reward cards and saves the starter deck in the "*"-separated
-			// string format the deck loader expects.
+			// Grants the starter reward cards and saves the starter deck in the format the deck
+			// loader expects: every id, the captain's and each card's, followed by "*".
 			mMainGameController.AddCardToCollection(1, 10);
-			mMainGameController.SaveDeck("3*1*1*1*1*1*1*1*1*1*1");
+			mMainGameController.SaveDeck("3*1*1*1*1*1*1*1*1*1*1*");
 		}
 	}
 
