@@ -14,6 +14,15 @@ public static class Program
             Console.WriteLine("usage: host game|server|client\n" + Host.Help);
             return 2;
         }
+        if (lMode != "game")
+        {
+            return LegacyScenes.Run(lMode);
+        }
+        // BACKEND_SEED=n fixes the backend's random draws (a battle's random string, boosters), so a session replays alike.
+        if (int.TryParse(Environment.GetEnvironmentVariable("BACKEND_SEED"), out int lSeed))
+        {
+            Gamedonia.GamedoniaBackend.Reset(lSeed);
+        }
         Host lHost = new Host(lMode);
         string lLine;
         while (!lHost.Done && (lLine = Console.ReadLine()) != null)
