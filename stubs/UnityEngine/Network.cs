@@ -19,7 +19,7 @@ namespace UnityEngine
 {
     public enum NetworkPeerType { Disconnected, Server, Client, Connecting }
 
-    public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
+    public enum RPCMode { Server }
 
     public enum NetworkConnectionError
     {
@@ -90,7 +90,6 @@ namespace UnityEngine
         // What the socket threads hand to the main thread: run if its session is still the current one.
         private static readonly ConcurrentQueue<(int Session, Action Run, Action Stale)> sArrived = new ConcurrentQueue<(int, Action, Action)>();
         private static readonly List<Link> sLinks = new List<Link>();
-        private static readonly List<(int Sender, string Message)> sBuffered = new List<(int, string)>();
         private static TcpListener sListener;
         private static int sSession, sNextIndex, sMaxConnections;
         private static bool sPumping;
@@ -175,15 +174,13 @@ namespace UnityEngine
                 lLink.Close();
             }
             sLinks.Clear();
-            sBuffered.Clear();
             peerType = NetworkPeerType.Disconnected;
             player = sNobody;
         }
 
-        /// <summary>Forgets the buffered RPCs that player sent.</summary>
+        /// <summary>Forgets the buffered RPCs that player sent: nothing here buffers any.</summary>
         public static void RemoveRPCs(NetworkPlayer aPlayer)
         {
-            sBuffered.RemoveAll(b => b.Sender == aPlayer.mIndex);
         }
 
         internal static void Clear()
@@ -217,13 +214,8 @@ namespace UnityEngine
                 }
                 lFields.Add(lField);
             }
-            lFields[2] = aMode == null ? "P" + aTarget.mIndex.ToString(CultureInfo.InvariantCulture)
-                : aMode == RPCMode.Server ? "S" : aMode == RPCMode.Others || aMode == RPCMode.OthersBuffered ? "O" : "A";
-            if (aMode == RPCMode.OthersBuffered || aMode == RPCMode.AllBuffered)
-            {
-                lFields[2] += "B";
-            }
-            if (aMode == RPCMode.All || aMode == RPCMode.AllBuffered || aMode == null && aTarget.mIndex == player.mIndex)
+            lFields[2] = aMode == null ? "P" + aTarget.mIndex.ToString(CultureInfo.InvariantCulture) : "S";
+            if (aMode == null && aTarget.mIndex == player.mIndex)
             {
                 Dispatch(lFields, null);
             }
@@ -238,7 +230,7 @@ namespace UnityEngine
         }
 
         // The server passes an RPC on (from aFrom, or from itself when null) and runs it where it is meant
-        // to run here; a sender has already run its own All and self-targeted calls.
+        // to run here; a sender has already run its own self-targeted calls.
         private static void Route(List<string> aFields, Link aFrom)
         {
             string lTarget = aFields[2];
@@ -260,25 +252,7 @@ namespace UnityEngine
                 }
                 return;
             }
-            if (aFrom != null || lTarget == "S")
-            {
-                Dispatch(aFields, aFrom);
-            }
-            if (lTarget != "S")
-            {
-                string lMessage = Join(aFields);
-                if (lTarget.EndsWith("B"))
-                {
-                    sBuffered.Add((aFrom == null ? 0 : aFrom.Player.mIndex, lMessage));
-                }
-                foreach (Link lLink in sLinks.ToArray())
-                {
-                    if (lLink != aFrom)
-                    {
-                        lLink.Send(lMessage);
-                    }
-                }
-            }
+            Dispatch(aFields, aFrom);
         }
 
         // ---- Receiving (main thread) ----
@@ -394,10 +368,6 @@ namespace UnityEngine
             sLinks.Add(lLink);
             lLink.Send(Join(new List<string> { "welcome", lLink.Player.mIndex.ToString(CultureInfo.InvariantCulture),
                 lLink.Player.ipAddress, lLink.Player.port.ToString(CultureInfo.InvariantCulture), player.port.ToString(CultureInfo.InvariantCulture) }));
-            foreach (var lBuffered in sBuffered)
-            {
-                lLink.Send(lBuffered.Message);
-            }
             Listen(lLink, aSession);
             Broadcast("OnPlayerConnected", lLink.Player, true);
         }
