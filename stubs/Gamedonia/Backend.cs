@@ -14,9 +14,9 @@ namespace Gamedonia
 {
     internal static class Backend
     {
-        internal static GDError LastError = new GDError(0, "No error");
+        internal static GDError LastError;
         internal static bool PaidForTests;
-        internal static Random Rng = new Random();
+        internal static Random Rng;
 
         /// <summary>The seed's server numbers: gameVersion, energy, boosters, rewards, quests…</summary>
         internal static Dictionary<string, object> Rules;
@@ -37,7 +37,7 @@ namespace Gamedonia
             Dictionary<string, object> lSeed = (Dictionary<string, object>)Parse(ReadSeed());
             Rng = aRandom;
             PaidForTests = false;
-            LastError = new GDError(0, "No error");
+            LastError = new GDError("No error");
             Me = null;
             Rules = lSeed;
             Users = ((List<object>)lSeed["users"]).Cast<Dictionary<string, object>>().ToList();
@@ -112,11 +112,11 @@ namespace Gamedonia
             string lPassword = aUser?.credentials?.password ?? string.Empty;
             if (lEmail.Trim() == string.Empty || lPassword == string.Empty)
             {
-                return new GDError(400, "E-mail and password are required");
+                return new GDError("E-mail and password are required");
             }
             if (FindUser(lEmail) != null)
             {
-                return new GDError(409, "The e-mail " + lEmail + " is already registered");
+                return new GDError("The e-mail " + lEmail + " is already registered");
             }
             Dictionary<string, object> lProfile = (Dictionary<string, object>)Copy(Rules["newUserProfile"]);
             foreach (KeyValuePair<string, object> lPair in aUser.profile)
@@ -141,7 +141,7 @@ namespace Gamedonia
             Dictionary<string, object> lUser = FindUser(aEmail ?? string.Empty);
             if (lUser == null || (string)lUser["password"] != aPassword)
             {
-                return new GDError(401, "Wrong e-mail or password");
+                return new GDError("Wrong e-mail or password");
             }
             Me = lUser;
             return null;
@@ -149,7 +149,7 @@ namespace Gamedonia
 
         internal static GDError NotLoggedIn()
         {
-            return new GDError(401, "Not logged in");
+            return new GDError("Not logged in");
         }
 
         internal static GDUserProfile GetMe(out GDError aError)
@@ -219,7 +219,7 @@ namespace Gamedonia
                 {
                     return new Product
                     {
-                        identifier = aIdentifier, description = lProduct["description"].ToString(), price = lProduct["price"].ToString()
+                        identifier = aIdentifier, description = lProduct["description"].ToString()
                     };
                 }
             }
@@ -239,7 +239,7 @@ namespace Gamedonia
             object lSort = ParseLoose(string.IsNullOrWhiteSpace(aSort) ? "{}" : aSort);
             if (!(lQuery is Dictionary<string, object> lFilter) || !(lSort is Dictionary<string, object> lOrder))
             {
-                aError = new GDError(400, "Malformed query or sort: " + aQuery + " " + aSort);
+                aError = new GDError("Malformed query or sort: " + aQuery + " " + aSort);
                 return null;
             }
             IEnumerable<Dictionary<string, object>> lFound = aItems.Where(i => Matches(i, lFilter));

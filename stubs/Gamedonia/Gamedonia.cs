@@ -9,18 +9,16 @@ namespace Gamedonia
     /// <summary>Why a call failed; ToString gives the readable message.</summary>
     public class GDError
     {
-        public int code;
-        public string message;
+        private readonly string mMessage;
 
-        public GDError(int aCode, string aMessage)
+        public GDError(string aMessage)
         {
-            code = aCode;
-            message = aMessage;
+            mMessage = aMessage;
         }
 
         public override string ToString()
         {
-            return message;
+            return mMessage;
         }
     }
 
@@ -158,7 +156,6 @@ namespace Gamedonia
     {
         public string identifier;
         public string description;
-        public string price;
     }
 
     public class ProductsRequestResponse
@@ -233,13 +230,8 @@ namespace Gamedonia
     /// <summary>Not part of the SDK: the stand-in's own controls, for tests and the host.</summary>
     public static class GamedoniaBackend
     {
-        /// <summary>Forgets everything and re-seeds from Seed.json; nobody is logged in.</summary>
-        public static void Reset()
-        {
-            Backend.Reset(new Random());
-        }
-
-        /// <summary>As Reset, with a fixed seed for every random draw (battles, boosters).</summary>
+        /// <summary>Forgets everything and re-seeds from Seed.json (nobody is logged in), with a
+        /// fixed seed for every random draw (battles, boosters).</summary>
         public static void Reset(int aRandomSeed)
         {
             Backend.Reset(new Random(aRandomSeed));

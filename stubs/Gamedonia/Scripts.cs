@@ -52,7 +52,7 @@ namespace Gamedonia
             aError = null;
             if (aScript == null || !sScripts.ContainsKey(aScript))
             {
-                aError = new GDError(404, "Unknown script " + aScript);
+                aError = new GDError("Unknown script " + aScript);
                 return null;
             }
             if (Backend.Me == null)
@@ -74,7 +74,7 @@ namespace Gamedonia
             }
             if (sError != null)
             {
-                aError = new GDError(400, sError);
+                aError = new GDError(sError);
                 return null;
             }
             return Backend.Copy(lAnswer);

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine's built-in components (the engine is not to be had): Camera, Collider,
-// Renderer with its Material, AudioSource with its AudioClip. They only keep their state.
+// Renderer with its Material, AudioSource. They only keep their state.
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         public float aspect
         {
@@ -20,7 +19,7 @@ namespace UnityEngine
                 foreach (Object lObject in Engine.FindComponents(typeof(Camera), false))
                 {
                     Camera lCamera = (Camera)lObject;
-                    if (lCamera.enabled && lCamera.gameObject.CompareTag("MainCamera"))
+                    if (lCamera.enabled && lCamera.gameObject.tag == "MainCamera")
                     {
                         return lCamera;
                     }
@@ -52,33 +51,18 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         private Material[] mMaterials;
 
         public Material[] materials
         {
             get { return mMaterials ?? (mMaterials = new Material[] { new Material() }); }
-            set { mMaterials = value; }
-        }
-
-        public Material material
-        {
-            get { return materials[0]; }
-            set { materials = new Material[] { value }; }
         }
     }
 
-    public class AudioClip : Object
-    {
-    }
-
-    /// <summary>Keeps what it was told: clip, playing, mute, volume, loop.</summary>
+    /// <summary>Keeps what it was told: playing, mute.</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool mute;
-        public bool loop;
-        public float volume = 1f;
         private bool mPlaying;
 
         public bool isPlaying

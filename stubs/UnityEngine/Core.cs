@@ -49,29 +49,9 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object aObject)
-        {
-            return !IsNull(aObject);
-        }
-
-        public static Object Instantiate(Object aOriginal)
-        {
-            return Engine.Clone(aOriginal, null);
-        }
-
         public static T Instantiate<T>(T aOriginal) where T : Object
         {
-            return (T)Engine.Clone(aOriginal, null);
-        }
-
-        public static T Instantiate<T>(T aOriginal, Transform aParent) where T : Object
-        {
-            return (T)Engine.Clone(aOriginal, aParent);
-        }
-
-        public static void Destroy(Object aObject)
-        {
-            Engine.Destroy(aObject);
+            return (T)Engine.Clone(aOriginal);
         }
 
         /// <summary>Every object or component of the type, inactive ones included.</summary>
@@ -79,26 +59,13 @@ namespace UnityEngine
         {
             return Engine.FindComponents(aType, true).ToArray();
         }
-
-        /// <summary>Components of the type on active objects only.</summary>
-        public static Object[] FindObjectsOfType(Type aType)
-        {
-            return Engine.FindComponents(aType, false).ToArray();
-        }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class GameObject : Object
     {
         internal readonly List<Component> mComponents = new List<Component>();
         internal bool mActiveSelf = true;
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string aName)
         {
@@ -158,11 +125,6 @@ namespace UnityEngine
             Engine.ActiveChanged(this, lWasActive);
         }
 
-        public bool CompareTag(string aTag)
-        {
-            return tag == aTag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -196,17 +158,12 @@ namespace UnityEngine
 
         public void SendMessage(string aMethodName)
         {
-            Engine.SendMessage(this, aMethodName, null, false, SendMessageOptions.RequireReceiver);
+            Engine.SendMessage(this, aMethodName, null, false, true);
         }
 
-        public void SendMessage(string aMethodName, object aValue, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string aMethodName, object aValue)
         {
-            Engine.SendMessage(this, aMethodName, aValue, true, aOptions);
-        }
-
-        public void SendMessage(string aMethodName, SendMessageOptions aOptions)
-        {
-            Engine.SendMessage(this, aMethodName, null, false, aOptions);
+            Engine.SendMessage(this, aMethodName, aValue, true, true);
         }
 
         /// <summary>The first active object of that name (or path "a/b").</summary>
@@ -253,19 +210,9 @@ namespace UnityEngine
             return mGameObject == null ? default(T) : mGameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type aType)
-        {
-            return mGameObject == null ? null : mGameObject.GetComponent(aType);
-        }
-
         public void SendMessage(string aMethodName)
         {
             mGameObject.SendMessage(aMethodName);
-        }
-
-        public void SendMessage(string aMethodName, object aValue, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
-        {
-            mGameObject.SendMessage(aMethodName, aValue, aOptions);
         }
     }
 
@@ -294,52 +241,20 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, aRoutine);
         }
 
-        public void StopCoroutine(Coroutine aRoutine)
-        {
-            if (aRoutine != null)
-            {
-                Engine.StopCoroutines(this, aRoutine);
-            }
-        }
-
-        public void StopCoroutine(IEnumerator aRoutine)
-        {
-            if (aRoutine != null)
-            {
-                Engine.StopCoroutines(this, aRoutine);
-            }
-        }
-
         public void StopAllCoroutines()
         {
-            Engine.StopCoroutines(this, null);
+            Engine.StopCoroutines(this);
         }
-    }
-
-    public class YieldInstruction
-    {
     }
 
     /// <summary>A running coroutine; yielding it waits until it ends.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour mOwner;
         internal IEnumerator mRoutine;
         internal object mWait;
-        internal double mResumeAt;
         internal Coroutine mWaiter;
         internal bool mDone, mStopped;
         internal int mSteppedFrame = -1;
-    }
-
-    /// <summary>Waits that many seconds of scaled game time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float mSeconds;
-
-        public WaitForSeconds(float aSeconds)
-        {
-            mSeconds = aSeconds;
-        }
     }
 }

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -20,8 +21,8 @@ namespace UnityEngine
         private static bool sDeferAwake;
         internal static readonly List<string> sErrors = new List<string>();
 
-        /// <summary>Seconds of unscaled time each frame adds (default 0.05).</summary>
-        public static float Step { get; set; } = 0.05f;
+        /// <summary>Seconds of unscaled time each frame adds.</summary>
+        public const float Step = 0.05f;
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; set; }
@@ -83,7 +84,7 @@ namespace UnityEngine
                 {
                     foreach (Component lComponent in lObject.mComponents.ToArray())
                     {
-                        if (lObject.activeInHierarchy && !lComponent.mDestroyed)
+                        if (lObject.activeInHierarchy)
                         {
                             Wake(lComponent);
                         }
@@ -140,7 +141,6 @@ namespace UnityEngine
             GUI.sFieldCount = 0;
             foreach (MonoBehaviour lBehaviour in Behaviours())
             {
-                GUI.sGroups.Clear();
                 if (Runs(lBehaviour) && lBehaviour.mStarted)
                 {
                     Callback(lBehaviour, "OnGUI");
@@ -165,7 +165,7 @@ namespace UnityEngine
         }
 
         /// <summary>Forgets every object, coroutine, queued action, time, input, GUI state, error and
-        /// network state. PlayerPrefsPath, Step and Application.dataPath stay.</summary>
+        /// network state. PlayerPrefsPath and Application.dataPath stay.</summary>
         public static void Reset()
         {
             foreach (GameObject lObject in sObjects)
@@ -180,7 +180,6 @@ namespace UnityEngine
             GUI.sDrawn = new List<GuiItem>();
             GUI.sPressed.Clear();
             GUI.sTyped.Clear();
-            GUI.sGroups.Clear();
             Input.sKeysDown.Clear();
             Input.sButtonsDown.Clear();
             MousePosition = Vector3.zero;
@@ -194,7 +193,7 @@ namespace UnityEngine
             Network.Clear();
         }
 
-        /// <summary>The key is down (GetKeyDown and GetKey) during the next frame only.</summary>
+        /// <summary>The key is down (GetKeyDown) during the next frame only.</summary>
         public static void PressKey(KeyCode aKey)
         {
             Input.sKeysDown.Add(aKey);
@@ -267,10 +266,7 @@ namespace UnityEngine
                 {
                     return;
                 }
-                if (!lComponent.mDestroyed)
-                {
-                    Wake(lComponent);
-                }
+                Wake(lComponent);
             }
             foreach (Transform lChild in aObject.transform.mChildren.ToArray())
             {
@@ -305,7 +301,7 @@ namespace UnityEngine
                 Callback(aComponent, "Awake");
             }
             if (aComponent is Behaviour lBehaviour && lBehaviour.mEnabled && !lBehaviour.mEnableCalled
-                && !lBehaviour.mDestroyed && lBehaviour.mGameObject.activeInHierarchy)
+                && lBehaviour.mGameObject.activeInHierarchy)
             {
                 lBehaviour.mEnableCalled = true;
                 Callback(lBehaviour, "OnEnable");
@@ -322,13 +318,13 @@ namespace UnityEngine
             }
             if (aComponent is MonoBehaviour lBehaviour)
             {
-                StopCoroutines(lBehaviour, null);
+                StopCoroutines(lBehaviour);
             }
         }
 
         private static bool Runs(MonoBehaviour aBehaviour)
         {
-            return !aBehaviour.mDestroyed && aBehaviour.mAwoken && aBehaviour.mEnabled && aBehaviour.mGameObject.activeInHierarchy;
+            return aBehaviour.mAwoken && aBehaviour.mEnabled && aBehaviour.mGameObject.activeInHierarchy;
         }
 
         private static List<MonoBehaviour> Behaviours()
@@ -371,7 +367,7 @@ namespace UnityEngine
         }
 
         // Calls a script method; an exception is logged and the caller goes on, as in Unity.
-        private static object Call(object aTarget, MethodInfo aMethod, object[] aArgs)
+        internal static object Call(object aTarget, MethodInfo aMethod, object[] aArgs)
         {
             try
             {
@@ -388,7 +384,7 @@ namespace UnityEngine
             return null;
         }
 
-        internal static void SendMessage(GameObject aObject, string aName, object aValue, bool aHasValue, SendMessageOptions aOptions)
+        internal static void SendMessage(GameObject aObject, string aName, object aValue, bool aHasValue, bool aRequireReceiver)
         {
             bool lReceived = false;
             if (aObject.activeInHierarchy)
@@ -418,7 +414,7 @@ namespace UnityEngine
                     }
                 }
             }
-            if (!lReceived && aOptions == SendMessageOptions.RequireReceiver)
+            if (!lReceived && aRequireReceiver)
             {
                 Debug.LogError("SendMessage " + aName + " has no receiver!" + (aObject.activeInHierarchy ? "" : " (object '" + aObject.name + "' is inactive)"));
             }
@@ -480,14 +476,13 @@ namespace UnityEngine
             return lCoroutine;
         }
 
-        /// <summary>Stops the owner's coroutine aWhich (a Coroutine or its IEnumerator), or all when null.
-        /// A coroutine waiting on a stopped one never resumes, as in Unity.</summary>
-        internal static void StopCoroutines(MonoBehaviour aOwner, object aWhich)
+        /// <summary>Stops all the owner's coroutines. A coroutine waiting on a stopped one never
+        /// resumes, as in Unity.</summary>
+        internal static void StopCoroutines(MonoBehaviour aOwner)
         {
             foreach (Coroutine lCoroutine in sCoroutines.ToArray())
             {
-                if (ReferenceEquals(lCoroutine.mOwner, aOwner)
-                    && (aWhich == null || ReferenceEquals(aWhich, lCoroutine) || ReferenceEquals(aWhich, lCoroutine.mRoutine)))
+                if (ReferenceEquals(lCoroutine.mOwner, aOwner))
                 {
                     lCoroutine.mDone = lCoroutine.mStopped = true;
                     sCoroutines.Remove(lCoroutine);
@@ -495,17 +490,10 @@ namespace UnityEngine
             }
         }
 
+        // A coroutine waiting on another resumes when that one ends (not when it is stopped).
         private static bool Ready(Coroutine aCoroutine)
         {
-            if (aCoroutine.mWait is WaitForSeconds)
-            {
-                return Time.sTime >= aCoroutine.mResumeAt - 1e-6;
-            }
-            if (aCoroutine.mWait is Coroutine lInner)
-            {
-                return lInner.mDone && !lInner.mStopped;
-            }
-            return true;
+            return !(aCoroutine.mWait is Coroutine lInner) || lInner.mDone && !lInner.mStopped;
         }
 
         // Runs the coroutine to its next yield and records what it waits for.
@@ -542,21 +530,17 @@ namespace UnityEngine
                 lWait = StartCoroutine(aCoroutine.mOwner, lNested);
             }
             aCoroutine.mWait = lWait;
-            if (lWait is WaitForSeconds lSeconds)
-            {
-                aCoroutine.mResumeAt = Time.sTime + lSeconds.mSeconds;
-            }
-            else if (lWait is Coroutine lInner && !lInner.mDone)
+            if (lWait is Coroutine lInner && !lInner.mDone)
             {
                 lInner.mWaiter = aCoroutine;
             }
         }
 
-        // ---- Instantiate and Destroy ----
+        // ---- Instantiate ----
 
-        /// <summary>A deep copy of the original's object tree (at the root, or under aParent); fields are
-        /// copied, references into the tree point at the copies. Returns the copy of aOriginal.</summary>
-        internal static Object Clone(Object aOriginal, Transform aParent)
+        /// <summary>A deep copy of the original's object tree, at the root; fields are copied,
+        /// references into the tree point at the copies. Returns the copy of aOriginal.</summary>
+        internal static Object Clone(Object aOriginal)
         {
             GameObject lSource = aOriginal is Component lComponent ? lComponent.mGameObject : aOriginal as GameObject;
             if (Object.IsNull(lSource))
@@ -567,11 +551,6 @@ namespace UnityEngine
             Dictionary<Object, Object> lMap = new Dictionary<Object, Object>();
             GameObject lCopy = CopyTree(lSource, lMap);
             lCopy.name = lSource.name + "(Clone)";
-            if (aParent != null)
-            {
-                lCopy.transform.mParent = aParent;
-                aParent.mChildren.Add(lCopy.transform);
-            }
             foreach (KeyValuePair<Object, Object> lPair in lMap)
             {
                 if (lPair.Key is Component lFrom && !(lFrom is Transform))
@@ -591,7 +570,6 @@ namespace UnityEngine
             GameObject lCopy = new GameObject(aSource.name);
             lCopy.mActiveSelf = aSource.mActiveSelf;
             lCopy.tag = aSource.tag;
-            lCopy.layer = aSource.layer;
             aMap[aSource] = lCopy;
             foreach (Component lComponent in aSource.mComponents)
             {
@@ -666,58 +644,43 @@ namespace UnityEngine
             return aValue;
         }
 
-        /// <summary>Destroys at once (Unity waits for the frame's end): OnDisable, OnDestroy,
-        /// coroutines stopped, the object and its children forgotten; it then compares equal to null.</summary>
-        internal static void Destroy(Object aObject)
+        // ---- One line of tab-separated fields, escaped (the PlayerPrefs file, network messages) ----
+
+        internal static string JoinLine(List<string> aFields)
         {
-            if (Object.IsNull(aObject))
+            StringBuilder lLine = new StringBuilder();
+            foreach (string lField in aFields)
             {
-                return;
-            }
-            if (aObject is GameObject lObject)
-            {
-                if (lObject.activeInHierarchy)
+                if (lLine.Length > 0)
                 {
-                    Deactivate(lObject);
+                    lLine.Append('\t');
                 }
-                if (lObject.transform.mParent != null)
-                {
-                    lObject.transform.mParent.mChildren.Remove(lObject.transform);
-                }
-                DestroyTree(lObject);
+                lLine.Append(lField.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"));
             }
-            else if (aObject is Component lComponent && !(aObject is Transform))
-            {
-                Sleep(lComponent);
-                if (lComponent.mAwoken)
-                {
-                    Callback(lComponent, "OnDestroy");
-                }
-                lComponent.mGameObject?.mComponents.Remove(lComponent);
-                lComponent.mDestroyed = true;
-            }
-            else if (!(aObject is Transform))
-            {
-                aObject.mDestroyed = true;
-            }
+            return lLine.ToString();
         }
 
-        private static void DestroyTree(GameObject aObject)
+        internal static List<string> SplitLine(string aLine)
         {
-            foreach (Component lComponent in aObject.mComponents)
+            List<string> lFields = new List<string>();
+            StringBuilder lField = new StringBuilder();
+            for (int i = 0; i <= aLine.Length; i++)
             {
-                if (lComponent.mAwoken && !lComponent.mDestroyed)
+                char c = i < aLine.Length ? aLine[i] : '\t';
+                if (c == '\t')
                 {
-                    Callback(lComponent, "OnDestroy");
+                    lFields.Add(lField.ToString());
+                    lField.Clear();
+                    continue;
                 }
-                lComponent.mDestroyed = true;
+                if (c == '\\' && i + 1 < aLine.Length)
+                {
+                    c = aLine[++i];
+                    c = c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c;
+                }
+                lField.Append(c);
             }
-            aObject.mDestroyed = true;
-            sObjects.Remove(aObject);
-            foreach (Transform lChild in aObject.transform.mChildren)
-            {
-                DestroyTree(lChild.mGameObject);
-            }
+            return lFields;
         }
     }
 }

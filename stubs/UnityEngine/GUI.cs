@@ -5,14 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>One thing an OnGUI drew: Kind is Box, Label, Button, TextArea, BeginGroup or
-    /// EndGroup; Field numbers the text areas of a frame from 0 (else -1); Rect is on screen.</summary>
+    /// <summary>One thing an OnGUI drew: Kind is Box, Button, TextArea, BeginGroup or EndGroup;
+    /// Field numbers the text areas of a frame from 0 (else -1).</summary>
     public sealed class GuiItem
     {
         public string Kind;
         public string Text;
         public int Field = -1;
-        public Rect Rect;
 
         public override string ToString()
         {
@@ -25,49 +24,33 @@ namespace UnityEngine
         internal static List<GuiItem> sDrawn = new List<GuiItem>();
         internal static readonly List<string> sPressed = new List<string>();
         internal static readonly Dictionary<int, string> sTyped = new Dictionary<int, string>();
-        internal static readonly Stack<Rect> sGroups = new Stack<Rect>();
         internal static int sFieldCount;
 
-        private static GuiItem Draw(string aKind, Rect aRect, string aText)
+        private static GuiItem Draw(string aKind, string aText)
         {
-            foreach (Rect lGroup in sGroups)
-            {
-                aRect.x += lGroup.x;
-                aRect.y += lGroup.y;
-            }
-            GuiItem lItem = new GuiItem { Kind = aKind, Text = aText ?? "", Rect = aRect };
+            GuiItem lItem = new GuiItem { Kind = aKind, Text = aText ?? "" };
             sDrawn.Add(lItem);
             return lItem;
         }
 
         public static void BeginGroup(Rect aRect)
         {
-            Draw("BeginGroup", aRect, "");
-            sGroups.Push(aRect);
+            Draw("BeginGroup", "");
         }
 
         public static void EndGroup()
         {
-            if (sGroups.Count > 0)
-            {
-                sGroups.Pop();
-            }
-            Draw("EndGroup", new Rect(), "");
+            Draw("EndGroup", "");
         }
 
         public static void Box(Rect aRect, string aText)
         {
-            Draw("Box", aRect, aText);
-        }
-
-        public static void Label(Rect aRect, string aText)
-        {
-            Draw("Label", aRect, aText);
+            Draw("Box", aText);
         }
 
         public static bool Button(Rect aRect, string aText)
         {
-            Draw("Button", aRect, aText);
+            Draw("Button", aText);
             return sPressed.Remove(aText ?? "");
         }
 
@@ -79,7 +62,7 @@ namespace UnityEngine
                 sTyped.Remove(lField);
                 aText = lTyped;
             }
-            Draw("TextArea", aRect, aText).Field = lField;
+            Draw("TextArea", aText).Field = lField;
             return aText;
         }
     }

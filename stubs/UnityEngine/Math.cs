@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's value types and maths (the engine is not to be had): Vector2, Vector3,
 // Quaternion, Color, Rect, Mathf, Random.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -19,11 +18,6 @@ namespace UnityEngine
         {
             return new Vector3(v.x, v.y, 0f);
         }
-
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
-        }
     }
 
     public struct Vector3
@@ -35,10 +29,6 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
             this.z = z;
-        }
-
-        public Vector3(float x, float y) : this(x, y, 0f)
-        {
         }
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
@@ -59,25 +49,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-
-        public override bool Equals(object aOther)
-        {
-            return aOther is Vector3 v && x == v.x && y == v.y && z == v.z;
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(x, y, z);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     /// <summary>A rotation; Euler angles in degrees, applied z, then x, then y, as in Unity.</summary>
@@ -177,24 +148,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-
-        public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
-        public static bool operator !=(Color a, Color b) { return !(a == b); }
-
-        public override bool Equals(object aOther)
-        {
-            return aOther is Color c && this == c;
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(r, g, b, a);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Rect
@@ -212,19 +165,12 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);
         }
 
         public static float Clamp(float aValue, float aMin, float aMax)
-        {
-            return aValue < aMin ? aMin : aValue > aMax ? aMax : aValue;
-        }
-
-        public static int Clamp(int aValue, int aMin, int aMax)
         {
             return aValue < aMin ? aMin : aValue > aMax ? aMax : aValue;
         }
@@ -239,26 +185,16 @@ namespace UnityEngine
             return Math.Abs(aValue);
         }
 
-        public static int Abs(int aValue)
-        {
-            return Math.Abs(aValue);
-        }
-
         public static float Floor(float aValue)
         {
             return (float)Math.Floor(aValue);
         }
     }
 
-    /// <summary>Unity's random numbers; InitState makes a run repeatable.</summary>
+    /// <summary>Unity's random numbers.</summary>
     public static class Random
     {
-        private static System.Random sRandom = new System.Random();
-
-        public static void InitState(int aSeed)
-        {
-            sRandom = new System.Random(aSeed);
-        }
+        private static readonly System.Random sRandom = new System.Random();
 
         /// <summary>A float in [min, max].</summary>
         public static float Range(float aMin, float aMax)

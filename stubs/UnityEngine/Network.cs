@@ -33,46 +33,17 @@ namespace UnityEngine
 
     /// <summary>One program on the connection: the server is player 0, clients 1, 2... in the order they
     /// joined; ipAddress and port are as the server sees them.</summary>
-    public struct NetworkPlayer : IEquatable<NetworkPlayer>
+    public struct NetworkPlayer
     {
         internal int mIndex;
         public string ipAddress;
         public int port;
-
-        public NetworkPlayer(string aIpAddress, int aPort) : this(-1, aIpAddress, aPort)
-        {
-        }
 
         internal NetworkPlayer(int aIndex, string aIpAddress, int aPort)
         {
             mIndex = aIndex;
             ipAddress = aIpAddress;
             port = aPort;
-        }
-
-        public bool Equals(NetworkPlayer aOther)
-        {
-            return mIndex == aOther.mIndex && ipAddress == aOther.ipAddress && port == aOther.port;
-        }
-
-        public override bool Equals(object aOther)
-        {
-            return aOther is NetworkPlayer lOther && Equals(lOther);
-        }
-
-        public override int GetHashCode()
-        {
-            return mIndex;
-        }
-
-        public static bool operator ==(NetworkPlayer a, NetworkPlayer b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(NetworkPlayer a, NetworkPlayer b)
-        {
-            return !a.Equals(b);
         }
 
         /// <summary>As in Unity, the player's index.</summary>
@@ -225,7 +196,7 @@ namespace UnityEngine
             }
             else if (!(aMode == null && aTarget.mIndex == player.mIndex))
             {
-                sLinks[0].Send(Join(lFields));
+                sLinks[0].Send(Engine.JoinLine(lFields));
             }
         }
 
@@ -244,7 +215,7 @@ namespace UnityEngine
                 }
                 else if (lLink != null && lLink != aFrom)
                 {
-                    lLink.Send(Join(aFields));
+                    lLink.Send(Engine.JoinLine(aFields));
                 }
                 else if (lIndex != 0)
                 {
@@ -259,7 +230,7 @@ namespace UnityEngine
 
         private static void Received(Link aLink, string aLine)
         {
-            List<string> lFields = Split(aLine);
+            List<string> lFields = Engine.SplitLine(aLine);
             if (lFields.Count < 5 || lFields[0] != "rpc")
             {
                 Debug.LogError("Network: unreadable message from " + aLink.Player.ipAddress + ": " + aLine);
@@ -307,14 +278,7 @@ namespace UnityEngine
                 MethodInfo lMethod = lComponent is MonoBehaviour ? RpcMethod(lComponent.GetType(), lName, lArgs) : null;
                 if (lMethod != null)
                 {
-                    try
-                    {
-                        lMethod.Invoke(lComponent, lArgs);
-                    }
-                    catch (TargetInvocationException e)
-                    {
-                        Debug.LogException(e.InnerException ?? e);
-                    }
+                    Engine.Call(lComponent, lMethod, lArgs);
                     return;
                 }
             }
@@ -347,9 +311,9 @@ namespace UnityEngine
         {
             foreach (GameObject lObject in new List<GameObject>(Engine.AllObjects))
             {
-                if (!lObject.mDestroyed && lObject.activeInHierarchy)
+                if (lObject.activeInHierarchy)
                 {
-                    Engine.SendMessage(lObject, aName, aValue, aHasValue, SendMessageOptions.DontRequireReceiver);
+                    Engine.SendMessage(lObject, aName, aValue, aHasValue, false);
                 }
             }
         }
@@ -366,7 +330,7 @@ namespace UnityEngine
             Link lLink = new Link(aClient, new StreamReader(aClient.GetStream(), new UTF8Encoding(false)),
                 new NetworkPlayer(sNextIndex++, lRemote.Address.ToString(), lRemote.Port));
             sLinks.Add(lLink);
-            lLink.Send(Join(new List<string> { "welcome", lLink.Player.mIndex.ToString(CultureInfo.InvariantCulture),
+            lLink.Send(Engine.JoinLine(new List<string> { "welcome", lLink.Player.mIndex.ToString(CultureInfo.InvariantCulture),
                 lLink.Player.ipAddress, lLink.Player.port.ToString(CultureInfo.InvariantCulture), player.port.ToString(CultureInfo.InvariantCulture) }));
             Listen(lLink, aSession);
             Broadcast("OnPlayerConnected", lLink.Player, true);
@@ -374,7 +338,7 @@ namespace UnityEngine
 
         private static void Connected(TcpClient aClient, StreamReader aReader, string aWelcome, int aSession)
         {
-            List<string> lFields = Split(aWelcome ?? "");
+            List<string> lFields = Engine.SplitLine(aWelcome ?? "");
             if (lFields.Count < 5 || lFields[0] != "welcome")
             {
                 aClient.Close();
@@ -589,43 +553,6 @@ namespace UnityEngine
                 default:
                     return null;
             }
-        }
-
-        private static string Join(List<string> aFields)
-        {
-            StringBuilder lLine = new StringBuilder();
-            foreach (string lField in aFields)
-            {
-                if (lLine.Length > 0)
-                {
-                    lLine.Append('\t');
-                }
-                lLine.Append(lField.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"));
-            }
-            return lLine.ToString();
-        }
-
-        private static List<string> Split(string aLine)
-        {
-            List<string> lFields = new List<string>();
-            StringBuilder lField = new StringBuilder();
-            for (int i = 0; i <= aLine.Length; i++)
-            {
-                char c = i < aLine.Length ? aLine[i] : '\t';
-                if (c == '\t')
-                {
-                    lFields.Add(lField.ToString());
-                    lField.Clear();
-                    continue;
-                }
-                if (c == '\\' && i + 1 < aLine.Length)
-                {
-                    c = aLine[++i];
-                    c = c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c;
-                }
-                lField.Append(c);
-            }
-            return lFields;
         }
 
         /// <summary>One connection: the socket, its reader and the player at its other end.</summary>

@@ -18,15 +18,9 @@ namespace UnityEngine
         public static float time { get { return (float)sTime; } }
         public static float deltaTime { get { return sDeltaTime; } }
         public static float realtimeSinceStartup { get { return (float)sRealtime; } }
-        public static float unscaledTime { get { return (float)sRealtime; } }
-        public static int frameCount { get { return sFrameCount; } }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
-    }
+    public enum KeyCode { Return = 13, Escape = 27 }
 
     /// <summary>Answers what the host pressed (Engine.PressKey, PressMouse) for exactly one frame.</summary>
     public static class Input
@@ -44,11 +38,6 @@ namespace UnityEngine
             return sKeysDown.Contains(aKey);
         }
 
-        public static bool GetKey(KeyCode aKey)
-        {
-            return sKeysDown.Contains(aKey);
-        }
-
         public static bool GetMouseButtonDown(int aButton)
         {
             return sButtonsDown.Contains(aButton);
@@ -61,17 +50,15 @@ namespace UnityEngine
         public static int height { get { return 768; } }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7 }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7 }
 
     public static class Application
     {
         /// <summary>The game's Assets folder; the host sets it.</summary>
         public static string dataPath = Path.GetFullPath("Assets");
 
-        public static RuntimePlatform platform
-        {
-            get { return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXEditor : RuntimePlatform.WindowsEditor; }
-        }
+        /// <summary>Always the editor: the game runs here as in the editor, never as a built player.</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
 
         public static bool isEditor { get { return true; } }
         public static bool isWebPlayer { get { return false; } }
@@ -116,10 +103,10 @@ namespace UnityEngine
                     {
                         foreach (string lLine in File.ReadAllLines(Engine.PlayerPrefsPath))
                         {
-                            int lTab = lLine.IndexOf('\t');
-                            if (lTab > 0)
+                            List<string> lFields = Engine.SplitLine(lLine);
+                            if (lFields.Count == 2 && lFields[0].Length > 0)
                             {
-                                sValues[Unescape(lLine.Substring(0, lTab))] = Unescape(lLine.Substring(lTab + 1));
+                                sValues[lFields[0]] = lFields[1];
                             }
                         }
                     }
@@ -150,74 +137,27 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteKey(string aKey)
-        {
-            Values.Remove(aKey);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             StringBuilder lText = new StringBuilder();
             foreach (KeyValuePair<string, string> lPair in Values)
             {
-                lText.Append(Escape(lPair.Key)).Append('\t').Append(Escape(lPair.Value)).Append('\n');
+                lText.Append(Engine.JoinLine(new List<string> { lPair.Key, lPair.Value })).Append('\n');
             }
             string lFolder = Path.GetDirectoryName(Path.GetFullPath(Engine.PlayerPrefsPath));
             Directory.CreateDirectory(lFolder);
             File.WriteAllText(Engine.PlayerPrefsPath, lText.ToString());
         }
-
-        private static string Escape(string aText)
-        {
-            return aText.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        }
-
-        private static string Unescape(string aText)
-        {
-            StringBuilder lText = new StringBuilder();
-            for (int i = 0; i < aText.Length; i++)
-            {
-                char c = aText[i];
-                if (c == '\\' && i + 1 < aText.Length)
-                {
-                    c = aText[++i];
-                    c = c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c;
-                }
-                lText.Append(c);
-            }
-            return lText.ToString();
-        }
     }
 
     public class TextAsset : Object
     {
-        private readonly string mText;
-
-        public TextAsset() : this("")
-        {
-        }
-
         public TextAsset(string aText)
         {
-            mText = aText;
+            text = aText;
         }
 
-        public string text
-        {
-            get { return mText; }
-        }
-
-        public override string ToString()
-        {
-            return mText;
-        }
+        public string text { get; }
     }
 
     /// <summary>Loads text assets from dataPath/Resources/&lt;path&gt;.xml, .txt or .json.</summary>
@@ -247,17 +187,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static T Load<T>(string aPath) where T : Object
-        {
-            return Load(aPath, typeof(T)) as T;
-        }
-
-        /// <summary>Every object or component of the type, inactive ones included.</summary>
-        public static Object[] FindObjectsOfTypeAll(Type aType)
-        {
-            return Object.FindObjectsOfTypeAll(aType);
         }
     }
 

@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine's Transform (the engine is not to be had): the parent/child tree and
 // plain values. A world position is the parent's world position plus the local one (parents'
 // rotation and scale do not move their children); rotations compose down the tree.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform mParent;
         internal readonly List<Transform> mChildren = new List<Transform>();
@@ -18,11 +17,6 @@ namespace UnityEngine
         {
             get { return mParent; }
             set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform aParent)
-        {
-            SetParent(aParent, true);
         }
 
         public void SetParent(Transform aParent, bool aWorldPositionStays)
@@ -65,12 +59,6 @@ namespace UnityEngine
             return mChildren[aIndex];
         }
 
-        /// <summary>The children (a copy: the tree may change while they are walked).</summary>
-        public IEnumerator GetEnumerator()
-        {
-            return new List<Transform>(mChildren).GetEnumerator();
-        }
-
         /// <summary>The direct child of that name (inactive too), or a path "a/b" of them.</summary>
         public Transform Find(string aName)
         {
@@ -110,13 +98,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
         }
 
         public void Rotate(Vector3 aEulerAngles)

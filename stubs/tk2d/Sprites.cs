@@ -7,10 +7,6 @@ public class tk2dSpriteDefinition
 {
     public string name;
 
-    public tk2dSpriteDefinition()
-    {
-    }
-
     public tk2dSpriteDefinition(string aName)
     {
         name = aName;
@@ -81,7 +77,6 @@ public class tk2dSprite : MonoBehaviour
             int lId = Collection != null ? Collection.GetSpriteIdByName(mSpriteName) : -1;
             return lId >= 0 ? lId : cLooseIdBase + LooseIndex(mSpriteName);
         }
-        set { SetSprite(value); }
     }
 
     public void SetSprite(string aName)
@@ -92,8 +87,7 @@ public class tk2dSprite : MonoBehaviour
     /// <summary>An id from this sprite's collection or a loose id; an unknown id keeps the current sprite.</summary>
     public void SetSprite(int aId)
     {
-        tk2dSpriteDefinition lDefinition = aId >= cLooseIdBase ? LooseDefinition(aId - cLooseIdBase)
-            : Collection != null ? Collection.GetSpriteDefinition(aId) : null;
+        tk2dSpriteDefinition lDefinition = Definition(aId);
         if (lDefinition != null)
         {
             mSpriteName = lDefinition.name;
@@ -110,20 +104,23 @@ public class tk2dSprite : MonoBehaviour
         SetSprite(aName);
     }
 
-    public void SetSprite(tk2dSpriteCollectionData aCollection, int aId)
-    {
-        if (aCollection != null)
-        {
-            Collection = aCollection;
-        }
-        SetSprite(aId);
-    }
-
     /// <summary>The definition shown now; never null (its name is "" before any SetSprite).</summary>
     public tk2dSpriteDefinition GetCurrentSpriteDef()
     {
-        int lId = Collection != null ? Collection.GetSpriteIdByName(mSpriteName) : -1;
-        return lId >= 0 ? Collection.GetSpriteDefinition(lId) : LooseDefinition(LooseIndex(mSpriteName));
+        return Definition(spriteId);
+    }
+
+    /// <summary>The definition with this id (in this sprite's collection, or a loose one), or null.</summary>
+    private tk2dSpriteDefinition Definition(int aId)
+    {
+        if (aId < cLooseIdBase)
+        {
+            return Collection != null ? Collection.GetSpriteDefinition(aId) : null;
+        }
+        lock (sLooseNames)
+        {
+            return aId - cLooseIdBase < sLooseNames.Count ? sLooseNames[aId - cLooseIdBase] : null;
+        }
     }
 
     private static int LooseIndex(string aName)
@@ -137,14 +134,6 @@ public class tk2dSprite : MonoBehaviour
                 lIndex = sLooseNames.Count - 1;
             }
             return lIndex;
-        }
-    }
-
-    private static tk2dSpriteDefinition LooseDefinition(int aIndex)
-    {
-        lock (sLooseNames)
-        {
-            return aIndex >= 0 && aIndex < sLooseNames.Count ? sLooseNames[aIndex] : null;
         }
     }
 }

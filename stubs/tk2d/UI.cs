@@ -73,20 +73,17 @@ public class tk2dUITextInput : MonoBehaviour
     }
 }
 
-/// <summary>A laid-out panel; its bounds (local corners) are plain values, by default 10 wide and 2 high.</summary>
+/// <summary>A laid-out panel; its bounds (local corners) are fixed: 10 wide and 2 high.</summary>
 public class tk2dUILayout : MonoBehaviour
 {
-    public Vector3 minBounds = new Vector3(0f, -2f, 0f);
-    public Vector3 maxBounds = new Vector3(10f, 0f, 0f);
-
     public Vector3 GetMinBounds()
     {
-        return minBounds;
+        return new Vector3(0f, -2f, 0f);
     }
 
     public Vector3 GetMaxBounds()
     {
-        return maxBounds;
+        return new Vector3(10f, 0f, 0f);
     }
 }
 
