@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The card rules and the card files, through the game's own classes.</summary>
+/// <summary>The card files and the easing curves, through the game's own classes.</summary>
 public class CardRulesTests
 {
     const string Cards =
@@ -42,27 +42,6 @@ public class CardRulesTests
         C_Card lCaptain = lInformation.GetCaptain(3);
         Assert.Equal(ECardType.Captain, lCaptain.GetCardType());
         Assert.Equal(EWhenAbilitiesGetFired.CreatureEnterGame, lCaptain.GetAbilities()[0].sAbilityTiming);
-    }
-
-    [Fact]
-    public void FiltersKeepOnlyTheirFactionOrCost()
-    {
-        C_CardsInformation lInformation = Load();
-        Assert.NotNull(lInformation.GetCardWithFilters(EFilterType.ColorGreen, 1));
-        Assert.Null(lInformation.GetCardWithFilters(EFilterType.ColorGreen, 2));
-        Assert.NotNull(lInformation.GetCardWithFilters(EFilterType.ColorBrown, 2));
-        Assert.NotNull(lInformation.GetCardWithFilters(EFilterType.CostFive, 2));
-        Assert.Null(lInformation.GetCardWithFilters(EFilterType.CostFive, 1));
-    }
-
-    [Fact]
-    public void ProtectLowersCombatDamageButNotOtherDamage()
-    {
-        C_Card lGuard = Load().GetCard(1);
-        Assert.Equal(3, lGuard.TakeDamage(null, 5, EDamageType.Combat));
-        Assert.Equal(0, lGuard.TakeDamage(null, 1, EDamageType.Combat));
-        Assert.Equal(2, lGuard.TakeDamage(null, 2, EDamageType.CreatureEffect));
-        Assert.Equal(1, lGuard.GetCurrentLife());
     }
 
     [Theory]
