@@ -112,8 +112,8 @@ public static class MainScene
             GameObject lSide = Obj(lSides[i], lAnimator.gameObject);
             Set(lAnimator, "mGraphicCardHand" + lSides[i + 1], Cards(Obj("Hand", lSide), "HandCard"));
             Set(lAnimator, "mGraphicCardBattleground" + lSides[i + 1], Cards(Obj("Field", lSide), "FieldCard"));
-            Set(lAnimator, "mGraphicCardDiscard" + lSides[i + 1], Make(typeof(C_CardGraphic), Obj("Discard", lSide), "DiscardCard"));
-            Set(lAnimator, "mCaptainCard" + lSides[i + 1], Make(typeof(C_CardGraphic), Obj("Captain", lSide), "CaptainCard"));
+            Set(lAnimator, "mGraphicCardDiscard" + lSides[i + 1], Card(Obj("Discard", lSide), "DiscardCard"));
+            Set(lAnimator, "mCaptainCard" + lSides[i + 1], Card(Obj("Captain", lSide), "CaptainCard"));
         }
         lAnimator.mCombatArrowLogic = (C_CombatArrowLogic)Make(typeof(C_CombatArrowLogic), lAnimator.gameObject, "TurnArrow");
         Route(ItemOn(lAnimator.mCombatArrowLogic.gameObject), lBattle.gameObject, "Clicked");
@@ -311,11 +311,17 @@ public static class MainScene
         List<C_CardGraphic> lCards = new List<C_CardGraphic>();
         for (int i = 0; i < 10; i++)
         {
-            C_CardGraphic lCard = (C_CardGraphic)Make(typeof(C_CardGraphic), aParent, aName + i);
-            Route(lCard.GetComponent<tk2dUIItem>(), sCardManager, "Clicked");
-            lCards.Add(lCard);
+            lCards.Add(Card(aParent, aName + i));
         }
         return lCards;
+    }
+
+    /// <summary>A battle card whose clicks go to the card manager.</summary>
+    private static C_CardGraphic Card(GameObject aParent, string aName)
+    {
+        C_CardGraphic lCard = (C_CardGraphic)Make(typeof(C_CardGraphic), aParent, aName);
+        Route(lCard.GetComponent<tk2dUIItem>(), sCardManager, "Clicked");
+        return lCard;
     }
 
     private static tk2dUILayout Template(GameObject aParent, string aName, params string[] aTexts)

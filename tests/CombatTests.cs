@@ -381,7 +381,7 @@ public class CombatTests
             C_GameAnimator lAnimator = (C_GameAnimator)Object.FindObjectsOfTypeAll(typeof(C_GameAnimator))[0];
             Assert.Equal(4, lAnimator.mCaptainCardVillain.GetCardId());
 
-            lAnimator.Clicked(lAnimator.mCaptainCardVillain.GetComponent<tk2dUIItem>());
+            lAnimator.mCaptainCardVillain.GetComponent<tk2dUIItem>().Click();
             Assert.Equal("Captain4", lAnimator.mPausedCard.mCardName.text);
             Assert.Equal("[Thorns 1] deals 1 to any attacking enemy\n", lAnimator.mPausedAbilities.text);
             Assert.True(lAnimator.mPausedCard.gameObject.activeSelf);
