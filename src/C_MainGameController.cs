@@ -322,6 +322,7 @@ public class C_MainGameController : MonoBehaviour
         mCardManager.Initialize(this,mOpenBoostersController,mBattlegroundController,mDeckCreationController);   
         mCardSelectorManager.Initialize(this,mCardsInformation,mShopController, mDeckCreationController);   
         mAudioManager.InitializeManager(this);
+        mKongregate.Connect(this);
 
         mAbilitiesShowBox.Initialize(this,mCardsInformation);
 

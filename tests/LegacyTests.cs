@@ -299,21 +299,23 @@ public class LegacyTests : IDisposable
     [Fact]
     public void G26_KongregateConnectsThroughThePageAndSubmitsStatistics()
     {
-        GameObject lMain = new GameObject("Main");
-        lMain.SetActive(false);
-        C_MainGameController lController = lMain.AddComponent<C_MainGameController>();
-        C_Kongregate lKongregate = new GameObject("Kongregate").AddComponent<C_Kongregate>();
-        Engine.Run(0.1f);
-        lKongregate.Connect(lController);
-        Assert.Contains("ExternalEval: ", mLog.ToString());
-        Assert.Contains("initAPI('Kongregate', 'OnKongregateAPILoaded')", mLog.ToString());
-        GameObject.Find("Kongregate").SendMessage("OnKongregateAPILoaded", "42|alice|token");
-        Assert.True(C_Kongregate.Connected);
-        Assert.Equal(42, C_Kongregate.UserId);
-        Assert.Equal("alice", C_Kongregate.Username);
-        C_Kongregate.Submit("Wins", 3);
-        Assert.Contains("ExternalCall: kongregate.stats.submit(\"Wins\", 3)", mLog.ToString());
-        Assert.Empty(Engine.Errors);
+        Host lHost = new Host("game");
+        try
+        {
+            Assert.Contains("initAPI('Kongregate', 'OnKongregateAPILoaded')", mLog.ToString());
+            lHost.Execute("send Kongregate OnKongregateAPILoaded 42|alice|token");
+            Assert.True(C_Kongregate.Connected);
+            Assert.Equal(42, C_Kongregate.UserId);
+            Assert.Equal("alice", C_Kongregate.Username);
+            C_Kongregate.Submit("Wins", 3);
+            Assert.Contains("ExternalCall: kongregate.stats.submit(\"Wins\", 3)", mLog.ToString());
+            Assert.Empty(Engine.Errors);
+        }
+        finally
+        {
+            // Its state is static and outlives the scene; the next start connects afresh.
+            typeof(C_Kongregate).GetProperty("Connected").SetValue(null, false);
+        }
     }
 
     [Fact]
