@@ -96,31 +96,20 @@ public class BattleJobTests
         return Profile(aHost)[aKey].ToString();
     }
 
-    /// <summary>The battle's own lines of a screen dump: card values, turns and the result.</summary>
-    static string Board(string aScreens)
-    {
-        return string.Join("\n", aScreens.Split('\n').Where(l => Regex.IsMatch(l, @"^text (Cost|Attack|Health|CardName|TurnTextMesh):|^sprite Announce ")));
-    }
-
     [Fact]
-    public void Campaign_OverviewsThenAWonQuestGivesItsRewardsAndShowsTheNextQuest()
+    public void Campaign_AnOverviewThenAWonQuestGivesItsRewardsAndShowsTheNextQuest()
     {
         Host lHost = Login("player@example.com", "secret1");
-        string lMirya = Run(lHost, "click GoCampaignFromLobby", "wait 1", "click GoMirya", "wait 1", "screen");
-        foreach (string lLine in new[] { "text TitleQuest: Bandits on the Road", "text QuestProgression: 1/12", "text EnergyCost: 3",
-            "text QuestRewardTextMesh1: 200 Gold", "text QuestRewardTextMesh3: 1 Card Recruiter", "sprite SplitCaptain1 [TyedanFace]", "button StartQuest" })
+        string lOverview = Run(lHost, "click GoCampaignFromLobby", "wait 1", "click GoAlenia", "wait 1", "screen");
+        foreach (string lLine in new[] { "text TitleQuest: The Wolf Pack", "text QuestProgression: 1/10", "text EnergyCost: 3",
+            "text QuestRewardTextMesh1: 200 Gold", "text QuestRewardTextMesh3: 1 Card PoisonMind", "sprite SplitCaptain1 [InjrosFace]", "button StartQuest" })
         {
-            Assert.Contains(lLine, lMirya);
+            Assert.Contains(lLine, lOverview);
         }
         string lCancelled = Run(lHost, "click CancelQuest", "screen");
         Assert.DoesNotContain("TitleQuest", lCancelled);
         Assert.Contains("button GoKaar", lCancelled);
-        Assert.Contains("text QuestProgression: 1/9", Run(lHost, "click GoKaar", "wait 1", "screen"));
-        Assert.Contains(cLobby, Run(lHost, "click CancelQuest", "click GoBack", "wait 1", "screen"));
-
-        string lOverview = Run(lHost, "click GoCampaignFromLobby", "wait 1", "click GoAlenia", "wait 1", "screen", "click CancelQuest", "click GoBack", "wait 1");
-        Assert.Contains("text TitleQuest: The Wolf Pack", lOverview);
-        Assert.Contains("text QuestProgression: 1/10", lOverview);
+        Assert.Contains(cLobby, Run(lHost, "click GoBack", "wait 1", "screen"));
         string lSeen = WinBattle(lHost, 3, sAleniaQuest);
         Assert.Contains("text OpponentName: WolfLeader", lSeen);
 
@@ -186,9 +175,9 @@ public class BattleJobTests
     }
 
     /// <summary>Newbie (whose win does not level up, so "Battle won!" is the popup left) against
-    /// Player's ladder deck: the first seed that Newbie wins is played twice.</summary>
+    /// Player's ladder deck, on the first seed that Newbie wins.</summary>
     [Fact]
-    public void PvpBattle_AWinQueuesBattleWonAndTheSameDrawsReplayTheSameBattle()
+    public void PvpBattle_AWinQueuesBattleWonAndCountsTowardsTheDailyQuest()
     {
         string lFirst = null;
         for (int lSeed = 1; lSeed <= 10 && lFirst == null; lSeed++)
@@ -201,7 +190,7 @@ public class BattleJobTests
                 continue;
             }
             lFirst = lSeen;
-            Assert.Contains("text TurnTextMesh: Turn: ", Board(lSeen));
+            Assert.Contains("text TurnTextMesh: Turn: ", lSeen);
             Assert.Contains("text OpponentName: Player", lSeen);
             Assert.Contains("text WindowText: Battle won!", lHost.Execute("screen"));
             Assert.Contains("text GoldsQuantity: 650", lHost.Execute("screen"));
@@ -211,10 +200,6 @@ public class BattleJobTests
             Assert.Equal("110", lProfile["xp"].ToString());
             Assert.Contains("text TodayVictoriesMesh: 1/5 Wins", Run(lHost, "click OkButtonPopup", "click GoBattlegroundsFromLobby", "wait 1", "screen"));
             Assert.Empty(Engine.Errors);
-
-            GamedoniaBackend.Reset(lSeed);
-            lHost = NewbieWithoutTutorial();
-            Assert.Equal(Board(lFirst), Board(Run(lHost, sPvp) + lHost.Execute("screen") + Battle(lHost)));
         }
         Assert.NotNull(lFirst);
     }

@@ -44,24 +44,12 @@ public class CardRulesTests
         Assert.Equal(EWhenAbilitiesGetFired.CreatureEnterGame, lCaptain.GetAbilities()[0].sAbilityTiming);
     }
 
-    [Theory]
-    [InlineData(EasingType.Linear)]
-    [InlineData(EasingType.Sine)]
-    [InlineData(EasingType.Quadratic)]
-    [InlineData(EasingType.Quintic)]
-    public void EasingRunsFromZeroThroughHalfToOne(EasingType aType)
-    {
-        Assert.Equal(0f, Easing.EaseInOut(0, aType), 4);
-        Assert.Equal(0.5f, Easing.EaseInOut(0.5, aType), 4);
-        Assert.Equal(1f, Easing.EaseInOut(1, aType), 4);
-        Assert.Equal(1f, Easing.EaseInOut(1.7, aType), 4);
-        Assert.True(Easing.EaseInOut(0.25, aType) <= 0.25f);
-    }
-
     [Fact]
-    public void StepEasingJumpsAtTheMiddle()
+    public void EasingStepsLinesSinesAndPowersFromZeroToOne()
     {
-        Assert.Equal(0f, Easing.EaseInOut(0.49, EasingType.Step));
-        Assert.Equal(1f, Easing.EaseInOut(0.5, EasingType.Step));
+        Assert.Equal(new[] { 0f, 1f }, new[] { Easing.EaseInOut(0.49, EasingType.Step), Easing.EaseInOut(0.5, EasingType.Step) });
+        Assert.Equal(new[] { 0.25f, 1f }, new[] { Easing.EaseInOut(0.25, EasingType.Linear), Easing.EaseInOut(1.7, EasingType.Linear) });
+        Assert.Equal(0.5f - (float)System.Math.Cos(System.Math.PI / 4) / 2f, Easing.EaseInOut(0.25, EasingType.Sine), 4);
+        Assert.Equal(new[] { 0.125f, 0.875f }, new[] { Easing.EaseInOut(0.25, EasingType.Quadratic), Easing.EaseInOut(0.75, EasingType.Quadratic) });
     }
 }

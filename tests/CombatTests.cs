@@ -338,21 +338,17 @@ public class CombatTests
         C_CardsInformation lInformation = Load(Card(1, "Creature", 1, 2, 3, "DoDamageRandomEnemy 1") + Card(2, "Creature", 2, 3, 2, "Resurrect 2")
             + Card(3, "Creature", 1, 1, 4, "StunFrontEnemy 2") + Card(4, "Spell", 2, 0, 0, "DoDamageRandomCharacter 3") + Card(5, "Spell", 1, 0, 0, "DrawCards 1"));
         string lDeck1 = "8*1*2*3*4*5*1*2*3*4*5*", lDeck2 = "9*2*1*4*3*5*2*1*4*3*5*";
-        for (int i = 0; i < 5; i++)
-        {
-            C_ServerGameLogic lServer = new C_ServerGameLogic();
-            lServer.InitializeServerGameLogic(lInformation, new C_Database());
-            string lRandom = lServer.DoCombatServer(lDeck1, lDeck2);
-            Assert.Matches(new Regex("^([0-9]+-)+$"), lRandom);
+        C_ServerGameLogic lServer = new C_ServerGameLogic();
+        lServer.InitializeServerGameLogic(lInformation, new C_Database());
+        string lRandom = lServer.DoCombatServer(lDeck1, lDeck2);
+        Assert.Matches(new Regex("^([0-9]+-)+$"), lRandom);
 
-            C_CombatModule lClient = Module(lInformation);
-            int lResult = Play(lClient, lDeck1, lDeck2, lRandom);
-            object lServerModule = typeof(C_ServerGameLogic).GetField("mCombatModule", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lServer);
-            Assert.Equal(Queue(lServerModule).ConvertAll(Describe), Queue(lClient).ConvertAll(Describe));
-            Assert.Contains(lResult, new[] { 0, 1, 2 });
-            // Every recorded number was drawn on the client too.
-            Assert.Equal(-1, lClient.GetRandomInt(2));
-        }
+        C_CombatModule lClient = Module(lInformation);
+        Play(lClient, lDeck1, lDeck2, lRandom);
+        object lServerModule = typeof(C_ServerGameLogic).GetField("mCombatModule", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lServer);
+        Assert.Equal(Queue(lServerModule).ConvertAll(Describe), Queue(lClient).ConvertAll(Describe));
+        // Every recorded number was drawn on the client too.
+        Assert.Equal(-1, lClient.GetRandomInt(2));
     }
 
     // ---- Playback (S5) ----

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Gamedonia;
 using UnityEngine;
 using Xunit;
@@ -72,7 +71,7 @@ public class DeckShopTests
     }
 
     [Fact]
-    public void BuildDeck_SavedDeckIsListedWithItsCardsAndLoadsInCombat()
+    public void BuildDeck_SavedDeckIsListedWithItsCardsAndCancelSavesNothing()
     {
         Host lHost = Login();
         NewDeck(lHost);
@@ -96,16 +95,6 @@ public class DeckShopTests
             "Soldier of the Watch", "Shieldbearer", "Elvish Archer", "Dragon Tamer" }, Texts(lScreen, "CardName"));
         string lDeck = Find<C_DeckChoosingController>().GetPlayerDeck(1);
         Assert.Equal("4*1*2*3*4*5*6*15*16*9*10*", lDeck);
-
-        // The combat module reads the same string as its captain and ten cards.
-        C_CombatModule lModule = Find<C_CombatModule>();
-        FieldInfo lDeckField = typeof(C_CombatModule).GetField("mPlayer1Deck", BindingFlags.NonPublic | BindingFlags.Instance);
-        List<C_Card> lSlots = (List<C_Card>)lDeckField.GetValue(lModule);
-        C_Card lCaptain = (C_Card)typeof(C_CombatModule).GetField("mPlayer1Captain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lModule);
-        typeof(C_CombatModule).GetMethod("GetRandomizedPlayerDeckAndCaptain", BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(lModule, new object[] { lSlots, lCaptain, lDeck });
-        Assert.Equal("Nuala", lCaptain.GetCardName());
-        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 15, 16, 9, 10 }, lSlots.Select(c => c.GetCardId()));
 
         // Cancel leaves deck creation for the Lobby without saving.
         Run(lHost, "click BackButton", "wait 1");

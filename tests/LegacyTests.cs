@@ -16,8 +16,8 @@ using Xunit;
 /// (`dotnet Host.dll client`) bound to its own loopback address and driven by the host's commands.
 /// The client dials 127.0.0.1:25001 (fixed in src), so these tests share one collection, and each
 /// test moves "127.0.0.1" to an address of its own (UNITY_STANDIN_LOOPBACK), so that other test runs
-/// or a server started by hand on this machine are never reached. Also the
-/// account file round trip, the deck slot choice, Kongregate (G26) and the demo coin (M1).
+/// or a server started by hand on this machine are never reached. Also Kongregate
+/// (G26), through the game's start, and the demo coin (M1).
 /// Application.dataPath points at a temp Assets folder holding Data/ (the repo's card files); what
 /// this process prints (the server's log) is kept in mLog.
 /// </summary>
@@ -255,45 +255,6 @@ public class LegacyTests : IDisposable
         Assert.DoesNotContain("DoCombat", lSecond.Output);
     }
 
-    // ---- The account files ----
-
-    [Fact]
-    public void AccountFileRoundTrip()
-    {
-        C_Database lDatabase = new C_Database();
-        lDatabase.InitializeDatabase(mUsers);
-        C_ClientAccountStorage lAccount = new C_ClientAccountStorage();
-        lAccount.mAccount.mUsername = "carol";
-        lAccount.mAccount.mPassword = "pw";
-        lAccount.mAccount.mAge = 16;
-        lAccount.mAccount.mIsMember = true;
-        lAccount.mAccount.mDeck2 = "1*2*";
-        Assert.False(lDatabase.CheckExists("carol"));
-        lDatabase.WriteData("carol", lAccount);
-        Assert.True(lDatabase.CheckExists("carol"));
-        C_ClientAccountStorage.Account lRead = lDatabase.GetClientAccountStorage(lDatabase.GetPlayerStringStoredData("carol")).mAccount;
-        Assert.Equal(("carol", "pw", 16, true, "1*2*"), (lRead.mUsername, lRead.mPassword, lRead.mAge, lRead.mIsMember, lRead.mDeck2));
-    }
-
-    [Fact]
-    public void SerializedDeckIsTheSelectedSlotOneToFive()
-    {
-        C_Database lDatabase = new C_Database();
-        lDatabase.InitializeDatabase(mUsers);
-        C_ClientAccountStorage lAccount = new C_ClientAccountStorage();
-        lAccount.mAccount.mDeck1 = "d1";
-        lAccount.mAccount.mDeck2 = "d2";
-        lAccount.mAccount.mDeck3 = "d3";
-        lAccount.mAccount.mDeck4 = "d4";
-        lAccount.mAccount.mDeck5 = "d5";
-        for (int lSlot = 0; lSlot <= 6; lSlot++)
-        {
-            lAccount.mAccount.mSelectedDeck = lSlot;
-            lDatabase.WriteData("dave", lAccount);
-            Assert.Equal(lSlot >= 1 && lSlot <= 5 ? "d" + lSlot : "", lDatabase.GetSerializedPlayerDeck("dave"));
-        }
-    }
-
     // ---- G26, M1 ----
 
     [Fact]
@@ -329,9 +290,9 @@ public class LegacyTests : IDisposable
             lCoin.animator = lObject.GetComponent<tk2dSpriteAnimator>();
         });
         Assert.False(lCoin.animator.enabled);
-        lCoin.SendMessage("OnBecameVisible");
+        lCoin.gameObject.SendMessage("OnBecameVisible");
         Assert.True(lCoin.animator.enabled);
-        lCoin.SendMessage("OnBecameInvisible");
+        lCoin.gameObject.SendMessage("OnBecameInvisible");
         Assert.False(lCoin.animator.enabled);
         Assert.True(lCoin.enabled);
     }

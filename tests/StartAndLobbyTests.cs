@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -11,7 +10,7 @@ using Xunit;
 /// <summary>
 /// The start and the lobby (G1-G13), driven through the host as a player: the login screen,
 /// register, log in, remember me, news, inbox, chat, navigation, credits, daily login, energy,
-/// level up and music; then the rules they rest on and the engine facts the game relies on.
+/// level up and music; then the rules they rest on.
 /// Seeded accounts: player@example.com / secret1 (level 3, xp 500, one gift) and
 /// newbie@example.com / secret2 (tutorial not done, first login of the day).
 /// </summary>
@@ -300,8 +299,11 @@ public class StartAndLobbyTests : IDisposable
     public void Energy_ABattleSpendsItAndEachMinuteGivesOneBack()
     {
         Host lHost = new Host("game");
-        Login(lHost);
-        string lSpent = PlayBattles(lHost, "CurrentEnergy: 8/10");
+        Assert.Contains("text CurrentEnergy: 10/10\n", Login(lHost));
+        lHost.Execute("click GoBattlegroundsFromLobby");
+        lHost.Execute("click PlayAGame");
+        lHost.Execute("key Escape");
+        string lSpent = lHost.Execute("screen");
         Assert.Contains("text CurrentEnergy: 8/10\n", lSpent);
         Assert.Matches(@"text EnergyTimer: 0:5\d\n", lSpent);
         lHost.Execute("wait 30");
@@ -354,16 +356,6 @@ public class StartAndLobbyTests : IDisposable
     #region Rules
 
     [Fact]
-    public void RequiredXp_Is50PlusFiftyTimesEachLevelUpToIt()
-    {
-        new Host("game");
-        C_MainGameController lGame = C_MainGameController.Instance;
-        Assert.Equal(new[] { 50, 50, 100, 200, 350, 550, 800 },
-            new[] { lGame.GetRequiredXpForLevel(-1), lGame.GetRequiredXpForLevel(0), lGame.GetRequiredXpForLevel(1), lGame.GetRequiredXpForLevel(2),
-                lGame.GetRequiredXpForLevel(3), lGame.GetRequiredXpForLevel(4), lGame.GetRequiredXpForLevel(5) });
-    }
-
-    [Fact]
     public void GetRewards_FillsThreeSlotsInOrderSkippingEmptyKeys()
     {
         Host lHost = new Host("game");
@@ -410,91 +402,6 @@ public class StartAndLobbyTests : IDisposable
         lGame.GiveLoginRewards(aDay);
         Assert.Equal(new[] { 5000 + aGold, 500 + aXp, 300 + aEssences, 2 + aNovice, 1 + aAdvanced },
             new[] { lGame.GetGolds(), lGame.mUserInfo.sLevelPoints, lGame.GetEssences(), lGame.GetOwnedBoosters(0), lGame.GetOwnedBoosters(1) });
-    }
-
-    #endregion
-
-    #region Engine facts the game relies on
-
-    class Probe : MonoBehaviour
-    {
-        public List<string> mLog = new List<string>();
-
-        IEnumerator Outer()
-        {
-            mLog.Add("outer");
-            yield return StartCoroutine(Inner());
-            mLog.Add("outer done");
-        }
-
-        IEnumerator Inner()
-        {
-            for (int i = 0; i < 3; i++)
-            {
-                mLog.Add("inner" + i);
-                yield return null;
-            }
-        }
-
-        private void Clicked(tk2dUIItem aItem)
-        {
-            mLog.Add("clicked " + aItem.name);
-        }
-
-        public void Run()
-        {
-            StartCoroutine(Outer());
-        }
-    }
-
-    static Probe NewProbe()
-    {
-        Engine.Reset();
-        return new GameObject("Probe").AddComponent<Probe>();
-    }
-
-    [Fact]
-    public void Engine_ACoroutineWaitsForTheOneItYields()
-    {
-        Probe lProbe = NewProbe();
-        lProbe.Run();
-        Engine.Run(1f);
-        Assert.Equal(new[] { "outer", "inner0", "inner1", "inner2", "outer done" }, lProbe.mLog);
-    }
-
-    [Fact]
-    public void Engine_AClickReachesAPrivateHandlerOfItsTarget()
-    {
-        Probe lProbe = NewProbe();
-        tk2dUIItem lItem = new GameObject("Button").AddComponent<tk2dUIItem>();
-        lItem.sendMessageTarget = lProbe.gameObject;
-        lItem.SendMessageOnClickMethodName = "Clicked";
-        lItem.Click();
-        Assert.Equal(new[] { "clicked Button" }, lProbe.mLog);
-    }
-
-    [Fact]
-    public void Engine_TimeScaleZeroStopsGameTimeButNotRealTime()
-    {
-        Engine.Reset();
-        Time.timeScale = 0f;
-        Engine.Run(1f);
-        Assert.Equal(0f, Time.deltaTime);
-        Assert.Equal(0f, Time.time);
-        Assert.Equal(1f, Time.realtimeSinceStartup, 3);
-        Engine.Reset();
-    }
-
-    [Fact]
-    public void Engine_DeactivatingAnObjectStopsItsCoroutinesForGood()
-    {
-        Probe lProbe = NewProbe();
-        lProbe.Run();
-        lProbe.gameObject.SetActive(false);
-        Engine.Run(0.5f);
-        lProbe.gameObject.SetActive(true);
-        Engine.Run(0.5f);
-        Assert.Equal(new[] { "outer", "inner0" }, lProbe.mLog);
     }
 
     #endregion

@@ -209,11 +209,6 @@ namespace UnityEngine
         {
             return mGameObject == null ? default(T) : mGameObject.GetComponent<T>();
         }
-
-        public void SendMessage(string aMethodName)
-        {
-            mGameObject.SendMessage(aMethodName);
-        }
     }
 
     public class Behaviour : Component

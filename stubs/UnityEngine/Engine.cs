@@ -99,7 +99,6 @@ namespace UnityEngine
         {
             Time.sFrameCount++;
             Time.sDeltaTime = Step * Time.timeScale;
-            Time.sTime += Time.sDeltaTime;
             Time.sRealtime += Step;
             List<Action> lLater = sLater;
             sLater = new List<Action>();
@@ -183,7 +182,7 @@ namespace UnityEngine
             Input.sKeysDown.Clear();
             Input.sButtonsDown.Clear();
             MousePosition = Vector3.zero;
-            Time.sTime = Time.sRealtime = 0;
+            Time.sRealtime = 0;
             Time.sDeltaTime = 0f;
             Time.sFrameCount = 0;
             Time.timeScale = 1f;

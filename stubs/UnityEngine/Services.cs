@@ -10,12 +10,11 @@ namespace UnityEngine
     /// <summary>Virtual time: each frame adds Engine.Step seconds (scaled by timeScale for game time).</summary>
     public static class Time
     {
-        internal static double sTime, sRealtime;
+        internal static double sRealtime;
         internal static float sDeltaTime;
         internal static int sFrameCount;
 
         public static float timeScale = 1f;
-        public static float time { get { return (float)sTime; } }
         public static float deltaTime { get { return sDeltaTime; } }
         public static float realtimeSinceStartup { get { return (float)sRealtime; } }
     }
