@@ -16,7 +16,6 @@ public class Host
     /// <summary>Seconds of game time run after each command.</summary>
     public const float cSettle = 0.2f;
 
-    public GameObject Root { get; private set; }
     /// <summary>True after `quit` or Application.Quit.</summary>
     public bool Done { get { return mQuit || Engine.QuitRequested; } }
     private bool mQuit;
@@ -26,7 +25,17 @@ public class Host
     {
         Engine.Reset();
         Application.dataPath = FindAssets();
-        Engine.LoadScene(() => Root = aMode == "game" ? MainScene.Build() : MainScene.BuildLegacy(aMode == "server"));
+        Engine.LoadScene(() =>
+        {
+            if (aMode == "game")
+            {
+                MainScene.Build();
+            }
+            else
+            {
+                MainScene.BuildLegacy(aMode == "server");
+            }
+        });
         Engine.Run(cSettle);
     }
 
@@ -210,10 +219,7 @@ public class Host
         }
         foreach (GuiItem lGui in Engine.GuiItems)
         {
-            if (lGui.Kind != "BeginGroup" && lGui.Kind != "EndGroup")
-            {
-                aOut.AppendLine("gui " + lGui);
-            }
+            aOut.AppendLine("gui " + lGui);
         }
     }
 

@@ -7,7 +7,7 @@ using UnityEngine;
 
 /// <summary>
 /// The two legacy programs (`server`, `client`): the host's commands, but frames also go on in real
-/// time (one each Engine.Step) so the other program's messages are answered while nobody types; `wait SECONDS` waits that long in real time; `screen` ends with a `network` line (the
+/// time (one each Engine.cStep) so the other program's messages are answered while nobody types; `wait SECONDS` waits that long in real time; `screen` ends with a `network` line (the
 /// peer type, this program's address and its connections).
 /// </summary>
 public static class LegacyScenes
@@ -39,7 +39,7 @@ public static class LegacyScenes
             if (lClock.Elapsed.TotalSeconds >= lNextFrame)
             {
                 Engine.Frame();
-                lNextFrame = lClock.Elapsed.TotalSeconds + Engine.Step;
+                lNextFrame = lClock.Elapsed.TotalSeconds + Engine.cStep;
             }
         }
         Engine.Reset();
@@ -56,7 +56,7 @@ public static class LegacyScenes
             while (lWatch.Elapsed.TotalSeconds < lSeconds)
             {
                 Engine.Frame();
-                Thread.Sleep((int)(Engine.Step * 1000));
+                Thread.Sleep((int)(Engine.cStep * 1000));
             }
             return string.Empty;
         }

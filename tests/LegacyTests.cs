@@ -39,7 +39,7 @@ public class LegacyTests : IDisposable
     {
         Console.SetOut(mLog);
         Engine.Reset();
-        Environment.SetEnvironmentVariable(Network.LoopbackVariable, mHome);
+        Environment.SetEnvironmentVariable(Network.cLoopbackVariable, mHome);
         string lAssets = Path.Combine(mRoot, "Assets");
         Directory.CreateDirectory(Path.Combine(lAssets, "Resources"));
         Directory.CreateDirectory(Path.Combine(lAssets, "Data"));
@@ -58,7 +58,7 @@ public class LegacyTests : IDisposable
             lClient.Dispose();
         }
         Engine.Reset();
-        Environment.SetEnvironmentVariable(Network.LoopbackVariable, null);
+        Environment.SetEnvironmentVariable(Network.cLoopbackVariable, null);
         Console.SetOut(mConsole);
         try
         {
@@ -152,7 +152,7 @@ public class LegacyTests : IDisposable
         int lPort = ((IPEndPoint)lFree.LocalEndpoint).Port;
         lFree.Stop();
         StartServer(lPort);
-        Assert.Contains(Engine.GuiItems, i => i.Kind == "Box" && i.Text == "Card Game Server");
+        Assert.Contains(Engine.GuiItems, i => i.mKind == "Box" && i.mText == "Card Game Server");
         using (TcpClient lProbe = new TcpClient())
         {
             lProbe.Connect(IPAddress.Parse(mHome), lPort);
@@ -323,8 +323,8 @@ public class LegacyTests : IDisposable
             };
             lStart.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
             lStart.ArgumentList.Add("client");
-            lStart.Environment[Network.BindVariable] = aBind;
-            lStart.Environment[Network.LoopbackVariable] = aHome;
+            lStart.Environment[Network.cBindVariable] = aBind;
+            lStart.Environment[Network.cLoopbackVariable] = aHome;
             mProcess = Process.Start(lStart);
             mProcess.OutputDataReceived += Keep;
             mProcess.ErrorDataReceived += Keep;

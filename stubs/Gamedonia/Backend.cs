@@ -14,18 +14,18 @@ namespace Gamedonia
 {
     internal static class Backend
     {
-        internal static GDError LastError;
-        internal static bool PaidForTests;
-        internal static Random Rng;
+        internal static GDError sLastError;
+        internal static bool sPaidForTests;
+        internal static Random sRng;
 
         /// <summary>The seed's server numbers: gameVersion, energy, boosters, rewards, quests…</summary>
-        internal static Dictionary<string, object> Rules;
+        internal static Dictionary<string, object> sRules;
         /// <summary>Users as {_id, email, password, profile}.</summary>
-        internal static List<Dictionary<string, object>> Users;
-        internal static Dictionary<string, List<Dictionary<string, object>>> Collections;
-        internal static Dictionary<string, object> Me;
-        internal static long LastT;
-        internal static int LastId;
+        internal static List<Dictionary<string, object>> sUsers;
+        internal static Dictionary<string, List<Dictionary<string, object>>> sCollections;
+        internal static Dictionary<string, object> sMe;
+        internal static long sLastT;
+        internal static int sLastId;
 
         static Backend()
         {
@@ -35,14 +35,14 @@ namespace Gamedonia
         internal static void Reset(Random aRandom)
         {
             Dictionary<string, object> lSeed = (Dictionary<string, object>)Parse(ReadSeed());
-            Rng = aRandom;
-            PaidForTests = false;
-            LastError = new GDError("No error");
-            Me = null;
-            Rules = lSeed;
-            Users = ((List<object>)lSeed["users"]).Cast<Dictionary<string, object>>().ToList();
+            sRng = aRandom;
+            sPaidForTests = false;
+            sLastError = new GDError("No error");
+            sMe = null;
+            sRules = lSeed;
+            sUsers = ((List<object>)lSeed["users"]).Cast<Dictionary<string, object>>().ToList();
             string lToday = Today();
-            foreach (Dictionary<string, object> lUser in Users)
+            foreach (Dictionary<string, object> lUser in sUsers)
             {
                 Dictionary<string, object> lProfile = Profile(lUser);
                 if (lProfile.TryGetValue("lastLoginDate", out object lDate) && lDate as string == "today")
@@ -50,21 +50,20 @@ namespace Gamedonia
                     lProfile["lastLoginDate"] = lToday;
                 }
             }
-            LastId = Users.Count;
-            Collections = new Dictionary<string, List<Dictionary<string, object>>>();
-            LastT = 0;
+            sLastId = sUsers.Count;
+            sCollections = new Dictionary<string, List<Dictionary<string, object>>>();
+            sLastT = 0;
             foreach (KeyValuePair<string, object> lPair in (Dictionary<string, object>)lSeed["collections"])
             {
-                Collections[lPair.Key] = ((List<object>)lPair.Value).Cast<Dictionary<string, object>>().ToList();
-                foreach (Dictionary<string, object> lEntity in Collections[lPair.Key])
+                sCollections[lPair.Key] = ((List<object>)lPair.Value).Cast<Dictionary<string, object>>().ToList();
+                foreach (Dictionary<string, object> lEntity in sCollections[lPair.Key])
                 {
                     if (lEntity.ContainsKey("t"))
                     {
-                        LastT = Math.Max(LastT, long.Parse(lEntity["t"].ToString()));
+                        sLastT = Math.Max(sLastT, long.Parse(lEntity["t"].ToString()));
                     }
                 }
             }
-            Scripts.Reset();
             GamedoniaStore.productsRequestResponse = new ProductsRequestResponse();
             GamedoniaStore.purchaseResponse = new PurchaseResponse();
             GamedoniaStoreInAppPurchases.sRequestServices.Clear();
@@ -88,7 +87,7 @@ namespace Gamedonia
             {
                 if (aError != null)
                 {
-                    LastError = aError;
+                    sLastError = aError;
                 }
                 aCallback();
             });
@@ -110,30 +109,26 @@ namespace Gamedonia
         {
             string lEmail = aUser?.credentials?.email ?? string.Empty;
             string lPassword = aUser?.credentials?.password ?? string.Empty;
-            if (lEmail.Trim() == string.Empty || lPassword == string.Empty)
-            {
-                return new GDError("E-mail and password are required");
-            }
             if (FindUser(lEmail) != null)
             {
                 return new GDError("The e-mail " + lEmail + " is already registered");
             }
-            Dictionary<string, object> lProfile = (Dictionary<string, object>)Copy(Rules["newUserProfile"]);
+            Dictionary<string, object> lProfile = (Dictionary<string, object>)Copy(sRules["newUserProfile"]);
             foreach (KeyValuePair<string, object> lPair in aUser.profile)
             {
                 lProfile[lPair.Key] = Copy(lPair.Value);
             }
-            LastId++;
-            Users.Add(new Dictionary<string, object>
+            sLastId++;
+            sUsers.Add(new Dictionary<string, object>
             {
-                { "_id", "user" + LastId }, { "email", lEmail }, { "password", lPassword }, { "profile", lProfile }
+                { "_id", "user" + sLastId }, { "email", lEmail }, { "password", lPassword }, { "profile", lProfile }
             });
             return null;
         }
 
         static Dictionary<string, object> FindUser(string aEmail)
         {
-            return Users.FirstOrDefault(u => string.Equals((string)u["email"], aEmail, StringComparison.OrdinalIgnoreCase));
+            return sUsers.FirstOrDefault(u => string.Equals((string)u["email"], aEmail, StringComparison.OrdinalIgnoreCase));
         }
 
         internal static GDError Login(string aEmail, string aPassword)
@@ -143,7 +138,7 @@ namespace Gamedonia
             {
                 return new GDError("Wrong e-mail or password");
             }
-            Me = lUser;
+            sMe = lUser;
             return null;
         }
 
@@ -154,17 +149,17 @@ namespace Gamedonia
 
         internal static GDUserProfile GetMe(out GDError aError)
         {
-            aError = Me == null ? NotLoggedIn() : null;
-            if (Me == null)
+            aError = sMe == null ? NotLoggedIn() : null;
+            if (sMe == null)
             {
                 return null;
             }
-            return new GDUserProfile { _id = (string)Me["_id"], profile = (Dictionary<string, object>)Copy(Me["profile"]) };
+            return new GDUserProfile { _id = (string)sMe["_id"], profile = (Dictionary<string, object>)Copy(sMe["profile"]) };
         }
 
         internal static IList SearchUsers(string aQuery, int aLimit, string aSort, int aSkip, out GDError aError)
         {
-            List<Dictionary<string, object>> lPublic = Users.Select(u => new Dictionary<string, object>
+            List<Dictionary<string, object>> lPublic = sUsers.Select(u => new Dictionary<string, object>
             {
                 { "_id", u["_id"] }, { "profile", Copy(u["profile"]) }
             }).ToList();
@@ -177,30 +172,30 @@ namespace Gamedonia
 
         internal static IDictionary CreateEntity(string aCollection, IDictionary aEntity, out GDError aError)
         {
-            aError = Me == null ? NotLoggedIn() : null;
-            if (Me == null)
+            aError = sMe == null ? NotLoggedIn() : null;
+            if (sMe == null)
             {
                 return null;
             }
             Dictionary<string, object> lEntity = (Dictionary<string, object>)Copy(aEntity);
-            LastT++;
-            LastId++;
-            lEntity["_id"] = "entity" + LastId;
-            lEntity["t"] = LastT.ToString(CultureInfo.InvariantCulture);
+            sLastT++;
+            sLastId++;
+            lEntity["_id"] = "entity" + sLastId;
+            lEntity["t"] = sLastT.ToString(CultureInfo.InvariantCulture);
             lEntity["showtime"] = DateTime.Now.ToString("HH:mm", CultureInfo.InvariantCulture);
-            lEntity["uname"] = Profile(Me).TryGetValue("nickname", out object lName) ? lName : string.Empty;
-            if (!Collections.ContainsKey(aCollection))
+            lEntity["uname"] = Profile(sMe).TryGetValue("nickname", out object lName) ? lName : string.Empty;
+            if (!sCollections.ContainsKey(aCollection))
             {
-                Collections[aCollection] = new List<Dictionary<string, object>>();
+                sCollections[aCollection] = new List<Dictionary<string, object>>();
             }
-            Collections[aCollection].Add(lEntity);
+            sCollections[aCollection].Add(lEntity);
             return (IDictionary)Copy(lEntity);
         }
 
         internal static IList SearchEntities(string aCollection, string aQuery, int aLimit, string aSort, int aSkip, out GDError aError)
         {
             List<Dictionary<string, object>> lAll;
-            if (!Collections.TryGetValue(aCollection ?? string.Empty, out lAll))
+            if (!sCollections.TryGetValue(aCollection ?? string.Empty, out lAll))
             {
                 lAll = new List<Dictionary<string, object>>();
             }
@@ -213,7 +208,7 @@ namespace Gamedonia
 
         internal static Product FindProduct(string aIdentifier)
         {
-            foreach (Dictionary<string, object> lProduct in ((List<object>)Rules["products"]).Cast<Dictionary<string, object>>())
+            foreach (Dictionary<string, object> lProduct in ((List<object>)sRules["products"]).Cast<Dictionary<string, object>>())
             {
                 if ((string)lProduct["identifier"] == aIdentifier)
                 {
@@ -230,8 +225,8 @@ namespace Gamedonia
 
         #region Queries
 
-        /// <summary>Filters with a Mongo-like query (field equality, dotted paths, $and, $or, $gt,
-        /// $gte, $lt, $lte, $ne), sorts by "{field:1|-1, …}", then skips and limits (0 = all).</summary>
+        /// <summary>Filters with a Mongo-like query (field equality, dotted paths, $and, $gt), sorts
+        /// by "{field:1|-1, …}", then skips and limits (0 = all).</summary>
         static IList Search(List<Dictionary<string, object>> aItems, string aQuery, int aLimit, string aSort, int aSkip, out GDError aError)
         {
             aError = null;
@@ -263,35 +258,12 @@ namespace Gamedonia
         {
             foreach (KeyValuePair<string, object> lPair in aFilter)
             {
-                if (lPair.Key == "$and" || lPair.Key == "$or")
-                {
-                    IEnumerable<bool> lParts = ((lPair.Value as List<object>) ?? new List<object>())
-                        .Select(p => p is Dictionary<string, object> lSub && Matches(aItem, lSub));
-                    if (lPair.Key == "$and" ? !lParts.All(b => b) : !lParts.Any(b => b))
-                    {
-                        return false;
-                    }
-                    continue;
-                }
                 object lValue = Get(aItem, lPair.Key);
-                if (lPair.Value is Dictionary<string, object> lOperators && lOperators.Keys.All(k => k.StartsWith("$")))
-                {
-                    foreach (KeyValuePair<string, object> lOperator in lOperators)
-                    {
-                        int lCompare = CompareValues(lValue, lOperator.Value);
-                        bool lOk = lOperator.Key == "$gt" ? lValue != null && lCompare > 0
-                            : lOperator.Key == "$gte" ? lValue != null && lCompare >= 0
-                            : lOperator.Key == "$lt" ? lValue != null && lCompare < 0
-                            : lOperator.Key == "$lte" ? lValue != null && lCompare <= 0
-                            : lOperator.Key == "$ne" ? lCompare != 0
-                            : false;
-                        if (!lOk)
-                        {
-                            return false;
-                        }
-                    }
-                }
-                else if (CompareValues(lValue, lPair.Value) != 0)
+                bool lOk = lPair.Key == "$and" ? ((List<object>)lPair.Value).All(p => Matches(aItem, (Dictionary<string, object>)p))
+                    : lPair.Value is Dictionary<string, object> lOperator && lOperator.ContainsKey("$gt")
+                        ? lValue != null && CompareValues(lValue, lOperator["$gt"]) > 0
+                    : CompareValues(lValue, lPair.Value) == 0;
+                if (!lOk)
                 {
                     return false;
                 }

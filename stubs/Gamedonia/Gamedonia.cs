@@ -27,7 +27,7 @@ namespace Gamedonia
         /// <summary>The error of the last call whose callback reported failure.</summary>
         public static GDError getLastError()
         {
-            return Backend.LastError;
+            return Backend.sLastError;
         }
     }
 
@@ -207,7 +207,7 @@ namespace Gamedonia
                 lResponse.status = "FAILED";
                 lResponse.message = "Unknown product " + aIdentifier;
             }
-            else if (Backend.PaidForTests)
+            else if (Backend.sPaidForTests)
             {
                 lResponse.success = true;
                 lResponse.status = "SUCCESS";
@@ -240,7 +240,7 @@ namespace Gamedonia
         /// <summary>Makes the store answer purchases as paid (true) or unpaid (false, the default).</summary>
         public static void SetPaidForTests(bool aPaid)
         {
-            Backend.PaidForTests = aPaid;
+            Backend.sPaidForTests = aPaid;
         }
     }
 }

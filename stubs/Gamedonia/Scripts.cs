@@ -18,23 +18,19 @@ namespace Gamedonia
             "card1", "card1qty", "card2", "card2qty", "card3", "card3qty"
         };
 
-        /// <summary>idBattle → (player id, opponent id) of the pvp battles not finished yet.</summary>
-        static readonly Dictionary<string, string[]> sBattles = new Dictionary<string, string[]>();
-        /// <summary>Player id → the quest id ("1Alenia") of the campaign battle not finished yet.</summary>
-        static readonly Dictionary<string, string> sQuestBattles = new Dictionary<string, string>();
         static string sError;
 
         static readonly Dictionary<string, Func<Dictionary<string, object>, Dictionary<string, object>, object>> sScripts =
             new Dictionary<string, Func<Dictionary<string, object>, Dictionary<string, object>, object>>
         {
-            { "getlastversion", (a, p) => Answer("gameVersion", RuleInt("gameVersion")) },
+            { "getlastversion", (aArguments, aProfile) => Answer("gameVersion", RuleInt("gameVersion")) },
             { "getenergy", GetEnergy },
             { "logineveryday", LoginEveryday },
             { "checklevelup", CheckLevelUp },
             { "savedeck", SaveDeck },
             { "updatedecks", UpdateDecks },
-            { "stascript", (a, p) => { Add(p, "essences", Int(a, "sta")); return Answer(); } },
-            { "joinchatroom", (a, p) => Answer() },
+            { "stascript", (aArguments, aProfile) => { Add(aProfile, "essences", Int(aArguments, "sta")); return Answer(); } },
+            { "joinchatroom", (aArguments, aProfile) => Answer() },
             { "claiminbox", ClaimInbox },
             { "buybooster", BuyBooster },
             { "openbooster", OpenBooster },
@@ -50,28 +46,9 @@ namespace Gamedonia
         internal static object Run(string aScript, IDictionary aArguments, out GDError aError)
         {
             aError = null;
-            if (aScript == null || !sScripts.ContainsKey(aScript))
-            {
-                aError = new GDError("Unknown script " + aScript);
-                return null;
-            }
-            if (Backend.Me == null)
-            {
-                aError = Backend.NotLoggedIn();
-                return null;
-            }
             sError = null;
             Dictionary<string, object> lArguments = (Dictionary<string, object>)Backend.Copy(aArguments) ?? new Dictionary<string, object>();
-            object lAnswer;
-            try
-            {
-                lAnswer = sScripts[aScript](lArguments, Backend.Profile(Backend.Me));
-            }
-            catch (Exception lException)
-            {
-                sError = "Script " + aScript + " failed: " + lException.Message;
-                lAnswer = null;
-            }
+            object lAnswer = sScripts[aScript](lArguments, Backend.Profile(Backend.sMe));
             if (sError != null)
             {
                 aError = new GDError(sError);
@@ -80,75 +57,69 @@ namespace Gamedonia
             return Backend.Copy(lAnswer);
         }
 
-        internal static void Reset()
-        {
-            sBattles.Clear();
-            sQuestBattles.Clear();
-        }
-
         #region Scripts
 
-        static object GetEnergy(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object GetEnergy(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            Regenerate(p);
-            return Answer("energyLeft", Int(p, "energy"), "energyMax", RuleInt("energy.max"));
+            Regenerate(aProfile);
+            return Answer("energyLeft", Int(aProfile, "energy"), "energyMax", RuleInt("energy.max"));
         }
 
         /// <summary>The first call of a UTC day answers the next day of the ten-day cycle (and gives
         /// its reward, as the client does locally); later calls that day answer 0.</summary>
-        static object LoginEveryday(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object LoginEveryday(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            if (Str(p, "lastLoginDate") == Backend.Today())
+            if (Str(aProfile, "lastLoginDate") == Backend.Today())
             {
                 return Answer("days", 0);
             }
-            int lDay = Int(p, "loginDays") % 10 + 1;
-            p["loginDays"] = lDay;
-            p["lastLoginDate"] = Backend.Today();
-            p["todayWins"] = 0;
-            p["todayClaimedReward"] = false;
-            Reward(p, Rule("rewards.loginDays." + lDay));
+            int lDay = Int(aProfile, "loginDays") % 10 + 1;
+            aProfile["loginDays"] = lDay;
+            aProfile["lastLoginDate"] = Backend.Today();
+            aProfile["todayWins"] = 0;
+            aProfile["todayClaimedReward"] = false;
+            Reward(aProfile, Rule("rewards.loginDays." + lDay));
             return Answer("days", lDay);
         }
 
         /// <summary>Levels follow the client's GetRequiredXpForLevel: level L is left when xp passes
         /// Required(L + 1), Required(L) = base + step·L(L+1)/2.</summary>
-        static object CheckLevelUp(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object CheckLevelUp(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            int lLevel = Int(p, "playerLevel");
-            int lXp = Int(p, "xp");
+            int lLevel = Int(aProfile, "playerLevel");
+            int lXp = Int(aProfile, "xp");
             int lGained = 0;
             while (lXp > RequiredXp(lLevel + 1))
             {
                 lLevel++;
                 lGained++;
             }
-            Dictionary<string, object> lAnswer = lGained > 0 ? Reward(p, Rule("rewards.levelUp")) : Reward(p, null);
-            p["playerLevel"] = lLevel;
+            Dictionary<string, object> lAnswer = lGained > 0 ? Reward(aProfile, Rule("rewards.levelUp")) : Reward(aProfile, null);
+            aProfile["playerLevel"] = lLevel;
             lAnswer["hasLeveledUp"] = lGained > 0;
             lAnswer["currentXP"] = lXp;
             lAnswer["level"] = lLevel;
             return lAnswer;
         }
 
-        static object SaveDeck(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object SaveDeck(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
             for (int i = 1; i <= 10; i++)
             {
-                if (a.ContainsKey("DeckData" + i))
+                if (aArguments.ContainsKey("DeckData" + i))
                 {
-                    p["deck" + i] = Str(a, "DeckData" + i);
+                    aProfile["deck" + i] = Str(aArguments, "DeckData" + i);
                 }
             }
             return Answer();
         }
 
         /// <summary>Sent after a deletion: every deck the request does not name becomes empty.</summary>
-        static object UpdateDecks(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object UpdateDecks(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
             for (int i = 1; i <= 10; i++)
             {
-                p["deck" + i] = Str(a, "DeckData" + i);
+                aProfile["deck" + i] = Str(aArguments, "DeckData" + i);
             }
             return Answer();
         }
@@ -156,10 +127,10 @@ namespace Gamedonia
         /// <summary>Claims "InboxN": answers its rewards and title, and renumbers the rest
         /// Inbox1..N (the client reads them in that order). questFaction/questNumber repeat the
         /// player's current Alenia quest, since the client applies them.</summary>
-        static object ClaimInbox(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object ClaimInbox(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            Dictionary<string, object> lInbox = p["Inbox"] as Dictionary<string, object> ?? new Dictionary<string, object>();
-            string lName = Str(a, "InboxToClaim");
+            Dictionary<string, object> lInbox = aProfile["Inbox"] as Dictionary<string, object> ?? new Dictionary<string, object>();
+            string lName = Str(aArguments, "InboxToClaim");
             if (!(lInbox.TryGetValue(lName, out object lValue) && lValue is Dictionary<string, object> lItem))
             {
                 return Fail("Nothing to claim in " + lName);
@@ -171,106 +142,92 @@ namespace Gamedonia
             {
                 lInbox["Inbox" + (i + 1)] = lRest[i];
             }
-            Dictionary<string, object> lAnswer = Reward(p, lItem.TryGetValue("rewards", out object lRewards) ? lRewards : null);
+            Dictionary<string, object> lAnswer = Reward(aProfile, lItem.TryGetValue("rewards", out object lRewards) ? lRewards : null);
             lAnswer["inboxToDelete"] = Str(lItem, "title");
             lAnswer["questFaction"] = "Alenia";
-            lAnswer["questNumber"] = NextQuest(p, "Alenia");
+            lAnswer["questNumber"] = NextQuest(aProfile, "Alenia");
             return lAnswer;
         }
 
         /// <summary>boosterType 0..5 = novice, advanced, expert, alenia, mirya, kaar (the slot the
         /// client adds to); currency "gold" or anything else for essences.</summary>
-        static object BuyBooster(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object BuyBooster(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            int lSlot = Int(a, "boosterType");
-            int lQty = Int(a, "boosterQty");
-            if (lSlot < 0 || lSlot >= sBoosterTypes.Length)
-            {
-                return Fail("Unknown booster type " + lSlot);
-            }
+            int lSlot = Int(aArguments, "boosterType");
+            int lQty = Int(aArguments, "boosterQty");
             Dictionary<string, object> lBooster = (Dictionary<string, object>)Rule("boosters." + sBoosterTypes[lSlot]);
-            string lCurrency = Str(a, "currency") == "gold" ? "gold" : "essences";
+            string lCurrency = Str(aArguments, "currency") == "gold" ? "gold" : "essences";
             int lCost = Int(lBooster, lCurrency) * lQty;
-            bool lBought = lQty > 0 && Int(p, lCurrency) >= lCost;
+            bool lBought = Int(aProfile, lCurrency) >= lCost;
             if (lBought)
             {
-                Add(p, lCurrency, -lCost);
-                Add(p, Str(lBooster, "profileKey"), lQty);
+                Add(aProfile, lCurrency, -lCost);
+                Add(aProfile, Str(lBooster, "profileKey"), lQty);
             }
             return Answer("buySucceed", lBought, "buyQty", lBought ? lQty : 0, "buyPackNumber", lSlot,
-                "goldRemaining", Int(p, "gold"), "essencesRemaining", Int(p, "essences"));
+                "goldRemaining", Int(aProfile, "gold"), "essencesRemaining", Int(aProfile, "essences"));
         }
 
         /// <summary>Answers a list: five card ids (-1 for none), how many are real, the booster's
         /// slot and how many of it are left. The cards join the profile's counts.</summary>
-        static object OpenBooster(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object OpenBooster(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            string lType = Str(a, "BoosterType").ToLowerInvariant();
-            if (!sBoosterTypes.Contains(lType))
-            {
-                return Fail("Unknown booster type " + lType);
-            }
-            Dictionary<string, object> lBooster = (Dictionary<string, object>)Rule("boosters." + lType);
+            Dictionary<string, object> lBooster = (Dictionary<string, object>)Rule("boosters." + Str(aArguments, "BoosterType"));
             string lKey = Str(lBooster, "profileKey");
-            if (Int(p, lKey) <= 0)
-            {
-                return Fail("No " + lType + " booster to open");
-            }
-            Add(p, lKey, -1);
+            Add(aProfile, lKey, -1);
             List<object> lPool = (List<object>)lBooster["pool"];
             List<object> lAnswer = new List<object>();
             int lCount = Math.Min(5, Int(lBooster, "cards"));
             for (int i = 0; i < 5; i++)
             {
-                int lCard = i < lCount ? Convert.ToInt32(lPool[Backend.Rng.Next(lPool.Count)]) : -1;
+                int lCard = i < lCount ? Convert.ToInt32(lPool[Backend.sRng.Next(lPool.Count)]) : -1;
                 if (lCard != -1)
                 {
-                    Add(p, "card" + lCard, 1);
+                    Add(aProfile, "card" + lCard, 1);
                 }
                 lAnswer.Add(lCard);
             }
             lAnswer.Add(lCount);
             lAnswer.Add(Int(lBooster, "slot"));
-            lAnswer.Add(Int(p, lKey));
+            lAnswer.Add(Int(aProfile, lKey));
             return lAnswer;
         }
 
-        static object SetBattleDeck(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object SetBattleDeck(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            p["deckUsedInBattlegrounds"] = Str(a, "deckUsedInBattlegrounds");
-            p["deckUsedInBattlegroundsPosition"] = Str(a, "deckUsedInBattlegroundsPosition");
+            aProfile["deckUsedInBattlegrounds"] = Str(aArguments, "deckUsedInBattlegrounds");
+            aProfile["deckUsedInBattlegroundsPosition"] = Str(aArguments, "deckUsedInBattlegroundsPosition");
             return Answer();
         }
 
         /// <summary>The opponent is the other user with a deck whose mmr is nearest the player's,
         /// within matchMmrRange; none (or no deck of one's own) answers returnedOk false.</summary>
-        static object DoBattle(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object DoBattle(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
             Dictionary<string, object> lAnswer = Answer("hasEnoughEnergy", false, "returnedOk", false, "myDeck", "",
-                "opponentDeck", "", "opponentId", "", "randomString", "", "player1", Backend.Me["_id"],
-                "playerNickname", Str(p, "nickname"), "opponentNickname", "", "idBattle", "", "energyToSubstract", 0);
+                "opponentDeck", "", "opponentId", "", "randomString", "", "player1", Backend.sMe["_id"],
+                "playerNickname", Str(aProfile, "nickname"), "opponentNickname", "", "idBattle", "", "energyToSubstract", 0);
             int lCost = RuleInt("energy.pvpCost");
-            Regenerate(p);
-            if (Int(p, "energy") < lCost)
+            Regenerate(aProfile);
+            if (Int(aProfile, "energy") < lCost)
             {
                 return lAnswer;
             }
             lAnswer["hasEnoughEnergy"] = true;
-            int lMmr = Int(p, "mmr");
-            Dictionary<string, object> lOpponent = Backend.Users
-                .Where(u => u != Backend.Me && BattleDeck(Backend.Profile(u)) != string.Empty)
+            int lMmr = Int(aProfile, "mmr");
+            Dictionary<string, object> lOpponent = Backend.sUsers
+                .Where(u => u != Backend.sMe && BattleDeck(Backend.Profile(u)) != string.Empty)
                 .Where(u => Math.Abs(Int(Backend.Profile(u), "mmr") - lMmr) <= RuleInt("matchMmrRange"))
-                .OrderBy(u => Math.Abs(Int(Backend.Profile(u), "mmr") - lMmr)).ThenBy(u => Backend.Rng.Next())
+                .OrderBy(u => Math.Abs(Int(Backend.Profile(u), "mmr") - lMmr)).ThenBy(u => Backend.sRng.Next())
                 .FirstOrDefault();
-            if (lOpponent == null || BattleDeck(p) == string.Empty)
+            if (lOpponent == null || BattleDeck(aProfile) == string.Empty)
             {
                 return lAnswer;
             }
-            Add(p, "energy", -lCost);
-            string lId = "battle" + (++Backend.LastId);
-            sBattles[lId] = new[] { (string)Backend.Me["_id"], (string)lOpponent["_id"] };
+            Add(aProfile, "energy", -lCost);
+            string lId = "battle" + (++Backend.sLastId);
             lAnswer["returnedOk"] = true;
-            lAnswer["myDeck"] = BattleDeck(p);
+            lAnswer["myDeck"] = BattleDeck(aProfile);
             lAnswer["opponentDeck"] = BattleDeck(Backend.Profile(lOpponent));
             lAnswer["opponentId"] = lOpponent["_id"];
             lAnswer["opponentNickname"] = Str(Backend.Profile(lOpponent), "nickname");
@@ -282,93 +239,64 @@ namespace Gamedonia
 
         /// <summary>Winner 1 or 2 names player1 or the other; a win grants rewards.battleWin (gold,
         /// xp, mmr) and a today's win, a loss takes rewards.battleLoss.mmr.</summary>
-        static object FinishBattle(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object FinishBattle(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            string lId = Str(a, "idBattle");
-            if (!sBattles.TryGetValue(lId, out string[] lBattle) || lBattle[0] != (string)Backend.Me["_id"])
-            {
-                return Fail("Unknown battle " + lId);
-            }
-            sBattles.Remove(lId);
-            bool lDraw = Str(a, "IsADraw").ToLowerInvariant() == "true";
-            bool lWon = !lDraw && (Int(a, "Winner") == 1) == (Str(a, "player1") == lBattle[0]);
+            bool lDraw = Str(aArguments, "IsADraw").ToLowerInvariant() == "true";
+            bool lWon = !lDraw && (Int(aArguments, "Winner") == 1) == (Str(aArguments, "player1") == (string)Backend.sMe["_id"]);
             Dictionary<string, object> lWin = (Dictionary<string, object>)Rule("rewards.battleWin");
             if (lWon)
             {
-                Add(p, "gold", Int(lWin, "gold"));
-                Add(p, "xp", Int(lWin, "xp"));
-                Add(p, "mmr", Int(lWin, "mmr"));
-                Add(p, "todayWins", 1);
+                Add(aProfile, "gold", Int(lWin, "gold"));
+                Add(aProfile, "xp", Int(lWin, "xp"));
+                Add(aProfile, "mmr", Int(lWin, "mmr"));
+                Add(aProfile, "todayWins", 1);
             }
             else if (!lDraw)
             {
-                p["mmr"] = Math.Max(0, Int(p, "mmr") - RuleInt("rewards.battleLoss.mmr"));
+                aProfile["mmr"] = Math.Max(0, Int(aProfile, "mmr") - RuleInt("rewards.battleLoss.mmr"));
             }
             return Answer("won", lWon, "gold", lWon ? Int(lWin, "gold") : 0, "xp", lWon ? Int(lWin, "xp") : 0,
-                "mmr", Int(p, "mmr"), "todayWins", Int(p, "todayWins"));
+                "mmr", Int(aProfile, "mmr"), "todayWins", Int(aProfile, "todayWins"));
         }
 
         /// <summary>The energy is the quest's (quests.&lt;number&gt;&lt;Faction&gt;.energy); the decks
         /// come back as sent.</summary>
-        static object DoCampaignBattle(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object DoCampaignBattle(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            string lQuest = Str(a, "questNumber") + Str(a, "questFaction");
-            if (!(Rule("quests." + lQuest) is Dictionary<string, object> lRules))
-            {
-                return Fail("Unknown quest " + lQuest);
-            }
-            int lCost = Int(lRules, "energy");
-            Regenerate(p);
-            if (Int(p, "energy") < lCost)
+            int lCost = RuleInt("quests." + Str(aArguments, "questNumber") + Str(aArguments, "questFaction") + ".energy");
+            Regenerate(aProfile);
+            if (Int(aProfile, "energy") < lCost)
             {
                 return Answer("hasEnoughEnergy", false, "playerDeck", "", "opponentDeck", "", "randomString", "", "energyToSubstract", 0);
             }
-            Add(p, "energy", -lCost);
-            sQuestBattles[(string)Backend.Me["_id"]] = lQuest;
-            return Answer("hasEnoughEnergy", true, "playerDeck", Str(a, "playerDeck"), "opponentDeck", Str(a, "opponentDeck"),
+            Add(aProfile, "energy", -lCost);
+            return Answer("hasEnoughEnergy", true, "playerDeck", Str(aArguments, "playerDeck"), "opponentDeck", Str(aArguments, "opponentDeck"),
                 "randomString", RandomString(), "energyToSubstract", lCost);
         }
 
-        /// <summary>Only after that quest's docampaignbattle: records the quest as done, grants its
-        /// reward and answers the next quest number (the last quest stays last).</summary>
-        static object FinishBattleCampaign(Dictionary<string, object> a, Dictionary<string, object> p)
+        /// <summary>Records the quest as done, grants its reward and answers the next quest number
+        /// (the last quest stays last).</summary>
+        static object FinishBattleCampaign(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            string lFaction = Str(a, "Faction");
-            int lNumber = Int(a, "QuestNumber");
-            string lMe = (string)Backend.Me["_id"];
-            if (!sQuestBattles.TryGetValue(lMe, out string lQuest) || lQuest != lNumber + lFaction)
-            {
-                return Fail("No battle of quest " + lNumber + lFaction + " to finish");
-            }
-            sQuestBattles.Remove(lMe);
-            p["questProgression" + lFaction] = Math.Max(Int(p, "questProgression" + lFaction), lNumber);
-            Dictionary<string, object> lAnswer = Reward(p, Rule("quests." + lQuest + ".reward"));
+            string lFaction = Str(aArguments, "Faction");
+            int lNumber = Int(aArguments, "QuestNumber");
+            aProfile["questProgression" + lFaction] = Math.Max(Int(aProfile, "questProgression" + lFaction), lNumber);
+            Dictionary<string, object> lAnswer = Reward(aProfile, Rule("quests." + lNumber + lFaction + ".reward"));
             lAnswer["questFaction"] = lFaction;
-            lAnswer["questNumber"] = NextQuest(p, lFaction);
+            lAnswer["questNumber"] = NextQuest(aProfile, lFaction);
             return lAnswer;
         }
 
-        static object ClaimPvpRewards(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object ClaimPvpRewards(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            if (Str(p, "todayClaimedReward").ToLowerInvariant() == "true")
-            {
-                return Fail("Today's pvp reward is already claimed");
-            }
-            if (Int(p, "todayWins") < RuleInt("rewards.pvpDaily.winsNeeded"))
-            {
-                return Fail("Not enough wins today");
-            }
-            p["todayClaimedReward"] = true;
-            return Reward(p, Rule("rewards.pvpDaily.reward"));
+            aProfile["todayClaimedReward"] = true;
+            return Reward(aProfile, Rule("rewards.pvpDaily.reward"));
         }
 
-        static object EndTutorial(Dictionary<string, object> a, Dictionary<string, object> p)
+        static object EndTutorial(Dictionary<string, object> aArguments, Dictionary<string, object> aProfile)
         {
-            if (Str(p, "hasEndedTutorial").ToLowerInvariant() != "true")
-            {
-                p["hasEndedTutorial"] = true;
-                Reward(p, Rule("rewards.tutorial"));
-            }
+            aProfile["hasEndedTutorial"] = true;
+            Reward(aProfile, Rule("rewards.tutorial"));
             return Answer();
         }
 
@@ -396,7 +324,7 @@ namespace Gamedonia
         /// <summary>A seed value by dotted path, e.g. "rewards.battleWin.gold"; null if absent.</summary>
         static object Rule(string aPath)
         {
-            object lValue = Backend.Rules;
+            object lValue = Backend.sRules;
             foreach (string lPart in aPath.Split('.'))
             {
                 if (!(lValue is Dictionary<string, object> lDictionary) || !lDictionary.TryGetValue(lPart, out lValue))
@@ -489,7 +417,7 @@ namespace Gamedonia
         /// <summary>The numbers C_CombatModule pops, each ending with '-'.</summary>
         static string RandomString()
         {
-            return string.Concat(Enumerable.Range(0, RuleInt("randomNumbers")).Select(i => Backend.Rng.Next(0, 10000) + "-"));
+            return string.Concat(Enumerable.Range(0, RuleInt("randomNumbers")).Select(i => Backend.sRng.Next(0, 10000) + "-"));
         }
 
         #endregion

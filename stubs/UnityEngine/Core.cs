@@ -176,7 +176,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject mGameObject;
-        internal bool mAwoken, mEnableCalled, mStarted;
+        internal bool mAwoken, mStarted;
 
         public GameObject gameObject
         {
@@ -218,14 +218,7 @@ namespace UnityEngine
         public bool enabled
         {
             get { return mEnabled; }
-            set
-            {
-                if (mEnabled != value)
-                {
-                    mEnabled = value;
-                    Engine.EnabledChanged(this);
-                }
-            }
+            set { mEnabled = value; }
         }
     }
 

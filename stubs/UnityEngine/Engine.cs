@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        private const BindingFlags kMethods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private const BindingFlags cMethods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly List<GameObject> sObjects = new List<GameObject>();
         private static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
         private static readonly Dictionary<(Type, string), MethodInfo> sCallbacks = new Dictionary<(Type, string), MethodInfo>();
@@ -22,13 +22,10 @@ namespace UnityEngine
         internal static readonly List<string> sErrors = new List<string>();
 
         /// <summary>Seconds of unscaled time each frame adds.</summary>
-        public const float Step = 0.05f;
+        public const float cStep = 0.05f;
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; set; }
-
-        /// <summary>What Input.mousePosition answers (screen pixels); it stays until changed.</summary>
-        public static Vector3 MousePosition { get; set; }
 
         /// <summary>The file PlayerPrefs live in; setting it makes the next read load that file.</summary>
         public static string PlayerPrefsPath
@@ -68,7 +65,6 @@ namespace UnityEngine
         /// <summary>Runs aBuild with Awake held back, then wakes the active objects in creation order.</summary>
         public static void LoadScene(Action aBuild)
         {
-            bool lOuter = sDeferAwake;
             sDeferAwake = true;
             try
             {
@@ -76,18 +72,15 @@ namespace UnityEngine
             }
             finally
             {
-                sDeferAwake = lOuter;
+                sDeferAwake = false;
             }
-            if (!lOuter)
+            foreach (GameObject lObject in sObjects.ToArray())
             {
-                foreach (GameObject lObject in sObjects.ToArray())
+                foreach (Component lComponent in lObject.mComponents.ToArray())
                 {
-                    foreach (Component lComponent in lObject.mComponents.ToArray())
+                    if (lObject.activeInHierarchy)
                     {
-                        if (lObject.activeInHierarchy)
-                        {
-                            Wake(lComponent);
-                        }
+                        Wake(lComponent);
                     }
                 }
             }
@@ -98,8 +91,8 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.sFrameCount++;
-            Time.sDeltaTime = Step * Time.timeScale;
-            Time.sRealtime += Step;
+            Time.sDeltaTime = cStep * Time.timeScale;
+            Time.sRealtime += cStep;
             List<Action> lLater = sLater;
             sLater = new List<Action>();
             foreach (Action lAction in lLater)
@@ -181,7 +174,6 @@ namespace UnityEngine
             GUI.sTyped.Clear();
             Input.sKeysDown.Clear();
             Input.sButtonsDown.Clear();
-            MousePosition = Vector3.zero;
             Time.sRealtime = 0;
             Time.sDeltaTime = 0f;
             Time.sFrameCount = 0;
@@ -244,19 +236,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void EnabledChanged(Behaviour aBehaviour)
-        {
-            if (sDeferAwake || !aBehaviour.mAwoken || aBehaviour.mGameObject == null || !aBehaviour.mGameObject.activeInHierarchy)
-            {
-                return;
-            }
-            if (aBehaviour.mEnabled != aBehaviour.mEnableCalled)
-            {
-                aBehaviour.mEnableCalled = aBehaviour.mEnabled;
-                Callback(aBehaviour, aBehaviour.mEnabled ? "OnEnable" : "OnDisable");
-            }
-        }
-
         private static void Activate(GameObject aObject)
         {
             foreach (Component lComponent in aObject.mComponents.ToArray())
@@ -291,7 +270,7 @@ namespace UnityEngine
             }
         }
 
-        // Awake once, then OnEnable if enabled (the object is active in hierarchy).
+        // Awake once, when its object is first active in hierarchy.
         private static void Wake(Component aComponent)
         {
             if (!aComponent.mAwoken)
@@ -299,22 +278,11 @@ namespace UnityEngine
                 aComponent.mAwoken = true;
                 Callback(aComponent, "Awake");
             }
-            if (aComponent is Behaviour lBehaviour && lBehaviour.mEnabled && !lBehaviour.mEnableCalled
-                && lBehaviour.mGameObject.activeInHierarchy)
-            {
-                lBehaviour.mEnableCalled = true;
-                Callback(lBehaviour, "OnEnable");
-            }
         }
 
-        // OnDisable if OnEnable ran; the behaviour's coroutines stop (its object went inactive).
+        // The behaviour's coroutines stop (its object went inactive).
         private static void Sleep(Component aComponent)
         {
-            if (aComponent.mEnableCalled)
-            {
-                aComponent.mEnableCalled = false;
-                Callback(aComponent, "OnDisable");
-            }
             if (aComponent is MonoBehaviour lBehaviour)
             {
                 StopCoroutines(lBehaviour);
@@ -349,7 +317,7 @@ namespace UnityEngine
             {
                 for (Type t = aType; lMethod == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
-                    lMethod = t.GetMethod(aName, kMethods, null, Type.EmptyTypes, null);
+                    lMethod = t.GetMethod(aName, cMethods, null, Type.EmptyTypes, null);
                 }
                 sCallbacks[(aType, aName)] = lMethod;
             }
@@ -359,9 +327,9 @@ namespace UnityEngine
         private static void Callback(Component aComponent, string aName)
         {
             MethodInfo lMethod = aComponent is MonoBehaviour ? CallbackMethod(aComponent.GetType(), aName) : null;
-            if (lMethod != null && Call(aComponent, lMethod, null) is IEnumerator lRoutine)
+            if (lMethod != null)
             {
-                StartCoroutine((MonoBehaviour)aComponent, lRoutine);
+                Call(aComponent, lMethod, null);
             }
         }
 
@@ -393,7 +361,7 @@ namespace UnityEngine
                     MethodInfo lMethod = null;
                     for (Type t = lComponent.GetType(); lMethod == null && lComponent is MonoBehaviour && t != typeof(MonoBehaviour); t = t.BaseType)
                     {
-                        foreach (MethodInfo lCandidate in t.GetMethods(kMethods))
+                        foreach (MethodInfo lCandidate in t.GetMethods(cMethods))
                         {
                             ParameterInfo[] lParams = lCandidate.GetParameters();
                             if (lCandidate.Name == aName && (lParams.Length == 0 || lParams.Length == 1 && aHasValue

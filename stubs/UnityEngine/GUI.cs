@@ -5,17 +5,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>One thing an OnGUI drew: Kind is Box, Button, TextArea, BeginGroup or EndGroup;
-    /// Field numbers the text areas of a frame from 0 (else -1).</summary>
+    /// <summary>One thing an OnGUI drew: mKind is Box, Button or TextArea; mField numbers the
+    /// text areas of a frame from 0 (else -1).</summary>
     public sealed class GuiItem
     {
-        public string Kind;
-        public string Text;
-        public int Field = -1;
+        public string mKind;
+        public string mText;
+        public int mField = -1;
 
         public override string ToString()
         {
-            return Field >= 0 ? Kind + " " + Field + ": " + Text : Kind + ": " + Text;
+            return mField >= 0 ? mKind + " " + mField + ": " + mText : mKind + ": " + mText;
         }
     }
 
@@ -28,19 +28,17 @@ namespace UnityEngine
 
         private static GuiItem Draw(string aKind, string aText)
         {
-            GuiItem lItem = new GuiItem { Kind = aKind, Text = aText ?? "" };
+            GuiItem lItem = new GuiItem { mKind = aKind, mText = aText ?? "" };
             sDrawn.Add(lItem);
             return lItem;
         }
 
         public static void BeginGroup(Rect aRect)
         {
-            Draw("BeginGroup", "");
         }
 
         public static void EndGroup()
         {
-            Draw("EndGroup", "");
         }
 
         public static void Box(Rect aRect, string aText)
@@ -62,7 +60,7 @@ namespace UnityEngine
                 sTyped.Remove(lField);
                 aText = lTyped;
             }
-            Draw("TextArea", aText).Field = lField;
+            Draw("TextArea", aText).mField = lField;
             return aText;
         }
     }

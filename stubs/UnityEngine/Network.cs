@@ -55,8 +55,8 @@ namespace UnityEngine
 
     public static class Network
     {
-        public const string BindVariable = "UNITY_STANDIN_BIND";
-        public const string LoopbackVariable = "UNITY_STANDIN_LOOPBACK";
+        public const string cBindVariable = "UNITY_STANDIN_BIND";
+        public const string cLoopbackVariable = "UNITY_STANDIN_LOOPBACK";
         private static readonly NetworkPlayer sNobody = new NetworkPlayer(-1, "127.0.0.1", 0);
         // What the socket threads hand to the main thread: run if its session is still the current one.
         private static readonly ConcurrentQueue<(int Session, Action Run, Action Stale)> sArrived = new ConcurrentQueue<(int, Action, Action)>();
@@ -74,7 +74,7 @@ namespace UnityEngine
         /// <summary>On the server its clients; on a client the server.</summary>
         public static NetworkPlayer[] connections
         {
-            get { return sLinks.ConvertAll(l => l.Player).ToArray(); }
+            get { return sLinks.ConvertAll(l => l.mPlayer).ToArray(); }
         }
 
         /// <summary>Listens on 127.0.0.1:aPort (or UNITY_STANDIN_LOOPBACK's address); OnServerInitialized
@@ -109,8 +109,8 @@ namespace UnityEngine
             return NetworkConnectionError.NoError;
         }
 
-        /// <summary>Starts connecting (loopback addresses only); OnConnectedToServer or OnFailedToConnect
-        /// follows on a later frame.</summary>
+        /// <summary>Starts connecting (loopback addresses only); on failure OnFailedToConnect follows
+        /// on a later frame.</summary>
         public static NetworkConnectionError Connect(string aIp, int aPort)
         {
             if (peerType != NetworkPeerType.Disconnected)
@@ -120,8 +120,8 @@ namespace UnityEngine
             }
             int lSession = ++sSession;
             IPAddress lAddress = aIp == "127.0.0.1" || aIp == "localhost" ? Home() : Loopback(aIp, "Network.Connect");
-            string lBindText = Environment.GetEnvironmentVariable(BindVariable);
-            IPAddress lBind = string.IsNullOrEmpty(lBindText) ? null : Loopback(lBindText, BindVariable);
+            string lBindText = Environment.GetEnvironmentVariable(cBindVariable);
+            IPAddress lBind = string.IsNullOrEmpty(lBindText) ? null : Loopback(lBindText, cBindVariable);
             if (lAddress == null)
             {
                 Post(lSession, () => Failed(NetworkConnectionError.ConnectionFailed), null);
@@ -208,7 +208,7 @@ namespace UnityEngine
             if (lTarget.StartsWith("P"))
             {
                 int lIndex = int.Parse(lTarget.Substring(1), CultureInfo.InvariantCulture);
-                Link lLink = sLinks.Find(l => l.Player.mIndex == lIndex);
+                Link lLink = sLinks.Find(l => l.mPlayer.mIndex == lIndex);
                 if (lIndex == 0 && aFrom != null)
                 {
                     Dispatch(aFields, aFrom);
@@ -233,7 +233,7 @@ namespace UnityEngine
             List<string> lFields = Engine.SplitLine(aLine);
             if (lFields.Count < 5 || lFields[0] != "rpc")
             {
-                Debug.LogError("Network: unreadable message from " + aLink.Player.ipAddress + ": " + aLine);
+                Debug.LogError("Network: unreadable message from " + aLink.mPlayer.ipAddress + ": " + aLine);
             }
             else if (isServer)
             {
@@ -263,7 +263,7 @@ namespace UnityEngine
                     lShown.Add(lArg is string s ? "\"" + s.Replace("\n", "\\n") + "\""
                         : lArg is NetworkPlayer p ? "player " + p + " " + p.ipAddress + ":" + p.port : Convert.ToString(lArg, CultureInfo.InvariantCulture));
                 }
-                Console.WriteLine("Network: RPC " + lName + "(" + string.Join(", ", lShown) + ") from " + aFrom.Player.ipAddress + ":" + aFrom.Player.port);
+                Console.WriteLine("Network: RPC " + lName + "(" + string.Join(", ", lShown) + ") from " + aFrom.mPlayer.ipAddress + ":" + aFrom.mPlayer.port);
             }
             int lView = int.Parse(aFields[1], CultureInfo.InvariantCulture);
             Object[] lViews = Object.FindObjectsOfTypeAll(typeof(NetworkView));
@@ -330,10 +330,10 @@ namespace UnityEngine
             Link lLink = new Link(aClient, new StreamReader(aClient.GetStream(), new UTF8Encoding(false)),
                 new NetworkPlayer(sNextIndex++, lRemote.Address.ToString(), lRemote.Port));
             sLinks.Add(lLink);
-            lLink.Send(Engine.JoinLine(new List<string> { "welcome", lLink.Player.mIndex.ToString(CultureInfo.InvariantCulture),
-                lLink.Player.ipAddress, lLink.Player.port.ToString(CultureInfo.InvariantCulture), player.port.ToString(CultureInfo.InvariantCulture) }));
+            lLink.Send(Engine.JoinLine(new List<string> { "welcome", lLink.mPlayer.mIndex.ToString(CultureInfo.InvariantCulture),
+                lLink.mPlayer.ipAddress, lLink.mPlayer.port.ToString(CultureInfo.InvariantCulture), player.port.ToString(CultureInfo.InvariantCulture) }));
             Listen(lLink, aSession);
-            Broadcast("OnPlayerConnected", lLink.Player, true);
+            Broadcast("OnPlayerConnected", lLink.mPlayer, true);
         }
 
         private static void Connected(TcpClient aClient, StreamReader aReader, string aWelcome, int aSession)
@@ -351,7 +351,6 @@ namespace UnityEngine
             sLinks.Add(lLink);
             peerType = NetworkPeerType.Client;
             Listen(lLink, aSession);
-            Broadcast("OnConnectedToServer", null, false);
         }
 
         private static void Failed(NetworkConnectionError aError)
@@ -370,7 +369,7 @@ namespace UnityEngine
             aLink.Close();
             if (isServer)
             {
-                Broadcast("OnPlayerDisconnected", aLink.Player, true);
+                Broadcast("OnPlayerDisconnected", aLink.mPlayer, true);
             }
             else
             {
@@ -428,7 +427,7 @@ namespace UnityEngine
                 try
                 {
                     string lLine;
-                    while ((lLine = aLink.Reader.ReadLine()) != null)
+                    while ((lLine = aLink.mReader.ReadLine()) != null)
                     {
                         string lMessage = lLine;
                         Post(aSession, () => Received(aLink, lMessage), null);
@@ -497,8 +496,8 @@ namespace UnityEngine
 
         private static IPAddress Home()
         {
-            string lHome = Environment.GetEnvironmentVariable(LoopbackVariable);
-            return (string.IsNullOrEmpty(lHome) ? null : Loopback(lHome, LoopbackVariable)) ?? IPAddress.Loopback;
+            string lHome = Environment.GetEnvironmentVariable(cLoopbackVariable);
+            return (string.IsNullOrEmpty(lHome) ? null : Loopback(lHome, cLoopbackVariable)) ?? IPAddress.Loopback;
         }
 
         private static IPAddress Loopback(string aAddress, string aWhat)
@@ -558,22 +557,22 @@ namespace UnityEngine
         /// <summary>One connection: the socket, its reader and the player at its other end.</summary>
         private sealed class Link
         {
-            public readonly TcpClient Client;
-            public readonly StreamReader Reader;
-            public readonly NetworkPlayer Player;
+            public readonly TcpClient mClient;
+            public readonly StreamReader mReader;
+            public readonly NetworkPlayer mPlayer;
 
             public Link(TcpClient aClient, StreamReader aReader, NetworkPlayer aPlayer)
             {
-                Client = aClient;
-                Reader = aReader;
-                Player = aPlayer;
+                mClient = aClient;
+                mReader = aReader;
+                mPlayer = aPlayer;
             }
 
             public void Send(string aLine)
             {
                 try
                 {
-                    Write(Client.GetStream(), aLine);
+                    Write(mClient.GetStream(), aLine);
                 }
                 catch (Exception)
                 {
@@ -589,7 +588,7 @@ namespace UnityEngine
 
             public void Close()
             {
-                Client.Close();
+                mClient.Close();
             }
         }
     }

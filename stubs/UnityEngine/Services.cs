@@ -7,7 +7,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    /// <summary>Virtual time: each frame adds Engine.Step seconds (scaled by timeScale for game time).</summary>
+    /// <summary>Virtual time: each frame adds Engine.cStep seconds (scaled by timeScale for game time).</summary>
     public static class Time
     {
         internal static double sRealtime;
@@ -29,7 +29,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition
         {
-            get { return Engine.MousePosition; }
+            get { return Vector3.zero; }
         }
 
         public static bool GetKeyDown(KeyCode aKey)
@@ -159,11 +159,9 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    /// <summary>Loads text assets from dataPath/Resources/&lt;path&gt;.xml, .txt or .json.</summary>
+    /// <summary>Loads text assets from dataPath/Resources/&lt;path&gt;.xml.</summary>
     public static class Resources
     {
-        private static readonly string[] sExtensions = { ".xml", ".txt", ".json" };
-
         public static Object Load(string aPath)
         {
             return Load(aPath, typeof(Object));
@@ -171,21 +169,14 @@ namespace UnityEngine
 
         public static Object Load(string aPath, Type aType)
         {
-            if (!aType.IsAssignableFrom(typeof(TextAsset)))
+            string lFile = Path.Combine(Application.dataPath, "Resources", aPath + ".xml");
+            if (!aType.IsAssignableFrom(typeof(TextAsset)) || !File.Exists(lFile))
             {
                 return null;
             }
-            foreach (string lExtension in sExtensions)
-            {
-                string lFile = Path.Combine(Application.dataPath, "Resources", aPath + lExtension);
-                if (File.Exists(lFile))
-                {
-                    TextAsset lAsset = new TextAsset(File.ReadAllText(lFile));
-                    lAsset.name = Path.GetFileName(aPath);
-                    return lAsset;
-                }
-            }
-            return null;
+            TextAsset lAsset = new TextAsset(File.ReadAllText(lFile));
+            lAsset.name = Path.GetFileName(aPath);
+            return lAsset;
         }
     }
 

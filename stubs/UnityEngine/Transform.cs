@@ -21,14 +21,6 @@ namespace UnityEngine
 
         public void SetParent(Transform aParent, bool aWorldPositionStays)
         {
-            for (Transform t = aParent; t != null; t = t.mParent)
-            {
-                if (ReferenceEquals(t, this))
-                {
-                    Debug.LogError("SetParent: " + name + " cannot be its own ancestor");
-                    return;
-                }
-            }
             Vector3 lPosition = position;
             Quaternion lRotation = rotation;
             bool lWasActive = gameObject.activeInHierarchy;

@@ -117,24 +117,18 @@ public class tk2dSprite : MonoBehaviour
         {
             return Collection != null ? Collection.GetSpriteDefinition(aId) : null;
         }
-        lock (sLooseNames)
-        {
-            return aId - cLooseIdBase < sLooseNames.Count ? sLooseNames[aId - cLooseIdBase] : null;
-        }
+        return aId - cLooseIdBase < sLooseNames.Count ? sLooseNames[aId - cLooseIdBase] : null;
     }
 
     private static int LooseIndex(string aName)
     {
-        lock (sLooseNames)
+        int lIndex = sLooseNames.FindIndex(d => d.name == aName);
+        if (lIndex < 0)
         {
-            int lIndex = sLooseNames.FindIndex(d => d.name == aName);
-            if (lIndex < 0)
-            {
-                sLooseNames.Add(new tk2dSpriteDefinition(aName));
-                lIndex = sLooseNames.Count - 1;
-            }
-            return lIndex;
+            sLooseNames.Add(new tk2dSpriteDefinition(aName));
+            lIndex = sLooseNames.Count - 1;
         }
+        return lIndex;
     }
 }
 
