@@ -449,29 +449,29 @@ public class C_BattlegroundMenuController : C_GenericController
 
 	public float GetLeagueBot(float aMMR)
 	{
-		if(aMMR < 1101)
+		if(aMMR < 1100)
 		{
 			return 0;
 		}
 		else if(aMMR < 1250)
 		{
-			return 1101;
+			return 1100;
 		}
 		else if(aMMR < 1400)
 		{
-			return 1251;
+			return 1250;
 		}
 		else if(aMMR < 1550)
 		{
-			return 1401;
+			return 1400;
 		}
 		else if(aMMR < 1650)
 		{
-			return 1551;
+			return 1550;
 		}
 		else
 		{
-			return 1;
+			return 1550;
 		}
 	}
 
@@ -499,7 +499,7 @@ public class C_BattlegroundMenuController : C_GenericController
 		}
 		else
 		{
-			return 1;
+			return mTop20Cut;
 		}
 	}
 

@@ -35,10 +35,10 @@ public class C_CardsInformation : MonoBehaviour {
         return mCardList;
     }
     /// <summary>
-    /// In the editor the file is read from disk by path. On mobile and web player it is instead a
-    /// Resources TextAsset named without the .xml extension. On any other platform, or in the
-    /// editor when the file is missing, the document stays empty and nothing is added. A missing
-    /// resource on mobile or web player throws on lTextFile.text.
+    /// In the editor and desktop builds the file is read from disk by path. On mobile and web player
+    /// it is instead a Resources TextAsset named without the .xml extension. When the file is
+    /// missing on disk, the document stays empty and nothing is added. A missing resource on mobile
+    /// or web player throws on lTextFile.text.
     /// </summary>
     private void ReadAll(Dictionary<int, C_Card> aDictionaryToAdd, string aFile) {
         string lFinalPath = mCardLocation + aFile;
@@ -46,7 +46,7 @@ public class C_CardsInformation : MonoBehaviour {
         // With no resolver, no external DTDs or entities are fetched while parsing.
         lXmlDocument.XmlResolver = null;
 
-        if (Application.isEditor && File.Exists(lFinalPath)) {
+        if (!Application.isMobilePlatform && !Application.isWebPlayer && File.Exists(lFinalPath)) {
             lXmlDocument.Load(lFinalPath);
         }
 

@@ -173,7 +173,12 @@ public class C_ClientLogicAdvanced : MonoBehaviour
 
     private void GotMe(bool success, GDUserProfile aUser)
     {
-        if (!mLoggedIn)
+        if (!success)
+        {
+            mErrorMessage = Gamedonia.Gamedonia.getLastError().ToString();
+            PrepareMessageErrorAndFadeOut(mErrorMessage, 5, EasingType.Linear);
+        }
+        else if (!mLoggedIn)
         {
             mLoginController.GotUserInformation(aUser);
 

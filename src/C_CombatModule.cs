@@ -868,7 +868,7 @@ public class C_CombatModule : MonoBehaviour {
                             DoAbilities(lCreatureToCreate, lTurn, aActivePlayerDeck, aActivePlayerHand, aActivePlayerDiscard, aActivePlayerBattleground,
                                 aDefendingPlayerDeck, aDefendingPlayerHand, aDefendingPlayerDiscard, aDefendingPlayerBattleground,
                                 ref aActivePlayerHP, ref aDefendingPlayerHP, aActivePlayerCaptain, aDefendingPlayerCaptain
-                            , EWhenAbilitiesGetFired.CreatureEnterGame, aOpposingCard, aCardPosition);
+                            , EWhenAbilitiesGetFired.CreatureEnterGame, aDefendingPlayerBattleground[lPositionToInsert], lPositionToInsert);
                         }
                     }
                     break;
@@ -885,7 +885,7 @@ public class C_CombatModule : MonoBehaviour {
                             DoAbilities(lCreatureToCreate, lTurn, aActivePlayerDeck, aActivePlayerHand, aActivePlayerDiscard, aActivePlayerBattleground,
                                 aDefendingPlayerDeck, aDefendingPlayerHand, aDefendingPlayerDiscard, aDefendingPlayerBattleground,
                                 ref aActivePlayerHP, ref aDefendingPlayerHP, aActivePlayerCaptain, aDefendingPlayerCaptain
-                            , EWhenAbilitiesGetFired.CreatureEnterGame, aOpposingCard, aCardPosition);
+                            , EWhenAbilitiesGetFired.CreatureEnterGame, aDefendingPlayerBattleground[lPositionToInsert], lPositionToInsert);
                         }
                     }
                     break;
@@ -1559,8 +1559,8 @@ public class C_CombatModule : MonoBehaviour {
 
     /// <summary>
     /// A creature at 0 life with Resurrect gets a coin toss, and a 1 brings it back with 1 life.
-    /// This happens before cleanup, so the creature stays on the field. Each Resurrect entry makes
-    /// its own toss.
+    /// This happens before cleanup, so the creature stays on the field, shown on the defending
+    /// side. Each Resurrect entry makes its own toss.
     /// </summary>
     void CheckCreatureDeathAndDoAbilities(C_Card aCreatureToCheck, int aPosition, int lTurn)
     {
@@ -1573,8 +1573,9 @@ public class C_CombatModule : MonoBehaviour {
                     int lResurrect = GetRandomInt(2);
                     if (lResurrect == 1)
                     {
-                        AddToAnimationList(EAnimationType.Resurrect, aPosition, aCreatureToCheck, lTurn);
+                        AddToAnimationList(EAnimationType.Resurrect, aPosition, aCreatureToCheck, lTurn, false);
                         aCreatureToCheck.SetCurrentLife(1);
+                        AddToAnimationList(EAnimationType.UpdateStats, aPosition, aCreatureToCheck, lTurn, false);
                     }
                 }
             }

@@ -135,6 +135,12 @@ public class C_DeckChoosingController : C_GenericController
 
     public void OnSetBattleDeckResponse(bool aSuccess, object aResponseObject)
     {
+        if (!aSuccess)
+        {
+            PrepareMessageErrorAndFadeOut("Unexpected Error", 5f, ease: EasingType.Linear);
+            mClickedOk = false;
+            return;
+        }
         mServerFinished = true;
     }
 
@@ -208,6 +214,12 @@ public class C_DeckChoosingController : C_GenericController
     public void OnCampaignBattleResponse(bool aSuccess, object aResponseObject)
     {
         Dictionary<string, object> objectDict = aResponseObject as Dictionary<string, object>;
+        if (!aSuccess || objectDict == null)
+        {
+            PrepareMessageErrorAndFadeOut("Unexpected Error", 5f, ease: EasingType.Linear);
+            mClickedOk = false;
+            return;
+        }
         if (bool.Parse(objectDict["hasEnoughEnergy"].ToString()))
         {
 
@@ -337,7 +349,7 @@ public class C_DeckChoosingController : C_GenericController
     {
         for (int i = 0; i < mPlayerDecks.Count; i++)
         {
-            if (mPlayerDecks[i] != string.Empty)
+            if (aValue && mPlayerDecks[i] != string.Empty)
             {
                 mDeckMiniatureList[i].SetDeckName("Deck " + (i + 1).ToString());
 

@@ -255,6 +255,7 @@ public class C_GameAnimator : MonoBehaviour
         while (t < 0.8f)
         {
             t += (Time.realtimeSinceStartup - lCurrentRealTime) * 4;
+            lCurrentRealTime = Time.realtimeSinceStartup;
             mFader.color = Color.Lerp(Color.clear, Color.black, t);
 
             yield return null;
@@ -277,6 +278,7 @@ public class C_GameAnimator : MonoBehaviour
         while (t < 0.8f)
         {
             t += (Time.realtimeSinceStartup - lCurrentRealTime) * 4;
+            lCurrentRealTime = Time.realtimeSinceStartup;
             mFader.color = Color.Lerp(lInitialColor, Color.clear, t);
             if (mFader.color.a <= 0.05f)
             {
@@ -472,15 +474,15 @@ public class C_GameAnimator : MonoBehaviour
                 aCardToAffect.mCardSprite.color = new Color(aCardToAffect.mCardSprite.color.r, aCardToAffect.mCardSprite.color.g, aCardToAffect.mCardSprite.color.b, Mathf.Lerp(1, 0, aLerpingTime));
                 aCardToAffect.mCardSprite.color = new Color(aCardToAffect.mCardSprite.color.r, aCardToAffect.mCardSprite.color.g, aCardToAffect.mCardSprite.color.b, Mathf.Lerp(1, 0, aLerpingTime));
                 aCardToAffect.mCost.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mOutlineSprite.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mAbilityBackground.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mAbilityIcon1.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mAbilityIcon2.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mAbilityIcon3.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mAbilityIcon4.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mAbilityIconMalus1.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mAbilityIconMalus2.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
-                aCardToAffect.mCardName.color = new Color(aCardToAffect.mCost.color.r, aCardToAffect.mCost.color.g, aCardToAffect.mCost.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mOutlineSprite.color = new Color(aCardToAffect.mOutlineSprite.color.r, aCardToAffect.mOutlineSprite.color.g, aCardToAffect.mOutlineSprite.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mAbilityBackground.color = new Color(aCardToAffect.mAbilityBackground.color.r, aCardToAffect.mAbilityBackground.color.g, aCardToAffect.mAbilityBackground.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mAbilityIcon1.color = new Color(aCardToAffect.mAbilityIcon1.color.r, aCardToAffect.mAbilityIcon1.color.g, aCardToAffect.mAbilityIcon1.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mAbilityIcon2.color = new Color(aCardToAffect.mAbilityIcon2.color.r, aCardToAffect.mAbilityIcon2.color.g, aCardToAffect.mAbilityIcon2.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mAbilityIcon3.color = new Color(aCardToAffect.mAbilityIcon3.color.r, aCardToAffect.mAbilityIcon3.color.g, aCardToAffect.mAbilityIcon3.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mAbilityIcon4.color = new Color(aCardToAffect.mAbilityIcon4.color.r, aCardToAffect.mAbilityIcon4.color.g, aCardToAffect.mAbilityIcon4.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mAbilityIconMalus1.color = new Color(aCardToAffect.mAbilityIconMalus1.color.r, aCardToAffect.mAbilityIconMalus1.color.g, aCardToAffect.mAbilityIconMalus1.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mAbilityIconMalus2.color = new Color(aCardToAffect.mAbilityIconMalus2.color.r, aCardToAffect.mAbilityIconMalus2.color.g, aCardToAffect.mAbilityIconMalus2.color.b, Mathf.Lerp(1, 0, aLerpingTime));
+                aCardToAffect.mCardName.color = new Color(aCardToAffect.mCardName.color.r, aCardToAffect.mCardName.color.g, aCardToAffect.mCardName.color.b, Mathf.Lerp(1, 0, aLerpingTime));
                 break;
             case EAnimationType.TakeDamage:
                 aCardToAffect.mNumberOverCard.color = new Color(aCardToAffect.mNumberOverCard.color.r, aCardToAffect.mNumberOverCard.color.g, aCardToAffect.mNumberOverCard.color.b, Mathf.Lerp(1, 0, aLerpingTime));
@@ -528,11 +530,11 @@ public class C_GameAnimator : MonoBehaviour
             case EAnimationType.MoveCamera:
                 if (aPosition == 0)
                 {
-                    mMainGameController.mMainCamera.transform.position = new Vector3(0, 0, -10);
+                    mMainGameController.mMainCamera.transform.position = new Vector3(0, 0, -20);
                 }
                 if (aPosition == 1)
                 {
-                    mMainGameController.mMainCamera.transform.position = new Vector3(28, 0, -10);
+                    mMainGameController.mMainCamera.transform.position = new Vector3(28, 0, -20);
                 }
                 break;
             case EAnimationType.DestroyCreature:
@@ -616,7 +618,7 @@ public class C_GameAnimator : MonoBehaviour
             mTurnSpeed = 1;
         }
         mCombatArrowLogic.SetTurnSpeed(mTurnSpeed.ToString());
-        Time.timeScale = mTurnSpeed / 4f;
+        Time.timeScale = mTurnSpeed / 8f;
     }
 
     /// <summary>
@@ -1281,10 +1283,14 @@ public class C_GameAnimator : MonoBehaviour
                 if (aIsMine)
                 {
                     mTextSandWatchSpritesHero[i].text = aListToRemoveCard[i].mCost.text;
+                    mSandWatchSpritesHero[i].gameObject.SetActive(mSandWatchSpritesHero[i + 1].gameObject.activeSelf);
+                    mTextSandWatchSpritesHero[i].gameObject.SetActive(mTextSandWatchSpritesHero[i + 1].gameObject.activeSelf);
                 }
                 else
                 {
                     mTextSandWatchSpritesVillain[i].text = aListToRemoveCard[i].mCost.text;
+                    mSandWatchSpritesVillain[i].gameObject.SetActive(mSandWatchSpritesVillain[i + 1].gameObject.activeSelf);
+                    mTextSandWatchSpritesVillain[i].gameObject.SetActive(mTextSandWatchSpritesVillain[i + 1].gameObject.activeSelf);
                 }
             }
             else

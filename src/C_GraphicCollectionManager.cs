@@ -393,7 +393,7 @@ public class C_GraphicCollectionManager : MonoBehaviour {
 			case 51:
 			case 93:
 			case 135:
-                return "VelArcher"; 
+                return "ElvishArcher"; 
             case 10:
 			case 52:
 			case 94:
@@ -560,7 +560,7 @@ public class C_GraphicCollectionManager : MonoBehaviour {
 			case 84:
 			case 126:
 			case 168:
-               return  "FireCatauplt"; 
+               return  "FireCatapult"; 
             // Any id outside 1 to 168 returns PlaceHolder rather than throwing, so callers cannot
             // tell an unknown id from a real card by the result alone.
             default:
@@ -594,7 +594,7 @@ public class C_GraphicCollectionManager : MonoBehaviour {
 				return mCardsCollectionAlenia;
 			case "WanderingSoul":
 				return mCardsCollectionAlenia;
-			case "VelArcher":
+			case "ElvishArcher":
 				return mCardsCollectionAlenia;
 			case "DragonTamer":
 				return mCardsCollectionAlenia;

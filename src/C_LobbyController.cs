@@ -171,6 +171,7 @@ public class C_LobbyController : C_GenericController
         } else
         {
             string lError = Gamedonia.Gamedonia.getLastError().ToString();
+            mChatText.text += lError + "\n";
         }
     }
 
@@ -197,6 +198,7 @@ public class C_LobbyController : C_GenericController
         else
         {
             string lError = Gamedonia.Gamedonia.getLastError().ToString();
+            mChatText.text += lError + "\n";
         }
     }
 
@@ -298,7 +300,7 @@ public class C_LobbyController : C_GenericController
 
     /// <summary>
     /// Reuses panels made on earlier calls by index and makes new ones only for extra warnings.
-    /// Panels beyond the current count are left active and in place.
+    /// Panels beyond the current count are hidden.
     /// </summary>
     public void SetUpWarnings()
     {
@@ -327,6 +329,10 @@ public class C_LobbyController : C_GenericController
                 GetWarning(lDailOut.transform, i);
                 mContentLenghtOfWarnings -= lDailOut.GetMaxBounds().y - lDailOut.GetMinBounds().y;
             }
+        }
+        for (int i = mAccountWarningList.Count; i < mWarningLayoutList.Count; i++)
+        {
+            mWarningLayoutList[i].gameObject.SetActive(false);
         }
         mAccountWarningsArea.ContentLength = Mathf.Abs(mContentLenghtOfWarnings);
 
@@ -434,12 +440,12 @@ public class C_LobbyController : C_GenericController
         if (aResponse)
         {
             string lInboxToDelete = lReceivedInformation["inboxToDelete"].ToString();
-            for (int i = 0;i < mAccountWarningList.Count;i++)
+            for (int i = mAccountWarningList.Count - 1;i >= 0;i--)
             {
                 // Warnings are matched by title against the server's inboxToDelete value.
                 if (mAccountWarningList[i].sWarningTitle == lInboxToDelete)
                 {
-                    // Removing inside a forward loop skips the item right after each removal.
+                    // Walking backward, a removal never skips the next item.
                     mAccountWarningList.Remove(mAccountWarningList[i]);
                 }
             }

@@ -60,15 +60,15 @@ public class C_LoginController : C_GenericController
         mRandomLightSeed2 = Random.Range(0.1f, 0.3f);
         mRandomLightSeed3 = Random.Range(0.1f, 0.3f);
         mGodrays1GoingUp = false;
-        mGodrays1GoingUp = false;
-        mGodrays1GoingUp = false;
+        mGodrays2GoingUp = false;
+        mGodrays3GoingUp = false;
 
         mRandomLightSeed1Floor = Random.Range(0.1f, 0.3f);
         mRandomLightSeed2Floor = Random.Range(0.1f, 0.3f);
         mRandomLightSeed3Floor = Random.Range(0.1f, 0.3f);
         mGodrays1GoingUpFloor = false;
-        mGodrays1GoingUpFloor = false;
-        mGodrays1GoingUpFloor = false;
+        mGodrays2GoingUpFloor = false;
+        mGodrays3GoingUpFloor = false;
     }
 
     #endregion

@@ -1324,6 +1324,7 @@ public class C_MainGameController : MonoBehaviour
         else
         {
             mUserInfo.sTimerToHaveEnergy = 60;
+            mUserInfo.sLastTimeEnergy = Time.realtimeSinceStartup;
         }
 
         if(mUserInfo.sEnergyMax != 0)

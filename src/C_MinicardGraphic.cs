@@ -228,6 +228,12 @@ public class C_MiniCardGraphic : MonoBehaviour {
 		mCost.text = aCardToCopy.mCost.text;
 		mCardFaction = aCardToCopy.GetCardFaction();
 		mCardType = aCardToCopy.mCardType;
+		// The card graphic shows its foil overlay only for a foil card.
+		mIsFoil = aCardToCopy.mFoilSprite != null && aCardToCopy.mFoilSprite.gameObject.activeSelf;
+		if(mFoilSprite != null)
+		{
+			mFoilSprite.gameObject.SetActive(mIsFoil);
+		}
 		if(mCardName != null)
 		{
 			// This uses the rarity already held by this graphic, and the name colour copied below
@@ -253,6 +259,12 @@ public class C_MiniCardGraphic : MonoBehaviour {
 		mCost.text = aCardToCopy.mCost.text;
 		mCardFaction = aCardToCopy.GetCardFaction();
 		mCardType = aCardToCopy.mCardType;
+		mCardRarity = aCardToCopy.mCardRarity;
+		mIsFoil = aCardToCopy.mIsFoil;
+		if(mFoilSprite != null)
+		{
+			mFoilSprite.gameObject.SetActive(mIsFoil);
+		}
 		if(mCardName != null)
 		{
 			mCardName.color = GetColorFromRarity(mCardRarity);

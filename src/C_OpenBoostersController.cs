@@ -303,7 +303,7 @@ public class C_OpenBoostersController : C_GenericController
 		}
 		else //dang.. .something went wrong.
 		{
-			
+			Debug.Log(Gamedonia.Gamedonia.getLastError().ToString());
 		}
 	}
 
@@ -621,6 +621,7 @@ public class C_OpenBoostersController : C_GenericController
 	public void AllButtonsTo(bool aValue)
 	{
 		mBoosterNovice.gameObject.SetActive(aValue);
+		mBoosterAdvanced.gameObject.SetActive(aValue);
 		mBoosterExpert.gameObject.SetActive(aValue);
 		mBoosterExpertAlenia.gameObject.SetActive(aValue);
 		mBoosterExpertKaar.gameObject.SetActive(aValue);

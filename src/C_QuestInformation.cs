@@ -49,9 +49,9 @@ public class C_QuestInformation : MonoBehaviour
         // to.
         lXMLDocument.XmlResolver = null;
 
-        // In the editor the file is read from disk only if it exists; otherwise the document stays
-        // empty and no quests load.
-        if (Application.isEditor && File.Exists(lPath))
+        // In the editor and desktop builds the file is read from disk only if it exists; otherwise
+        // the document stays empty and no quests load.
+        if (!Application.isMobilePlatform && !Application.isWebPlayer && File.Exists(lPath))
         {
             lXMLDocument.Load(lPath);
         }

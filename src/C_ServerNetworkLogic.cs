@@ -1,3 +1,5 @@
+using System;
+using System.Security.Cryptography;
 using UnityEngine;
 
 /*
@@ -22,6 +24,8 @@ public class C_ServerNetworkLogic : MonoBehaviour
     private C_CardsInformation mCardInformation;
 
     public int mServer01Port = 25001;
+
+    private const int cPasswordIterations = 600000;
     
     public void Start()
     {
@@ -94,7 +98,7 @@ public class C_ServerNetworkLogic : MonoBehaviour
         if (lSerializedUsernameData.ToString() != string.Empty)
         {
             C_ClientAccountStorage lClient = mDatabase.GetClientAccountStorage(lSerializedUsernameData.ToString());
-            if (lClient.mAccount.mPassword == lPassword && lClient.mAccount.mIsMember)
+            if (CheckPassword(lPassword, lClient.mAccount.mPassword) && lClient.mAccount.mIsMember)
             {
                 mServerInformation.AddPlayer(lUsername, lPlayer);
                 string lUsernameForClientsRPC = (string.Empty);
@@ -114,7 +118,7 @@ public class C_ServerNetworkLogic : MonoBehaviour
                 FlushClientData();
 
                 mClientData.mAccount.mUsername = lUsername;
-                mClientData.mAccount.mPassword = lPassword;
+                mClientData.mAccount.mPassword = HashPassword(lPassword);
                 mClientData.mAccount.mEmail = lEmail;
                 mClientData.mAccount.mAge = lAge;
 
@@ -135,6 +139,21 @@ public class C_ServerNetworkLogic : MonoBehaviour
     private void FlushClientData()
     {
         mClientData = new C_ClientAccountStorage();
+    }
+
+    //Stored as "salt:hash" (Base64), PBKDF2-SHA256 with a random salt per account
+    private string HashPassword(string aPassword)
+    {
+        byte[] lSalt = RandomNumberGenerator.GetBytes(16);
+        byte[] lHash = Rfc2898DeriveBytes.Pbkdf2(aPassword, lSalt, cPasswordIterations, HashAlgorithmName.SHA256, 32);
+        return Convert.ToBase64String(lSalt) + ":" + Convert.ToBase64String(lHash);
+    }
+
+    private bool CheckPassword(string aPassword, string aStoredPassword)
+    {
+        string[] lParts = aStoredPassword.Split(':');
+        byte[] lHash = Convert.FromBase64String(lParts[1]);
+        return CryptographicOperations.FixedTimeEquals(lHash, Rfc2898DeriveBytes.Pbkdf2(aPassword, Convert.FromBase64String(lParts[0]), cPasswordIterations, HashAlgorithmName.SHA256, lHash.Length));
     }
 
     [RPC]

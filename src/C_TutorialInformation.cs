@@ -42,8 +42,9 @@ public class C_TutorialInformation : MonoBehaviour
 		// No resolver, so DTDs and external entities in the file are not fetched.
 		tXmlDoc.XmlResolver = null;
 		
-		// In the editor a missing file is skipped and the document stays empty, giving zero steps.
-		if(Application.isEditor)
+		// In the editor and desktop builds the file is read from disk; a missing file is skipped and
+		// the document stays empty, giving zero steps.
+		if(!Application.isMobilePlatform && !Application.isWebPlayer)
 		{
 			if (File.Exists (tFinalPath)) {
 				tXmlDoc.Load(tFinalPath);

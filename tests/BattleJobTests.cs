@@ -91,6 +91,11 @@ public class BattleJobTests
         return lMe.profile;
     }
 
+    static T Find<T>() where T : UnityEngine.Object
+    {
+        return (T)UnityEngine.Object.FindObjectsOfTypeAll(typeof(T)).Single();
+    }
+
     static string Field(Host aHost, string aKey)
     {
         return Profile(aHost)[aKey].ToString();
@@ -110,6 +115,11 @@ public class BattleJobTests
         Assert.DoesNotContain("TitleQuest", lCancelled);
         Assert.Contains("button GoKaar", lCancelled);
         Assert.Contains(cLobby, Run(lHost, "click GoBack", "wait 1", "screen"));
+        // A failed campaign battle call warns and leaves the deck choice open.
+        Run(lHost, "click GoCampaignFromLobby", "wait 1", "click GoAlenia", "wait 1", "click StartQuest", "wait 1", "click DeckMiniature1");
+        Find<C_DeckChoosingController>().OnCampaignBattleResponse(false, null);
+        Assert.Contains("text Warnings: Unexpected Error", lHost.Execute("screen"));
+        Assert.Contains(cLobby, Run(lHost, "click BackButton", "wait 1", "click GoBack", "wait 1", "screen"));
         string lSeen = WinBattle(lHost, 3, sAleniaQuest);
         Assert.Contains("text OpponentName: WolfLeader", lSeen);
 
@@ -153,6 +163,17 @@ public class BattleJobTests
         Assert.Equal("True", Field(lHost, "todayClaimedReward"));
         Assert.Equal("2", Field(lHost, "boostersAdvanced"));
         Assert.Contains("text WindowText: Today Pvp Quest Completed!", Run(lHost, "click GoToMainMenu", "wait 1", "screen"));
+
+        // Twenty users at 2000 push Player (now 1700) out of the top 20: Master, a third of the way from 1550 to 2000.
+        for (int i = 0; i < 20; i++)
+        {
+            GamedoniaUsers.CreateUser(new GDUser { credentials = { email = "top" + i + "@example.com", password = "p" },
+                profile = { { "nickname", "Top" + i }, { "mmr", 2000 } } }, aOk => { });
+        }
+        Find<C_MainGameController>().SetMMR(1700);
+        lMenu = Run(lHost, "click OkButtonPopup", "click GoBattlegroundsFromLobby", "wait 1", "screen");
+        Assert.Contains("sprite LeagueMedal [Master]", lMenu);
+        Assert.Contains("text LeaguePercent: 33%", lMenu);
         Assert.Empty(Engine.Errors);
     }
 
@@ -215,6 +236,7 @@ public class BattleJobTests
         foreach (string lSpeed in new[] { "4x", "8x", "1x", "2x" })
         {
             Assert.Contains("text Speed: " + lSpeed, Run(lHost, "click TurnArrow", "screen"));
+            Assert.Equal(int.Parse(lSpeed.TrimEnd('x')) / 8f, Time.timeScale);
         }
 
         string lSeen = string.Empty;

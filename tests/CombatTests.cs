@@ -244,6 +244,9 @@ public class CombatTests
         Assert.Equal(new[] { 3 }, Turns(lModule, EAnimationType.Resurrect, 2));
         Assert.Equal(new[] { 3, 5 }, Turns(lModule, EAnimationType.TakeDamage, 2));
         Assert.Equal(new[] { 5 }, Turns(lModule, EAnimationType.RemoveFromBattleground, 2));
+        // It rises on its own (player 2's) side and shows its 1 life.
+        Assert.False(Assert.Single(Of(lModule, EAnimationType.Resurrect, 2)).sHero);
+        Assert.Contains(Of(lModule, EAnimationType.UpdateStats, 2), s => !s.sHero && s.sCard.GetCurrentLife() == 1);
     }
 
     [Fact]
@@ -314,6 +317,12 @@ public class CombatTests
         // Both attack from the next turn on.
         Assert.Equal(3, Turns(lModule, EAnimationType.Attack, 3)[0]);
         Assert.Equal(3, Turns(lModule, EAnimationType.Attack, 4)[0]);
+
+        // A summon's enter-game abilities act from its own slot: this token poisons the creature facing it.
+        C_CombatModule lFacing = Module(Card(1, "Spell", 1, 0, 0, "CreateToken 4") + Card(2, "Creature", 1, 0, 9),
+            Card(4, "Token", 0, 1, 1, "PoisonFrontEnemy 1 CreatureEnterGame"));
+        Play(lFacing, "8*1*", "9*2*", "1-");
+        Assert.Equal(0, Assert.Single(Of(lFacing, EAnimationType.Poison, 2)).sPositionToAffect);
     }
 
     [Fact]

@@ -328,6 +328,7 @@ public class DeckShopTests
 
         // The collection browser counts each drawn card once more.
         Run(lHost, "click ToMainMenu", "wait 1");
+        Assert.False(Find<C_OpenBoostersController>().mBoosterAdvanced.gameObject.activeSelf);
         Dictionary<string, int> lAfter = Collection(lHost);
         Assert.Equal(lBefore.Keys.Select(n => n + " " + (lBefore[n] + lDrawn.Count(d => d == n))), lAfter.Keys.Select(n => n + " " + lAfter[n]));
         Assert.Empty(Engine.Errors);

@@ -183,12 +183,16 @@ public class LegacyTests : IDisposable
         StartServer();
         Client lClient = Connect("127.0.0.2");
         Register(lClient, "bob", "secret");
-        Assert.Equal("secret", Account("bob").mAccount.mPassword);
+        string lStored = Account("bob").mAccount.mPassword;
+        Assert.DoesNotContain("secret", File.ReadAllText(mUsers + "bob_AccountData.xml"));
         Assert.True(Account("bob").mAccount.mIsMember);
         Press(lClient, "bob", "other", "Create Account!");
         Assert.True(Until(() => lClient.Output.Contains("RegisterError(\"bob\"")), lClient.Output);
         Assert.Contains("\"Username Already Taken\") from " + mHome + ":25001", lClient.Output);
-        Assert.Equal("secret", Account("bob").mAccount.mPassword);
+        Assert.Equal(lStored, Account("bob").mAccount.mPassword);
+        // The same password under another name is stored differently (salted).
+        Register(lClient, "carol", "secret");
+        Assert.NotEqual(lStored, Account("carol").mAccount.mPassword);
     }
 
     [Fact]

@@ -217,6 +217,8 @@ public class StartAndLobbyTests : IDisposable
         lHost.Execute("click Inbox1");
         string lClaimed = lHost.Execute("screen");
         Assert.Contains("text WindowText: Gift Claimed!\n", lClaimed);
+        Assert.DoesNotContain("Welcome back!", lClaimed);
+        Assert.DoesNotContain("button Inbox1", lClaimed);
         Assert.Contains("text RewardTextMesh1: 200 Gold \n", lClaimed);
         Assert.Contains("text RewardTextMesh2: 1 BoosterNovice \n", lClaimed);
         Assert.Contains("text GoldsQuantity: 5200\n", lClaimed);
@@ -300,6 +302,7 @@ public class StartAndLobbyTests : IDisposable
     {
         Host lHost = new Host("game");
         Assert.Contains("text CurrentEnergy: 10/10\n", Login(lHost));
+        lHost.Execute("wait 120");
         lHost.Execute("click GoBattlegroundsFromLobby");
         lHost.Execute("click PlayAGame");
         lHost.Execute("key Escape");
@@ -381,6 +384,18 @@ public class StartAndLobbyTests : IDisposable
         Assert.Contains("text EssencesQuantity: 307\n", lScreen);
         Assert.Contains("text GoldsQuantity: 5000\n", lScreen);
         Assert.Equal(3, C_MainGameController.Instance.GetOwnedBoosters(5));
+
+        // A card reward shows the art the card shows everywhere else (AssignSprite's name).
+        lReward["booster2"] = lReward["essences"] = string.Empty;
+        lReward["card1"] = "card9";
+        lReward["card1qty"] = lReward["card3qty"] = 1;
+        lReward["card3"] = "card42";
+        lHost.Execute("click OkButtonPopup");
+        C_MainGameController.Instance.GetRewards(true, lReward, false, "Test reward");
+        lHost.Execute("wait 0.1");
+        lScreen = lHost.Execute("screen");
+        Assert.Contains("sprite Reward1 [ElvishArcher]", lScreen);
+        Assert.Contains("sprite Reward3 [FireCatapult]", lScreen);
         Assert.Empty(Engine.Errors);
     }
 
