@@ -91,11 +91,6 @@ public class BattleJobTests
         return lMe.profile;
     }
 
-    static T Find<T>() where T : UnityEngine.Object
-    {
-        return (T)UnityEngine.Object.FindObjectsOfTypeAll(typeof(T)).Single();
-    }
-
     static string Field(Host aHost, string aKey)
     {
         return Profile(aHost)[aKey].ToString();
@@ -117,7 +112,7 @@ public class BattleJobTests
         Assert.Contains(cLobby, Run(lHost, "click GoBack", "wait 1", "screen"));
         // A failed campaign battle call warns and leaves the deck choice open.
         Run(lHost, "click GoCampaignFromLobby", "wait 1", "click GoAlenia", "wait 1", "click StartQuest", "wait 1", "click DeckMiniature1");
-        Find<C_DeckChoosingController>().OnCampaignBattleResponse(false, null);
+        DeckShopTests.Find<C_DeckChoosingController>().OnCampaignBattleResponse(false, null);
         Assert.Contains("text Warnings: Unexpected Error", lHost.Execute("screen"));
         Assert.Contains(cLobby, Run(lHost, "click BackButton", "wait 1", "click GoBack", "wait 1", "screen"));
         string lSeen = WinBattle(lHost, 3, sAleniaQuest);
@@ -170,7 +165,7 @@ public class BattleJobTests
             GamedoniaUsers.CreateUser(new GDUser { credentials = { email = "top" + i + "@example.com", password = "p" },
                 profile = { { "nickname", "Top" + i }, { "mmr", 2000 } } }, aOk => { });
         }
-        Find<C_MainGameController>().SetMMR(1700);
+        C_MainGameController.Instance.SetMMR(1700);
         lMenu = Run(lHost, "click OkButtonPopup", "click GoBattlegroundsFromLobby", "wait 1", "screen");
         Assert.Contains("sprite LeagueMedal [Master]", lMenu);
         Assert.Contains("text LeaguePercent: 33%", lMenu);

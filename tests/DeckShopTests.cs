@@ -65,7 +65,7 @@ public class DeckShopTests
         return Run(aHost, "click " + aSlot, "click OkButtonDeckChoosing");
     }
 
-    static T Find<T>() where T : Object
+    internal static T Find<T>() where T : Object
     {
         return (T)Object.FindObjectsOfTypeAll(typeof(T)).Single();
     }
