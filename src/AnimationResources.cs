@@ -1,8 +1,3 @@
-using UnityEngine;
-using DG.Tweening;
-using System.Net.Sockets;
-using TMPro;
-
 /// <summary>
 /// Unset fields default to ChangeState towards Login at level 0, not to a no-op.
 /// </summary>

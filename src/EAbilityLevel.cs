@@ -1,8 +1,3 @@
-using UnityEngine;
-using DG.Tweening;
-using System.Net.Sockets;
-using TMPro;
-
 /// <summary>
 /// A default instance is Regenerate at level 0 with NormalTiming, not None.
 /// </summary>

@@ -1,8 +1,3 @@
-using UnityEngine;
-using DG.Tweening;
-using System.Net.Sockets;
-using TMPro;
-
 /// <summary>
 /// A default instance rewards Gold at level 0, since Gold is ERewardType's zero member.
 /// </summary>

@@ -1,8 +1,3 @@
-using UnityEngine;
-using DG.Tweening;
-using System.Net.Sockets;
-using TMPro;
-
 /// <summary>
 /// Members are numbered from zero in declaration order, so inserting or moving one renumbers every
 /// later member. A default-initialized field holds Regenerate, not None.
