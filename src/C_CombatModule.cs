@@ -172,7 +172,7 @@ public class C_CombatModule : MonoBehaviour {
         int lReturnValue = 0;
 
         string lPlayer1DeckSerialized = GetRandomizedPlayerDeckAndCaptain(mPlayer1Deck, mPlayer1Captain, aDeckPlayer1);
-        string lPlayer2DeckerializedTest = GetRandomizedPlayerDeckAndCaptain(mPlayer2Deck, mPlayer2Captain, aDeckPlayer2);
+        string lPlayer2DeckSerialized = GetRandomizedPlayerDeckAndCaptain(mPlayer2Deck, mPlayer2Captain, aDeckPlayer2);
 
         C_Card lPlayer1Captain = mPlayer1Captain;
         C_Card lPlayer2Captain = mPlayer2Captain;
@@ -181,7 +181,7 @@ public class C_CombatModule : MonoBehaviour {
         AddToAnimationList(EAnimationType.SetCaptain, 0, lPlayer2Captain, 2);
 
         DebugMe("serialized deck 1 is: " + lPlayer1DeckSerialized);
-        DebugMe("serialized deck 2 is: " + lPlayer2DeckerializedTest);
+        DebugMe("serialized deck 2 is: " + lPlayer2DeckSerialized);
 
         // The first random number decides who starts. It must be consumed before any other draw so
         // that both clients agree on it. It is then mapped to 1 or 2.
@@ -220,23 +220,23 @@ public class C_CombatModule : MonoBehaviour {
         {
             if (mPlayer2Deck[0].GetCardId() != -1)
             {
-                C_Card lCard9 = PopCardElementAndPutItAtTheEndOfTheList(mPlayer2Deck, 0);
-                AddToAnimationList(EAnimationType.DrawCard, 0, lCard9, 2);
-                InsertCardInFirstAvailableSlot(ref lCard9, mPlayer2Hand);
+                C_Card lDrawnCard = PopCardElementAndPutItAtTheEndOfTheList(mPlayer2Deck, 0);
+                AddToAnimationList(EAnimationType.DrawCard, 0, lDrawnCard, 2);
+                InsertCardInFirstAvailableSlot(ref lDrawnCard, mPlayer2Hand);
             }
 
             if (mPlayer1Deck[0].GetCardId() != -1)
             {
-                C_Card lCard0 = PopCardElementAndPutItAtTheEndOfTheList(mPlayer1Deck, 0);
-                AddToAnimationList(EAnimationType.DrawCard, 0, lCard0, 1);
-                InsertCardInFirstAvailableSlot(ref lCard0, mPlayer1Hand);
+                C_Card lDrawnCard = PopCardElementAndPutItAtTheEndOfTheList(mPlayer1Deck, 0);
+                AddToAnimationList(EAnimationType.DrawCard, 0, lDrawnCard, 1);
+                InsertCardInFirstAvailableSlot(ref lDrawnCard, mPlayer1Hand);
             }
 
             if (mPlayer2Deck[0].GetCardId() != -1)
             {
-                C_Card lCard4 = PopCardElementAndPutItAtTheEndOfTheList(mPlayer2Deck, 0);
-                AddToAnimationList(EAnimationType.DrawCard, 1, lCard4, 2);
-                InsertCardInFirstAvailableSlot(ref lCard4, mPlayer2Hand);
+                C_Card lDrawnCard = PopCardElementAndPutItAtTheEndOfTheList(mPlayer2Deck, 0);
+                AddToAnimationList(EAnimationType.DrawCard, 1, lDrawnCard, 2);
+                InsertCardInFirstAvailableSlot(ref lDrawnCard, mPlayer2Hand);
             }
         }
 
@@ -244,23 +244,23 @@ public class C_CombatModule : MonoBehaviour {
         {
             if (mPlayer1Deck[0].GetCardId() != -1)
             {
-                C_Card lCard8 = PopCardElementAndPutItAtTheEndOfTheList(mPlayer1Deck, 0);
-                AddToAnimationList(EAnimationType.DrawCard, 0, lCard8, 1);
-                InsertCardInFirstAvailableSlot(ref lCard8, mPlayer1Hand);
+                C_Card lDrawnCard = PopCardElementAndPutItAtTheEndOfTheList(mPlayer1Deck, 0);
+                AddToAnimationList(EAnimationType.DrawCard, 0, lDrawnCard, 1);
+                InsertCardInFirstAvailableSlot(ref lDrawnCard, mPlayer1Hand);
             }
 
             if (mPlayer1Deck[0].GetCardId() != -1)
             {
-                C_Card lCard1 = PopCardElementAndPutItAtTheEndOfTheList(mPlayer1Deck, 0);
-                AddToAnimationList(EAnimationType.DrawCard, 1, lCard1, 1);
-                InsertCardInFirstAvailableSlot(ref lCard1, mPlayer1Hand);
+                C_Card lDrawnCard = PopCardElementAndPutItAtTheEndOfTheList(mPlayer1Deck, 0);
+                AddToAnimationList(EAnimationType.DrawCard, 1, lDrawnCard, 1);
+                InsertCardInFirstAvailableSlot(ref lDrawnCard, mPlayer1Hand);
             }
 
             if (mPlayer2Deck[0].GetCardId() != -1)
             {
-                C_Card lCard6 = PopCardElementAndPutItAtTheEndOfTheList(mPlayer2Deck, 0);
-                AddToAnimationList(EAnimationType.DrawCard, 0, lCard6, 2);
-                InsertCardInFirstAvailableSlot(ref lCard6, mPlayer2Hand);
+                C_Card lDrawnCard = PopCardElementAndPutItAtTheEndOfTheList(mPlayer2Deck, 0);
+                AddToAnimationList(EAnimationType.DrawCard, 0, lDrawnCard, 2);
+                InsertCardInFirstAvailableSlot(ref lDrawnCard, mPlayer2Hand);
             }
 
         }
