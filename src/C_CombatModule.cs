@@ -1012,7 +1012,7 @@ public class C_CombatModule : MonoBehaviour {
                             }
                         }
 
-                        int lTargetNrStorage = lTargetNr;
+                        int lActiveSideTargetNr = lTargetNr;
 
                         lTargetNr++;
                         //enemics
@@ -1027,10 +1027,10 @@ public class C_CombatModule : MonoBehaviour {
                         //mget/enemic
                         if (lRandom != -1)
                         {
-                            if (lRandom < lTargetNrStorage)
+                            if (lRandom < lActiveSideTargetNr)
                             {
                                 //my side
-                                if (lRandom == lTargetNrStorage - 1)
+                                if (lRandom == lActiveSideTargetNr - 1)
                                 {
                                     ModifyPlayerHP(aActivePlayerCaptain, ref aActivePlayerHP, -aCardToPlay.GetAbilities()[i].sAbilityLevel, aCardToPlay, lTurn, GetDamageTypeFromCard(aCardToPlay), true);
                                 }
@@ -1047,7 +1047,7 @@ public class C_CombatModule : MonoBehaviour {
                                 }
                                 else
                                 {
-                                    TakeDamageCardAbility(aDefendingPlayerBattleground[lRandom - lTargetNrStorage], aCardToPlay, aCardToPlay.GetAbilities()[i].sAbilityLevel, lRandom - lTargetNrStorage, lTurn, GetDamageTypeFromCard(aCardToPlay), false, aCardPosition);
+                                    TakeDamageCardAbility(aDefendingPlayerBattleground[lRandom - lActiveSideTargetNr], aCardToPlay, aCardToPlay.GetAbilities()[i].sAbilityLevel, lRandom - lActiveSideTargetNr, lTurn, GetDamageTypeFromCard(aCardToPlay), false, aCardPosition);
                                 }
                             }
                         }
@@ -1148,7 +1148,7 @@ public class C_CombatModule : MonoBehaviour {
                             }
                         }
 
-                        int lTargetNrStorage = lTargetNr;
+                        int lActiveSideTargetNr = lTargetNr;
 
                         lTargetNr++;
                         //enemics
@@ -1163,10 +1163,10 @@ public class C_CombatModule : MonoBehaviour {
                         //mget/enemic
                         if (lRandom != -1)
                         {
-                            if (lRandom < lTargetNrStorage)
+                            if (lRandom < lActiveSideTargetNr)
                             {
                                 //my side
-                                if (lRandom == lTargetNrStorage - 1)
+                                if (lRandom == lActiveSideTargetNr - 1)
                                 {
                                     ModifyPlayerHP(aActivePlayerCaptain, ref aActivePlayerHP, aCardToPlay.GetAbilities()[i].sAbilityLevel, aCardToPlay, lTurn, GetDamageTypeFromCard(aCardToPlay), true);
                                 }
@@ -1184,7 +1184,7 @@ public class C_CombatModule : MonoBehaviour {
                                 }
                                 else
                                 {
-                                    HealDamageCard(aDefendingPlayerBattleground[lRandom - lTargetNrStorage], aCardToPlay, aCardToPlay.GetAbilities()[i].sAbilityLevel, lRandom - lTargetNrStorage, lTurn, GetDamageTypeFromCard(aCardToPlay), false, aCardPosition);
+                                    HealDamageCard(aDefendingPlayerBattleground[lRandom - lActiveSideTargetNr], aCardToPlay, aCardToPlay.GetAbilities()[i].sAbilityLevel, lRandom - lActiveSideTargetNr, lTurn, GetDamageTypeFromCard(aCardToPlay), false, aCardPosition);
                                 }
                             }
                         }
@@ -1297,15 +1297,15 @@ public class C_CombatModule : MonoBehaviour {
                         {
                             if (aDefendingPlayerBattleground[j].GetCardId() != -1)
                             {
-                                bool lCardAlreadyStunned = false;
+                                bool lCardAlreadyPoisoned = false;
                                 for (int k = 0; k < aDefendingPlayerBattleground[j].GetAbilities().Count; k++)
                                 {
                                     if (aDefendingPlayerBattleground[j].GetAbilities()[k].sAbility == EAbilities.Poisoned)
                                     {
-                                        lCardAlreadyStunned = true;
+                                        lCardAlreadyPoisoned = true;
                                     }
                                 }
-                                if (lCardAlreadyStunned == false)
+                                if (lCardAlreadyPoisoned == false)
                                 {
                                     EAbilityLevel lEAbilityLevel;
                                     lEAbilityLevel.sAbility = EAbilities.Poisoned;
@@ -1323,15 +1323,15 @@ public class C_CombatModule : MonoBehaviour {
                     {
                         if (aOpposingCard != null && aOpposingCard.GetCardId() != -1)
                         {
-                            bool lCardAlreadyStunned = false;
+                            bool lCardAlreadyPoisoned = false;
                             for (int k = 0; k < aOpposingCard.GetAbilities().Count; k++)
                             {
                                 if (aOpposingCard.GetAbilities()[k].sAbility == EAbilities.Poisoned)
                                 {
-                                    lCardAlreadyStunned = true;
+                                    lCardAlreadyPoisoned = true;
                                 }
                             }
-                            if (lCardAlreadyStunned == false)
+                            if (lCardAlreadyPoisoned == false)
                             {
                                 EAbilityLevel lEAbilityLevel;
                                 lEAbilityLevel.sAbility = EAbilities.Poisoned;
@@ -1397,22 +1397,22 @@ public class C_CombatModule : MonoBehaviour {
                         // Targets the enemy creature with the lowest current life. On a tie, the
                         // earlier slot wins. Slot 0 being empty means the enemy battlefield is
                         // empty, and then nothing happens.
-                        int lEnemyWeakestCardId = 0;
-                        if (aDefendingPlayerBattleground[lEnemyWeakestCardId].GetCardId() != -1) //enemy has cards remaining
+                        int lEnemyWeakestCardPosition = 0;
+                        if (aDefendingPlayerBattleground[lEnemyWeakestCardPosition].GetCardId() != -1) //enemy has cards remaining
                         {
 
                             for (int j = 0; j < aDefendingPlayerBattleground.Count; j++)
                             {
-                                if (aDefendingPlayerBattleground[j].GetCardId() != -1 && aDefendingPlayerBattleground[j].GetCurrentLife() < aDefendingPlayerBattleground[lEnemyWeakestCardId].GetCurrentLife())
+                                if (aDefendingPlayerBattleground[j].GetCardId() != -1 && aDefendingPlayerBattleground[j].GetCurrentLife() < aDefendingPlayerBattleground[lEnemyWeakestCardPosition].GetCurrentLife())
                                 {
-                                    lEnemyWeakestCardId = j;
+                                    lEnemyWeakestCardPosition = j;
                                 }
                             }
 
 
                             AddToAnimationList(EAnimationType.DoAbility, aCardPosition, aCardToPlay, lTurn);
-                            AddToAnimationList(EAnimationType.Aim, lEnemyWeakestCardId, aDefendingPlayerBattleground[lEnemyWeakestCardId], lTurn);
-                            TakeDamageCardAbility(aDefendingPlayerBattleground[lEnemyWeakestCardId], aCardToPlay, aCardToPlay.GetAbilities()[i].sAbilityLevel, lEnemyWeakestCardId, lTurn, GetDamageTypeFromCard(aCardToPlay), false, aCardPosition);
+                            AddToAnimationList(EAnimationType.Aim, lEnemyWeakestCardPosition, aDefendingPlayerBattleground[lEnemyWeakestCardPosition], lTurn);
+                            TakeDamageCardAbility(aDefendingPlayerBattleground[lEnemyWeakestCardPosition], aCardToPlay, aCardToPlay.GetAbilities()[i].sAbilityLevel, lEnemyWeakestCardPosition, lTurn, GetDamageTypeFromCard(aCardToPlay), false, aCardPosition);
                         }
                     }
                     break;
@@ -1594,11 +1594,11 @@ public class C_CombatModule : MonoBehaviour {
         {
             if (aActivePlayerBattleground[i].GetCurrentLife() <= 0 && aActivePlayerBattleground[i].GetCardId() != -1)
             {
-                C_Card lCard1 = PopCardElementAndPutItAtTheEndOfTheList(aActivePlayerBattleground, i);
-                AddToAnimationList(EAnimationType.RemoveFromBattleground, i, lCard1, lTurn);
-                lCard1 = lCard1.GetCardType() == ECardType.Token ? mCardsInformation.GetToken(lCard1.GetCardId()) : mCardsInformation.GetCard(lCard1.GetCardId());
-                InsertCardInFirstSlotStackMode(ref lCard1, aActivePlayerDiscard);
-                AddToAnimationList(EAnimationType.Discard, 0, lCard1, lTurn);
+                C_Card lDeadCard = PopCardElementAndPutItAtTheEndOfTheList(aActivePlayerBattleground, i);
+                AddToAnimationList(EAnimationType.RemoveFromBattleground, i, lDeadCard, lTurn);
+                lDeadCard = lDeadCard.GetCardType() == ECardType.Token ? mCardsInformation.GetToken(lDeadCard.GetCardId()) : mCardsInformation.GetCard(lDeadCard.GetCardId());
+                InsertCardInFirstSlotStackMode(ref lDeadCard, aActivePlayerDiscard);
+                AddToAnimationList(EAnimationType.Discard, 0, lDeadCard, lTurn);
                 i--;
             }
         }
@@ -1606,7 +1606,7 @@ public class C_CombatModule : MonoBehaviour {
         {
             if (aDefendingPlayerBattleground[i].GetCurrentLife() <= 0 && aDefendingPlayerBattleground[i].GetCardId() != -1)
             {
-                C_Card lCard2 = PopCardElementAndPutItAtTheEndOfTheList(aDefendingPlayerBattleground, i);
+                C_Card lDeadCard = PopCardElementAndPutItAtTheEndOfTheList(aDefendingPlayerBattleground, i);
                 int lTurnToPut;
                 // Animations for the defending side use the other turn number, so they are drawn
                 // on the right side of the board.
@@ -1615,10 +1615,10 @@ public class C_CombatModule : MonoBehaviour {
                 } else {
                     lTurnToPut = 1;
                 }
-                AddToAnimationList(EAnimationType.RemoveFromBattleground, i, lCard2, lTurnToPut);
-                lCard2 = lCard2.GetCardType() == ECardType.Token ? mCardsInformation.GetToken(lCard2.GetCardId()) : mCardsInformation.GetCard(lCard2.GetCardId());
-                InsertCardInFirstSlotStackMode(ref lCard2, aDefendingPlayerDiscard);
-                AddToAnimationList(EAnimationType.Discard, 0, lCard2, lTurnToPut);
+                AddToAnimationList(EAnimationType.RemoveFromBattleground, i, lDeadCard, lTurnToPut);
+                lDeadCard = lDeadCard.GetCardType() == ECardType.Token ? mCardsInformation.GetToken(lDeadCard.GetCardId()) : mCardsInformation.GetCard(lDeadCard.GetCardId());
+                InsertCardInFirstSlotStackMode(ref lDeadCard, aDefendingPlayerDiscard);
+                AddToAnimationList(EAnimationType.Discard, 0, lDeadCard, lTurnToPut);
                 i--;
             }
         }
