@@ -171,8 +171,8 @@ public class C_CombatModule : MonoBehaviour {
 
         int lReturnValue = 0;
 
-        string lPlayer1DeckSerialized = GetRandomizedPlayerDeckAndCaptain(mPlayer1Deck, mPlayer1Captain, aDeckPlayer1);
-        string lPlayer2DeckSerialized = GetRandomizedPlayerDeckAndCaptain(mPlayer2Deck, mPlayer2Captain, aDeckPlayer2);
+        string lPlayer1DeckSerialized = ParsePlayerDeckAndCaptain(mPlayer1Deck, mPlayer1Captain, aDeckPlayer1);
+        string lPlayer2DeckSerialized = ParsePlayerDeckAndCaptain(mPlayer2Deck, mPlayer2Captain, aDeckPlayer2);
 
         C_Card lPlayer1Captain = mPlayer1Captain;
         C_Card lPlayer2Captain = mPlayer2Captain;
@@ -1758,7 +1758,7 @@ public class C_CombatModule : MonoBehaviour {
     /// "3*15*2*" gives captain 3 and deck [15, 2]. Text after the last '*' is ignored. A
     /// non-numeric token makes int.Parse throw. The return value is always empty.
     /// </summary>
-    private string GetRandomizedPlayerDeckAndCaptain(List<C_Card> lPlayerDeck, C_Card lPlayerCaptain, string aPlayerDeckInString)
+    private string ParsePlayerDeckAndCaptain(List<C_Card> aPlayerDeck, C_Card aPlayerCaptain, string aPlayerDeckInString)
     {
         bool lDoingCaptain = true;
         int lPositionCounter = 0;
@@ -1772,7 +1772,7 @@ public class C_CombatModule : MonoBehaviour {
                     string lStringCaptain = aPlayerDeckInString.Substring(0, j + 1);
                     lStringCaptain = lStringCaptain.Replace("*", string.Empty);
                     int lIDCaptain = int.Parse(lStringCaptain);
-                    lPlayerCaptain.CopyCardValues(mCardsInformation.GetCaptain(lIDCaptain));
+                    aPlayerCaptain.CopyCardValues(mCardsInformation.GetCaptain(lIDCaptain));
                     aPlayerDeckInString = aPlayerDeckInString.Remove(0, j + 1);
                     lDoingCaptain = false;
                 }
@@ -1784,7 +1784,7 @@ public class C_CombatModule : MonoBehaviour {
                     int lNumID = int.Parse(lString);
                     aPlayerDeckInString = aPlayerDeckInString.Remove(0, j + 1);
 
-                    lPlayerDeck[lPositionCounter].CopyCardValues(mCardsInformation.GetCard(lNumID));
+                    aPlayerDeck[lPositionCounter].CopyCardValues(mCardsInformation.GetCard(lNumID));
                     lPositionCounter++;
                 }
                 // The string was shortened from the front, so the scan starts again near its new
