@@ -585,10 +585,9 @@ public class C_GameAnimator : MonoBehaviour
     {
         if(aAnimationFinish == EAnimationFinish.Delay)
         {
-            float lanimationTime = aLevel;
             float t = 0;
             float lastTime = Time.realtimeSinceStartup;
-            while (t < lanimationTime)
+            while (t < aLevel)
             {
                 t += Time.realtimeSinceStartup - lastTime;
                 lastTime = Time.realtimeSinceStartup;
@@ -1162,11 +1161,11 @@ public class C_GameAnimator : MonoBehaviour
             case EAnimationType.RemoveFromBattleground:
                 if (aIsMine)
                 {
-                    RemoveCardFunction(mGraphicCardBattlegroundHero, aPosition);
+                    RemoveCardFromBattleground(mGraphicCardBattlegroundHero, aPosition);
                 }
                 else
                 {
-                    RemoveCardFunction(mGraphicCardBattlegroundVillain, aPosition);
+                    RemoveCardFromBattleground(mGraphicCardBattlegroundVillain, aPosition);
                 }
                 break;
             case EAnimationType.ReduceCost:
@@ -1247,7 +1246,7 @@ public class C_GameAnimator : MonoBehaviour
     /// Removes a slot by shifting every later valid card one slot to the left, closing the gap.
     /// Slot 9 is always cleared last, so the list needs at least ten entries.
     /// </summary>
-    void RemoveCardFunction(List<C_CardGraphic> aListToRemoveCard, int aPosition)
+    void RemoveCardFromBattleground(List<C_CardGraphic> aListToRemoveCard, int aPosition)
     {
         aListToRemoveCard[aPosition].DisableCard();
         for (int i = aPosition; i < aListToRemoveCard.Count - 1; i++)
