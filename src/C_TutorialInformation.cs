@@ -19,15 +19,15 @@ public class C_TutorialInformation : MonoBehaviour
 	private string mTutorialFile = "Tutorial.xml";
 
 	/// <summary>
-	/// aCardLocation is prefixed directly to the file name, so it must end with a path separator.
+	/// aTutorialLocation is prefixed directly to the file name, so it must end with a path separator.
 	/// </summary>
-	public void Initialize(string aCardLocation)
+	public void Initialize(string aTutorialLocation)
 	{
 		mTutorialDictionary = new Dictionary<int, string>();
 		mTutorialStepObject = new Dictionary<int, string> ();
 		mTutorialStepDictionary = new Dictionary<int, C_TutorialStep> ();
 		// Set the location
-		mTutorialLocation = aCardLocation;
+		mTutorialLocation = aTutorialLocation;
 
 		// Read all tutorial steps
 		ReadAll( mTutorialDictionary, mTutorialFile);
@@ -69,12 +69,12 @@ public class C_TutorialInformation : MonoBehaviour
 		}
 
 		// Every "Text" element is one tutorial step; its child elements fill the step.
-		XmlNodeList tClothesNodeList = tXmlDoc.GetElementsByTagName("Text");
+		XmlNodeList tTextNodeList = tXmlDoc.GetElementsByTagName("Text");
 
 		// Create tutorial step
-		foreach (XmlNode rXmlNode in tClothesNodeList)
+		foreach (XmlNode rXmlNode in tTextNodeList)
 		{
-			XmlNodeList tCardInfoList = rXmlNode.ChildNodes;
+			XmlNodeList tStepInfoList = rXmlNode.ChildNodes;
 			C_TutorialStep tTutorialStep = new C_TutorialStep();
 			tTutorialStep.SetUpDefaultValues();
 					
@@ -83,72 +83,72 @@ public class C_TutorialInformation : MonoBehaviour
 			string tStepText = string.Empty;
 			string tObjectToPoint = string.Empty;
 
-			foreach (XmlNode tCardInfoNode in tCardInfoList) 
+			foreach (XmlNode tStepInfoNode in tStepInfoList) 
 			{
-				if(tCardInfoNode.Name == "xID")
+				if(tStepInfoNode.Name == "xID")
 				{
 					// int.Parse throws on a non-numeric id, ending the whole load.
-					tStepID = int.Parse(tCardInfoNode.InnerText);
+					tStepID = int.Parse(tStepInfoNode.InnerText);
 					tTutorialStep.SetStepId(tStepID);
 				}
 
-				if(tCardInfoNode.Name == "xBody")
+				if(tStepInfoNode.Name == "xBody")
 				{
-					tTutorialStep.SetText(tCardInfoNode.InnerText);
-					tStepText = tCardInfoNode.InnerText;
+					tTutorialStep.SetText(tStepInfoNode.InnerText);
+					tStepText = tStepInfoNode.InnerText;
 				}
-				if(tCardInfoNode.Name == "xGameObjectToPoint")
+				if(tStepInfoNode.Name == "xGameObjectToPoint")
 				{
-					tTutorialStep.SetObjectToPoint(tCardInfoNode.InnerText);
-					tObjectToPoint = tCardInfoNode.InnerText;
+					tTutorialStep.SetObjectToPoint(tStepInfoNode.InnerText);
+					tObjectToPoint = tStepInfoNode.InnerText;
 				}
-				if (tCardInfoNode.Name == "xActivateTutorialObject")
+				if (tStepInfoNode.Name == "xActivateTutorialObject")
 				{
-					tTutorialStep.SetObjectTutorialToActivate(tCardInfoNode.InnerText);
+					tTutorialStep.SetObjectTutorialToActivate(tStepInfoNode.InnerText);
 				}
-				if (tCardInfoNode.Name == "xDeactivateTutorialObject")
+				if (tStepInfoNode.Name == "xDeactivateTutorialObject")
 				{
-					tTutorialStep.SetObjectTutorialToDeactivate(tCardInfoNode.InnerText);
+					tTutorialStep.SetObjectTutorialToDeactivate(tStepInfoNode.InnerText);
 				}
 				// A single xReleaseCollider and each xGameObject under xReleaseColliders feed the
 				// same setter.
-				if (tCardInfoNode.Name == "xReleaseCollider")
+				if (tStepInfoNode.Name == "xReleaseCollider")
 				{
-					tTutorialStep.SetObjectToActivateCollider(tCardInfoNode.InnerText);
+					tTutorialStep.SetObjectToActivateCollider(tStepInfoNode.InnerText);
 				}
-				if (tCardInfoNode.Name == "xNextStepChangeState")
+				if (tStepInfoNode.Name == "xNextStepChangeState")
 				{
 					// The text must match an EGameState member name exactly, or Enum.Parse throws.
-					tTutorialStep.SetGameStateToLockUntil((EGameState)System.Enum.Parse(typeof(EGameState), tCardInfoNode.InnerText));
+					tTutorialStep.SetGameStateToLockUntil((EGameState)System.Enum.Parse(typeof(EGameState), tStepInfoNode.InnerText));
 				}
-				if (tCardInfoNode.Name == "xShowQuestSpeech")
+				if (tStepInfoNode.Name == "xShowQuestSpeech")
 				{
 					// Accepts only "True" or "False" in any case; anything else throws.
-					tTutorialStep.SetShowQuestSpeech(bool.Parse(tCardInfoNode.InnerText));
+					tTutorialStep.SetShowQuestSpeech(bool.Parse(tStepInfoNode.InnerText));
 				}
-				if (tCardInfoNode.Name == "xChangeStateWhenButtonPressed")
+				if (tStepInfoNode.Name == "xChangeStateWhenButtonPressed")
 				{
-					tTutorialStep.SetButtonToChangeStateWhenPressed(tCardInfoNode.InnerText);
+					tTutorialStep.SetButtonToChangeStateWhenPressed(tStepInfoNode.InnerText);
 				}
-				if (tCardInfoNode.Name == "xLockColliders")
+				if (tStepInfoNode.Name == "xLockColliders")
 				{
-					XmlNodeList tLocLockCollidersInfoList = tCardInfoNode.ChildNodes;
-					foreach (XmlNode tLocockCollidersInfoNode in tLocLockCollidersInfoList) 
+					XmlNodeList tCollidersInfoList = tStepInfoNode.ChildNodes;
+					foreach (XmlNode tColliderInfoNode in tCollidersInfoList) 
 					{
-						if(tLocockCollidersInfoNode.Name == "xGameObject")
+						if(tColliderInfoNode.Name == "xGameObject")
 						{
-							tTutorialStep.SetObjectToDeactivateCollider(tLocockCollidersInfoNode.InnerText);
+							tTutorialStep.SetObjectToDeactivateCollider(tColliderInfoNode.InnerText);
 						}
 					}
 				}
-				if (tCardInfoNode.Name == "xReleaseColliders")
+				if (tStepInfoNode.Name == "xReleaseColliders")
 				{
-					XmlNodeList tLocLockCollidersInfoList = tCardInfoNode.ChildNodes;
-					foreach (XmlNode tLocockCollidersInfoNode in tLocLockCollidersInfoList) 
+					XmlNodeList tCollidersInfoList = tStepInfoNode.ChildNodes;
+					foreach (XmlNode tColliderInfoNode in tCollidersInfoList) 
 					{
-						if(tLocockCollidersInfoNode.Name == "xGameObject")
+						if(tColliderInfoNode.Name == "xGameObject")
 						{
-							tTutorialStep.SetObjectToActivateCollider(tLocockCollidersInfoNode.InnerText);
+							tTutorialStep.SetObjectToActivateCollider(tColliderInfoNode.InnerText);
 						}
 					}
 				}
