@@ -13,7 +13,7 @@ public class C_CardsSelectorManager : MonoBehaviour
     private C_ShopController mShopController;
 
     /// <summary>
-    /// Page size. GetLastPage hard-codes 8, so the two must change together.
+    /// Page size.
     /// </summary>
     private int mNumberOfElements = 8;
 
@@ -88,9 +88,7 @@ public class C_CardsSelectorManager : MonoBehaviour
 			{
 				if(clickedUIItem.name == "Filter" + lFilterIndex.ToString())
 				{
-					int lChosenFilter = lFilterIndex;
-					
-					switch(lChosenFilter)
+					switch(lFilterIndex)
 					{
 					case 0:
 						mFilter = EFilterType.CostZero;
@@ -329,9 +327,9 @@ public class C_CardsSelectorManager : MonoBehaviour
 				lActualNumberOfCards+=1;
 			}
 		}
-		for(;lActualNumberOfCards > 8 ;)
+		for(;lActualNumberOfCards > mNumberOfElements ;)
 		{
-			lActualNumberOfCards -= 8;
+			lActualNumberOfCards -= mNumberOfElements;
 			lPageNumber+=1;
 		}
 		return lPageNumber;
