@@ -183,8 +183,8 @@ public class C_Card {
     public bool GetEnteredGameThisTurn() {
         return mEnteredPlayThisTurn;
     }
-    public void SetEnteredGameThisTurn(bool lEnteredGame) {
-        mEnteredPlayThisTurn = lEnteredGame;
+    public void SetEnteredGameThisTurn(bool aEnteredGame) {
+        mEnteredPlayThisTurn = aEnteredGame;
     }
     public void SetCardType(ECardType aCardTypeToSet) {
         mCardType = aCardTypeToSet;

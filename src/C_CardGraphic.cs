@@ -71,14 +71,14 @@ public class C_CardGraphic : MonoBehaviour {
 	}
 	
 	
-	public void HoveringCard (tk2dUIItem aCardToDoProves)
+	public void HoveringCard (tk2dUIItem aHoveredItem)
 	{
 		// The card type is read from the hovered item's own C_CardGraphic, not from this instance.
 		// Any type other than Captain is reported as Creature.
-		if (aCardToDoProves.gameObject.GetComponent<C_CardGraphic>().mCardType == ECardType.Captain) {
-			mMainGameController.ActivateAbilitiesBox (aCardToDoProves.gameObject.GetComponent<C_CardGraphic>().GetCardId (),ECardType.Captain);
+		if (aHoveredItem.gameObject.GetComponent<C_CardGraphic>().mCardType == ECardType.Captain) {
+			mMainGameController.ActivateAbilitiesBox (aHoveredItem.gameObject.GetComponent<C_CardGraphic>().GetCardId (),ECardType.Captain);
 		} else {
-			mMainGameController.ActivateAbilitiesBox (aCardToDoProves.gameObject.GetComponent<C_CardGraphic>().GetCardId (),ECardType.Creature);
+			mMainGameController.ActivateAbilitiesBox (aHoveredItem.gameObject.GetComponent<C_CardGraphic>().GetCardId (),ECardType.Creature);
 		}
 
 	}
@@ -598,33 +598,33 @@ public class C_CardGraphic : MonoBehaviour {
 	/*			Actions			*/
 	
 	private void SetOutline(ECardFaction aCardFaction, ECardType aCardType){
-		String sNameOutlineCard=String.Empty;
+		String lOutlineSpriteName=String.Empty;
 		// An unlisted faction leaves the prefix empty, producing a sprite name such as
 		// "Creature3". Types other than Captain or Spell, including Token, use the Creature frame.
 		if (aCardFaction == ECardFaction.Mirya) {
-			sNameOutlineCard="Mirya";
+			lOutlineSpriteName="Mirya";
 		}
 		if (aCardFaction == ECardFaction.Kaar) {
-			sNameOutlineCard="Kaar";
+			lOutlineSpriteName="Kaar";
 		}
 		if (aCardFaction == ECardFaction.Alenia) {
-			sNameOutlineCard="Alenia";
+			lOutlineSpriteName="Alenia";
 		}
 
 		
 		if (aCardType == ECardType.Captain) {
-			sNameOutlineCard += "Captain3";
+			lOutlineSpriteName += "Captain3";
 		}
 		else if(aCardType == ECardType.Spell)
 		{
-			sNameOutlineCard += "Spell3";
+			lOutlineSpriteName += "Spell3";
 		}
 		else
 		{
-			sNameOutlineCard += "Creature3";
+			lOutlineSpriteName += "Creature3";
 		}
 
-		mOutlineSprite.SetSprite (sNameOutlineCard);
+		mOutlineSprite.SetSprite (lOutlineSpriteName);
 		// A fixed 2.5 scale is applied on every outline change so the outline's scale does not
 		// carry over to the foil sprite.
 		mOutlineSprite.transform.localScale = new Vector2 (2.5f,2.5f);	// fix temporal para que el scale del mOutline no afecte a cardfoil
