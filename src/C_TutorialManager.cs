@@ -259,14 +259,14 @@ public class C_TutorialManager : C_GenericController {
 
 	public void ActivateColliderOfObject(List<string> aObjectToActivateCollider)
 	{
-		for(int lObject = 0; lObject < aObjectToActivateCollider.Count; lObject++)
+		for(int lObjectIndex = 0; lObjectIndex < aObjectToActivateCollider.Count; lObjectIndex++)
 		{
-			if(aObjectToActivateCollider[lObject] != string.Empty)
+			if(aObjectToActivateCollider[lObjectIndex] != string.Empty)
 			{	
-				GameObject lTempObject = mMainGameController.GetColliderObject(aObjectToActivateCollider[lObject]);
-				if(lTempObject != null)
+				GameObject lColliderObject = mMainGameController.GetColliderObject(aObjectToActivateCollider[lObjectIndex]);
+				if(lColliderObject != null)
 				{
-					lTempObject.GetComponent<Collider>().enabled = true; 
+					lColliderObject.GetComponent<Collider>().enabled = true; 
 				}
 			}			
 		}
@@ -274,14 +274,14 @@ public class C_TutorialManager : C_GenericController {
 
 	public void DeactivateColliderOfObject(List<string> aObjectToDeactivateCollider)
 	{
-		for(int lObject = 0; lObject < aObjectToDeactivateCollider.Count; lObject++)
+		for(int lObjectIndex = 0; lObjectIndex < aObjectToDeactivateCollider.Count; lObjectIndex++)
 		{
-			if(aObjectToDeactivateCollider[lObject] != string.Empty)
+			if(aObjectToDeactivateCollider[lObjectIndex] != string.Empty)
 			{				
-				GameObject lTempObject = mMainGameController.GetColliderObject(aObjectToDeactivateCollider[lObject]);
-				if(lTempObject != null)
+				GameObject lColliderObject = mMainGameController.GetColliderObject(aObjectToDeactivateCollider[lObjectIndex]);
+				if(lColliderObject != null)
 				{
-					lTempObject.GetComponent<Collider>().enabled = false; 
+					lColliderObject.GetComponent<Collider>().enabled = false; 
 				}
 			}			
 		}
