@@ -815,8 +815,7 @@ public class C_CombatModule : MonoBehaviour {
     {
         for (int i = 0; i < aCardToCheck.GetAbilities().Count; i++)
         {
-            EAbilityLevel CurrentAbility = aCardToCheck.GetAbilities()[i];
-            switch (CurrentAbility.sAbility)
+            switch (aCardToCheck.GetAbilities()[i].sAbility)
             {
                 case EAbilities.Stunned:
                     return  true;
