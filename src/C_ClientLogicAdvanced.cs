@@ -45,7 +45,7 @@ public class C_ClientLogicAdvanced : MonoBehaviour
     public tk2dUIItem mLoginButton;
     public tk2dUIItem mRegisterButton;
 
-    private bool mRegistringbool = false;
+    private bool mRegistering = false;
 
     public tk2dSprite mRememberMe;
 
@@ -90,7 +90,7 @@ public class C_ClientLogicAdvanced : MonoBehaviour
         mEnabled = aValue;
     }
 
-    private void OnCreateNews(bool success, IDictionary movie)
+    private void OnCreateNews(bool success, IDictionary news)
     {
         if (success)
         {
@@ -102,11 +102,11 @@ public class C_ClientLogicAdvanced : MonoBehaviour
         }
     }
 
-    private void OnSearchNews(bool lSuccess, IList lNews)
+    private void OnSearchNews(bool aSuccess, IList aNews)
     {
-        if (lSuccess)
+        if (aSuccess)
         {
-            foreach (IDictionary news in lNews)
+            foreach (IDictionary news in aNews)
             {
                 mLoginController.AddNew((string)news["Title"], (string)news["Text"]);
             }
@@ -142,9 +142,9 @@ public class C_ClientLogicAdvanced : MonoBehaviour
 
         if (success)
         {
-            Dictionary<string, object> aware = aResponseObject as Dictionary<string, object>;
+            Dictionary<string, object> lResponse = aResponseObject as Dictionary<string, object>;
 
-            if (GameVersion == int.Parse(aware["gameVersion"].ToString()))
+            if (GameVersion == int.Parse(lResponse["gameVersion"].ToString()))
             {
                 if (mRememberMe.gameObject.activeSelf)
                 {
@@ -201,7 +201,7 @@ public class C_ClientLogicAdvanced : MonoBehaviour
     {
         if (success)
         {
-            mRegistringbool = false;
+            mRegistering = false;
 
             mLoginButton.transform.position = new Vector3(mLoginButton.transform.position.x,
                                                           mLoginButton.transform.position.y + 4.5f,
@@ -238,7 +238,7 @@ public class C_ClientLogicAdvanced : MonoBehaviour
 
     public void ClickedRegister(tk2dUIItem clickedUIItem)
     {
-        if (mRegistringbool)
+        if (mRegistering)
         {
             if (mEmailInput.Text != string.Empty && mPasswordInput.Text != string.Empty && mRepeatPasswordInput.Text != string.Empty && mPasswordInput.Text == mRepeatPasswordInput.Text)
             {
@@ -267,7 +267,7 @@ public class C_ClientLogicAdvanced : MonoBehaviour
         }
         else
         {
-            mRegistringbool = true;
+            mRegistering = true;
 
             mLoginButton.transform.position = new Vector3(mLoginButton.transform.position.x,
                                                           mLoginButton.transform.position.y - 4.5f,
