@@ -275,24 +275,24 @@ public class C_LobbyController : C_GenericController
     /// </summary>
     public void SetUpNews()
     {
-        float mContentLenghtOfNews = 0;
+        float lContentLengthOfNews = 0;
         for (int i = 0; i < mNewsList.Count; i++)
         {
-            tk2dUILayout lDailOut = Instantiate(mPrefabNews);
-            lDailOut.transform.parent = mNewsArea.contentContainer.transform;
-            lDailOut.transform.localPosition = new Vector3(0, mContentLenghtOfNews, 0);
-            lDailOut.gameObject.SetActive(true);
+            tk2dUILayout lNewsPanel = Instantiate(mPrefabNews);
+            lNewsPanel.transform.parent = mNewsArea.contentContainer.transform;
+            lNewsPanel.transform.localPosition = new Vector3(0, lContentLengthOfNews, 0);
+            lNewsPanel.gameObject.SetActive(true);
 
             // The text must be filled in before the height is measured, because the height comes
             // from the rendered strings.
-            GetNews(lDailOut.transform, i);
-            tk2dTextMesh lNewsTextMesh = lDailOut.transform.Find("NewsText").GetComponent<tk2dTextMesh>();
-            tk2dTextMesh lNewsTitleTextMesh = lDailOut.transform.Find("NewsTitle").GetComponent<tk2dTextMesh>();
-            mContentLenghtOfNews -= (lNewsTextMesh.GetEstimatedMeshBoundsForString(lNewsTextMesh.text).max.y - lNewsTextMesh.GetEstimatedMeshBoundsForString(lNewsTextMesh.text).min.y) +
+            GetNews(lNewsPanel.transform, i);
+            tk2dTextMesh lNewsTextMesh = lNewsPanel.transform.Find("NewsText").GetComponent<tk2dTextMesh>();
+            tk2dTextMesh lNewsTitleTextMesh = lNewsPanel.transform.Find("NewsTitle").GetComponent<tk2dTextMesh>();
+            lContentLengthOfNews -= (lNewsTextMesh.GetEstimatedMeshBoundsForString(lNewsTextMesh.text).max.y - lNewsTextMesh.GetEstimatedMeshBoundsForString(lNewsTextMesh.text).min.y) +
                  (lNewsTitleTextMesh.GetEstimatedMeshBoundsForString(lNewsTitleTextMesh.text).max.y - lNewsTitleTextMesh.GetEstimatedMeshBoundsForString(lNewsTitleTextMesh.text).min.y) + 1.5f;
         }
         // The offset builds up as a negative number, so its absolute value is the scroll length.
-        mNewsArea.ContentLength = Mathf.Abs(mContentLenghtOfNews);
+        mNewsArea.ContentLength = Mathf.Abs(lContentLengthOfNews);
 
         // Opening the chat room comes after the news setup.
         TryChat();
@@ -304,44 +304,44 @@ public class C_LobbyController : C_GenericController
     /// </summary>
     public void SetUpWarnings()
     {
-        float mContentLenghtOfWarnings = 0;
+        float lContentLengthOfWarnings = 0;
         for (int i = 0; i < mAccountWarningList.Count; i++)
         {
             if (i >= mWarningLayoutList.Count)
             {
-                tk2dUILayout lDailOut = Instantiate(mPrefabWarnings);
-                lDailOut.transform.parent = mAccountWarningsArea.contentContainer.transform;
-                lDailOut.transform.localPosition = new Vector3(0, mContentLenghtOfWarnings, 0);
-                lDailOut.gameObject.SetActive(true);
+                tk2dUILayout lWarningPanel = Instantiate(mPrefabWarnings);
+                lWarningPanel.transform.parent = mAccountWarningsArea.contentContainer.transform;
+                lWarningPanel.transform.localPosition = new Vector3(0, lContentLengthOfWarnings, 0);
+                lWarningPanel.gameObject.SetActive(true);
 
-                GetWarning(lDailOut.transform, i);
+                GetWarning(lWarningPanel.transform, i);
                 // Panels stack downward by the layout's own bounds height, with no gap.
-                mContentLenghtOfWarnings -= lDailOut.GetMaxBounds().y - lDailOut.GetMinBounds().y;
-                mWarningLayoutList.Add(lDailOut);
+                lContentLengthOfWarnings -= lWarningPanel.GetMaxBounds().y - lWarningPanel.GetMinBounds().y;
+                mWarningLayoutList.Add(lWarningPanel);
             }
             else
             {
-                tk2dUILayout lDailOut = mWarningLayoutList[i];
-                lDailOut.transform.parent = mAccountWarningsArea.contentContainer.transform;
-                lDailOut.transform.localPosition = new Vector3(0, mContentLenghtOfWarnings, 0);
-                lDailOut.gameObject.SetActive(true);
+                tk2dUILayout lWarningPanel = mWarningLayoutList[i];
+                lWarningPanel.transform.parent = mAccountWarningsArea.contentContainer.transform;
+                lWarningPanel.transform.localPosition = new Vector3(0, lContentLengthOfWarnings, 0);
+                lWarningPanel.gameObject.SetActive(true);
 
-                GetWarning(lDailOut.transform, i);
-                mContentLenghtOfWarnings -= lDailOut.GetMaxBounds().y - lDailOut.GetMinBounds().y;
+                GetWarning(lWarningPanel.transform, i);
+                lContentLengthOfWarnings -= lWarningPanel.GetMaxBounds().y - lWarningPanel.GetMinBounds().y;
             }
         }
         for (int i = mAccountWarningList.Count; i < mWarningLayoutList.Count; i++)
         {
             mWarningLayoutList[i].gameObject.SetActive(false);
         }
-        mAccountWarningsArea.ContentLength = Mathf.Abs(mContentLenghtOfWarnings);
+        mAccountWarningsArea.ContentLength = Mathf.Abs(lContentLengthOfWarnings);
 
     }
 
-    private void GetNews(Transform aDailout, int aNewToGet)
+    private void GetNews(Transform aNewsPanel, int aNewToGet)
     {
-        aDailout.Find("NewsText").GetComponent<tk2dTextMesh>().text = mNewsList[aNewToGet].sBody;
-        aDailout.Find("NewsTitle").GetComponent<tk2dTextMesh>().text = mNewsList[aNewToGet].sTitle;
+        aNewsPanel.Find("NewsText").GetComponent<tk2dTextMesh>().text = mNewsList[aNewToGet].sBody;
+        aNewsPanel.Find("NewsTitle").GetComponent<tk2dTextMesh>().text = mNewsList[aNewToGet].sTitle;
     }
 
     private void GetWarning(Transform aWarning, int aWarningToGet)
@@ -574,19 +574,19 @@ public class C_LobbyController : C_GenericController
         mAccountWarningList.Add(lAccountWarning);
     }
 
-    public void AddNew(string lTitle, string lText)
+    public void AddNew(string aTitle, string aText)
     {
         SNewsStruct lNewsStruct = new SNewsStruct();
-        lNewsStruct.sTitle = lTitle;
-        lNewsStruct.sBody = lText;
+        lNewsStruct.sTitle = aTitle;
+        lNewsStruct.sBody = aText;
         mNewsList.Add(lNewsStruct);
     }
     #endregion
 
     #region Combat
-    private void OnCombatFinish(bool lSuccess, object returnedObject)
+    private void OnCombatFinish(bool aSuccess, object returnedObject)
     {
-        if (lSuccess)
+        if (aSuccess)
         {
         }
         else
