@@ -260,8 +260,7 @@ public class C_BattlegroundMenuController : C_GenericController
 				mMainGameController.GetRewardsBattle(aSuccess, aResponseObject);
 				mMainGameController.SetMMR(int.Parse(dataAsDict["mmr"].ToString()));
 
-				int mTodayWins = int.Parse(dataAsDict["todayWins"].ToString());
-				TodayWinsRefresh(mTodayWins);
+				TodayWinsRefresh(int.Parse(dataAsDict["todayWins"].ToString()));
 			}
 		}
 	}
@@ -293,12 +292,12 @@ public class C_BattlegroundMenuController : C_GenericController
 		{
 			if(i >= mLayoutList.Count)
 			{
-				tk2dUILayout lLayout = (tk2dUILayout) Instantiate(mPrefabPlayerLadder);
+				tk2dUILayout lLayout = Instantiate(mPrefabPlayerLadder);
 				lLayout.transform.parent = (mPlayerLadderArea.contentContainer.transform);
 				lLayout.transform.localPosition = new Vector3(0f, lYPositionToStart, 0f);
 				lLayout.gameObject.SetActive(true);
 				
-				GetWarning(lLayout.transform, i);
+				GetLadderPlayer(lLayout.transform, i);
 				
 				lYPositionToStart -= (lLayout.GetMaxBounds().y - lLayout.GetMinBounds().y);
 				
@@ -312,7 +311,7 @@ public class C_BattlegroundMenuController : C_GenericController
 				
 				lLayout.gameObject.SetActive(true);
 				
-				GetWarning(lLayout.transform, i);
+				GetLadderPlayer(lLayout.transform, i);
 				
 				lYPositionToStart -= (lLayout.GetMaxBounds().y - lLayout.GetMinBounds().y);
 			}
@@ -321,20 +320,20 @@ public class C_BattlegroundMenuController : C_GenericController
 		mPlayerLadderArea.ContentLength = Mathf.Abs(lYPositionToStart);
 	}
 	
-	private void GetWarning(Transform aLadder, int aLadderToGet)
+	private void GetLadderPlayer(Transform aLadder, int aLadderToGet)
 	{
-		tk2dTextMesh lWarningDescription = aLadder.Find("PlayerPoints").GetComponent<tk2dTextMesh>();
-		lWarningDescription.text = mPlayerLadderList[aLadderToGet].sPoints.ToString() + "";
+		tk2dTextMesh lPointsText = aLadder.Find("PlayerPoints").GetComponent<tk2dTextMesh>();
+		lPointsText.text = mPlayerLadderList[aLadderToGet].sPoints.ToString() + "";
 		
-		tk2dTextMesh lWarningName = aLadder.Find("PlayerName").GetComponent<tk2dTextMesh>();
-		lWarningName.text = mPlayerLadderList[aLadderToGet].sPlayerName;
+		tk2dTextMesh lNameText = aLadder.Find("PlayerName").GetComponent<tk2dTextMesh>();
+		lNameText.text = mPlayerLadderList[aLadderToGet].sPlayerName;
 		
-		tk2dTextMesh lWarningImage = aLadder.Find("PlayerPosition").GetComponent<tk2dTextMesh>();
-		lWarningImage.text = mPlayerLadderList[aLadderToGet].sPosition + "";
+		tk2dTextMesh lPositionText = aLadder.Find("PlayerPosition").GetComponent<tk2dTextMesh>();
+		lPositionText.text = mPlayerLadderList[aLadderToGet].sPosition + "";
 		
-		tk2dTextMesh lWarningLevel = aLadder.Find("PlayerLevel").GetComponent<tk2dTextMesh>();
+		tk2dTextMesh lLevelText = aLadder.Find("PlayerLevel").GetComponent<tk2dTextMesh>();
 		
-		lWarningLevel.text = "Lvl " + mPlayerLadderList[aLadderToGet].sLevel.ToString();
+		lLevelText.text = "Lvl " + mPlayerLadderList[aLadderToGet].sLevel.ToString();
 	}
 	
 	public EGameState UpdateBattlegroundMenuController()
