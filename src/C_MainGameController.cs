@@ -135,7 +135,7 @@ public class C_MainGameController : MonoBehaviour
 
     #region Gamedonia Callbacks
 
-    private void OnCombatModule(bool success, object lObject)
+    private void OnCombatModule(bool success, object aResponseObject)
     {
 
     }
@@ -1514,9 +1514,9 @@ public class C_MainGameController : MonoBehaviour
         return mUserInfo.sLevel;
     }
 
-    public int GetCardQuantityFromLoadedUser(int lCardId)
+    public int GetCardQuantityFromLoadedUser(int aCardId)
     {
-        return int.Parse(((Dictionary<string, object>)mUserProfileFromGamedonia.profile)["card" + lCardId.ToString()].ToString());
+        return int.Parse(((Dictionary<string, object>)mUserProfileFromGamedonia.profile)["card" + aCardId.ToString()].ToString());
     }
 
     public int DoCombat(string aMyDeck, string aOpponentDeck, string aRandomPile, bool aImRealPlayer1, string aPlayerName, string aOpponentName)
@@ -1539,13 +1539,13 @@ public class C_MainGameController : MonoBehaviour
         mCardSelectorManager.SubstractCardQuantity(aCardId, aCardQuantity);
     }
 
-    public int GetRequiredXpForLevel(int lLevel)
+    public int GetRequiredXpForLevel(int aLevel)
     {
-		if(lLevel == 0 || lLevel == -1)
+		if(aLevel == 0 || aLevel == -1)
 		{
 			return 50;
 		}
-        return (lLevel * 50 ) + GetRequiredXpForLevel(lLevel - 1);
+        return (aLevel * 50 ) + GetRequiredXpForLevel(aLevel - 1);
     }
 
     public void AddXp(int aXpToAdd)
@@ -1704,112 +1704,112 @@ public class C_MainGameController : MonoBehaviour
 
             if (lReturn["booster1"].ToString() != string.Empty)
             {
-                ERewardType lReward3TypeB1 = GetBoosterTypeFromBoosterServer((EBoostersServer)Enum.Parse(typeof(EBoostersServer),lReturn["booster1"].ToString()));
+                ERewardType lBooster1Type = GetBoosterTypeFromBoosterServer((EBoostersServer)Enum.Parse(typeof(EBoostersServer),lReturn["booster1"].ToString()));
                 lNumberOfRewards += 1;
 
                 if (lNumberOfRewards == 1)
                 {
-                    lReward1Type = lReward3TypeB1;
+                    lReward1Type = lBooster1Type;
                     lReward1Qty = int.Parse(lReturn["booster1qty"].ToString());
-                    AddBooster(lReward3TypeB1, lReward1Qty);
+                    AddBooster(lBooster1Type, lReward1Qty);
                 }
 
                 if (lNumberOfRewards == 2)
                 {
-                    lReward2Type = lReward3TypeB1;
+                    lReward2Type = lBooster1Type;
                     lReward2Qty = int.Parse(lReturn["booster1qty"].ToString());
-                    AddBooster(lReward3TypeB1, lReward2Qty);
+                    AddBooster(lBooster1Type, lReward2Qty);
                 }
 
                 if (lNumberOfRewards == 3)
                 {
-                    lReward3Type = lReward3TypeB1;
+                    lReward3Type = lBooster1Type;
                     lReward3Qty = int.Parse(lReturn["booster1qty"].ToString());
-                    AddBooster(lReward3TypeB1, lReward3Qty);
+                    AddBooster(lBooster1Type, lReward3Qty);
                 }
             }
 
             if (lReturn["booster2"].ToString() != string.Empty)
             {
-                ERewardType lReward3TypeB2 = (ERewardType)Enum.Parse(typeof(ERewardType),lReturn["booster2"].ToString());
+                ERewardType lBooster2Type = (ERewardType)Enum.Parse(typeof(ERewardType),lReturn["booster2"].ToString());
                 lNumberOfRewards += 1;
 
                 if (lNumberOfRewards == 1)
                 {
-                    lReward1Type = lReward3TypeB2;
+                    lReward1Type = lBooster2Type;
                     lReward1Qty = int.Parse(lReturn["booster2qty"].ToString());
-                    AddBooster(lReward3TypeB2, lReward1Qty);
+                    AddBooster(lBooster2Type, lReward1Qty);
                 }
 
                 if (lNumberOfRewards == 2)
                 {
-                    lReward2Type = lReward3TypeB2;
+                    lReward2Type = lBooster2Type;
                     lReward2Qty = int.Parse(lReturn["booster2qty"].ToString());
-                    AddBooster(lReward3TypeB2, lReward2Qty);
+                    AddBooster(lBooster2Type, lReward2Qty);
                 }
 
                 if (lNumberOfRewards == 3)
                 {
-                    lReward3Type = lReward3TypeB2;
+                    lReward3Type = lBooster2Type;
                     lReward3Qty = int.Parse(lReturn["booster2qty"].ToString());
-                    AddBooster(lReward3TypeB2, lReward3Qty);
+                    AddBooster(lBooster2Type, lReward3Qty);
                 }
             }
 
             if (lReturn["booster3"].ToString() != string.Empty)
             {
-                ERewardType lReward3TypeB3 = (ERewardType)Enum.Parse(typeof(ERewardType),lReturn["booster3"].ToString());
+                ERewardType lBooster3Type = (ERewardType)Enum.Parse(typeof(ERewardType),lReturn["booster3"].ToString());
                 lNumberOfRewards += 1;
 
                 if (lNumberOfRewards == 1)
                 {
-                    lReward1Type = lReward3TypeB3;
+                    lReward1Type = lBooster3Type;
                     lReward1Qty = int.Parse(lReturn["booster3qty"].ToString());
-                    AddBooster(lReward3TypeB3, lReward1Qty);
+                    AddBooster(lBooster3Type, lReward1Qty);
                 }
 
                 if (lNumberOfRewards == 2)
                 {
-                    lReward2Type = lReward3TypeB3;
+                    lReward2Type = lBooster3Type;
                     lReward2Qty = int.Parse(lReturn["booster3qty"].ToString());
-                    AddBooster(lReward3TypeB3, lReward2Qty);
+                    AddBooster(lBooster3Type, lReward2Qty);
                 }
 
                 if (lNumberOfRewards == 3)
                 {
-                    lReward3Type = lReward3TypeB3;
+                    lReward3Type = lBooster3Type;
                     lReward3Qty = int.Parse(lReturn["booster3qty"].ToString());
-                    AddBooster(lReward3TypeB3, lReward3Qty);
+                    AddBooster(lBooster3Type, lReward3Qty);
                 }
             }
 
             if (lReturn["card1"].ToString() != string.Empty)
             {
-                int lCardId3 = int.Parse(lReturn["card1"].ToString().Replace("card", string.Empty));
+                int lCardId1 = int.Parse(lReturn["card1"].ToString().Replace("card", string.Empty));
                 lNumberOfRewards += 1;
 
                 if (lNumberOfRewards == 1)
                 {
                     lReward1Type = ERewardType.Card;
                     lReward1Qty = int.Parse(lReturn["card1qty"].ToString());
-                    lCard1SpriteName = GetCardNameFromId(lCardId3);
-                    AddCardToCollection(lCardId3, lReward1Qty);
+                    lCard1SpriteName = GetCardNameFromId(lCardId1);
+                    AddCardToCollection(lCardId1, lReward1Qty);
                 }
 
                 if (lNumberOfRewards == 2)
                 {
                     lReward2Type = ERewardType.Card;
                     lReward2Qty = int.Parse(lReturn["card1qty"].ToString());
-                    lCard2SpriteName = GetCardNameFromId(lCardId3);
-                    AddCardToCollection(lCardId3, lReward2Qty);
+                    lCard2SpriteName = GetCardNameFromId(lCardId1);
+                    AddCardToCollection(lCardId1, lReward2Qty);
                 }
 
                 if (lNumberOfRewards == 3)
                 {
                     lReward3Type = ERewardType.Card;
                     lReward3Qty = int.Parse(lReturn["card1qty"].ToString());
-                    lCard3SpriteName = GetCardNameFromId(lCardId3);
-                    AddCardToCollection(lCardId3, lReward3Qty);
+                    lCard3SpriteName = GetCardNameFromId(lCardId1);
+                    AddCardToCollection(lCardId1, lReward3Qty);
                 }
             }
 
@@ -1845,31 +1845,31 @@ public class C_MainGameController : MonoBehaviour
 
             if (lReturn["card3"].ToString() != string.Empty)
             {
-                int lCardId1 = int.Parse(lReturn["card3"].ToString().Replace("card", string.Empty));
+                int lCardId3 = int.Parse(lReturn["card3"].ToString().Replace("card", string.Empty));
                 lNumberOfRewards += 1;
 
                 if (lNumberOfRewards == 1)
                 {
                     lReward1Type = ERewardType.Card;
                     lReward1Qty = int.Parse(lReturn["card3qty"].ToString());
-                    lCard1SpriteName = GetCardNameFromId(lCardId1);
-                    AddCardToCollection(lCardId1, lReward1Qty);
+                    lCard1SpriteName = GetCardNameFromId(lCardId3);
+                    AddCardToCollection(lCardId3, lReward1Qty);
                 }
 
                 if (lNumberOfRewards == 2)
                 {
                     lReward2Type = ERewardType.Card;
                     lReward2Qty = int.Parse(lReturn["card3qty"].ToString());
-                    lCard2SpriteName = GetCardNameFromId(lCardId1);
-                    AddCardToCollection(lCardId1, lReward2Qty);
+                    lCard2SpriteName = GetCardNameFromId(lCardId3);
+                    AddCardToCollection(lCardId3, lReward2Qty);
                 }
 
                 if (lNumberOfRewards == 3)
                 {
                     lReward3Type = ERewardType.Card;
                     lReward3Qty = int.Parse(lReturn["card3qty"].ToString());
-                    lCard3SpriteName = GetCardNameFromId(lCardId1);
-                    AddCardToCollection(lCardId1, lReward3Qty);
+                    lCard3SpriteName = GetCardNameFromId(lCardId3);
+                    AddCardToCollection(lCardId3, lReward3Qty);
                 }
             }
 
@@ -1886,7 +1886,7 @@ public class C_MainGameController : MonoBehaviour
 
 #region Kongregate
 
-	public void SignInKongregateUser(int aUsername)
+	public void SignInKongregateUser(int aUserId)
 	{
 	}
 
