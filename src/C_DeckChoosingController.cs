@@ -148,11 +148,11 @@ public class C_DeckChoosingController : C_GenericController
 
 
 
-    public void ClickedName(string aClickedItem)
+    public void ClickedName(string aClickedName)
     {
         for (int i = 1; i <= mDeckMiniatureList.Count; i++)
         {
-            if (aClickedItem == "DeckMiniature" + i.ToString())
+            if (aClickedName == "DeckMiniature" + i.ToString())
             {
                 if (mLastDeckSelected != -1)
                 {
@@ -257,7 +257,7 @@ public class C_DeckChoosingController : C_GenericController
             PrepareMessageErrorAndFadeOut("Not enough energy [Server Response]", 5f, ease: EasingType.Linear);
             mClickedOk = false;
 
-            int newEnergy = mMainGameController.GetEnergy();
+            mMainGameController.GetEnergy();
         }
     }
 
@@ -430,7 +430,7 @@ public class C_DeckChoosingController : C_GenericController
 
     public ECaptain GetCaptainFromDeck(string aDeckPassed)
     {
-        bool myBool = true; //Is captain
+        bool lIsCaptain = true; //Is captain
 
         if (aDeckPassed.Length <= 0)
         {
@@ -448,15 +448,15 @@ public class C_DeckChoosingController : C_GenericController
         {
             if (aDeckPassed[i].ToString() == "*")
             {
-                if (myBool)
+                if (lIsCaptain)
                 {
                     //We have the cards of the deck in a string, we get the first number that will be the captain's value, we just need to erase the comma
-                    string myComma = aDeckPassed.Substring(0, i + 1);
-                    myComma = myComma.Replace("*", string.Empty);
+                    string lIdText = aDeckPassed.Substring(0, i + 1);
+                    lIdText = lIdText.Replace("*", string.Empty);
 
-                    int myCaptain = int.Parse(myComma);
+                    int lCaptainId = int.Parse(lIdText);
 
-                    switch (myCaptain)
+                    switch (lCaptainId)
                     {
                         case 1:
                             {
@@ -487,7 +487,7 @@ public class C_DeckChoosingController : C_GenericController
                     }
 
                     aDeckPassed = aDeckPassed.Remove(0, i + 1);
-                    myBool = false;
+                    lIsCaptain = false;
                 }
             }
         }
@@ -499,9 +499,9 @@ public class C_DeckChoosingController : C_GenericController
     public void ShowDeck(string aDeckCards)
     {
         //We first check all the comma placements to know the id of the card we are converting
-        int myNum = -1;
+        int lCardId = -1;
         int j = 0;
-        bool myBool = true; //Is captain
+        bool lIsCaptain = true; //Is captain
 
         if (aDeckCards.Length <= 0)
         {
@@ -521,22 +521,22 @@ public class C_DeckChoosingController : C_GenericController
         {
             if (aDeckCards[i].ToString() == "*")
             {
-                if (myBool)
+                if (lIsCaptain)
                 {
                     aDeckCards = aDeckCards.Remove(0, i + 1);
-                    myBool = false;
+                    lIsCaptain = false;
                 }
                 else
                 {
 
                     //We have the cards of the deck in a string, we get the first number that will be the card's value, we just need to erase the comma
-                    string myComma = aDeckCards.Substring(0, i + 1);
-                    myComma = myComma.Replace("*", string.Empty);
-                    myNum = int.Parse(myComma);
+                    string lIdText = aDeckCards.Substring(0, i + 1);
+                    lIdText = lIdText.Replace("*", string.Empty);
+                    lCardId = int.Parse(lIdText);
 
                     aDeckCards = aDeckCards.Remove(0, i + 1);
 
-                    mCardsToShow[j].SetCardValues(mCardsInformation.GetCard(myNum));
+                    mCardsToShow[j].SetCardValues(mCardsInformation.GetCard(lCardId));
                     mCardsToShow[j].gameObject.SetActive(true);
 
                     j++;
