@@ -160,8 +160,7 @@ public class C_DeckCreationController : C_GenericController
                 // index plus one.
                 if (clickedUIItem.name == "CaptainChoosing" + i.ToString() )
                 {
-                    int numberClicked = i;
-                    switch (numberClicked)
+                    switch (i)
                     {
                         case 0:
                             SelectCaptain(ECaptain.Tyedan);
@@ -240,15 +239,15 @@ public class C_DeckCreationController : C_GenericController
     /// </summary>
     public bool DeckRequirementsFullFilled( string aDeck )
     {
-        int CountRequirementsFilled = 0;
+        int lRequirementsFilled = 0;
         for( int i = 0; i < mDeckList.Count; i++ )
         {
             if ( mDeckList[i].GetCardFaction() == mCurrentCaptainFactionString )
                 if ( mDeckList[i].GetValidCard() == true )
-                    CountRequirementsFilled++;
+                    lRequirementsFilled++;
         }
 
-        return ( CountRequirementsFilled >= mCurrentCaptainRequirements );
+        return ( lRequirementsFilled >= mCurrentCaptainRequirements );
     }
 
     /// <summary>
@@ -569,9 +568,9 @@ public class C_DeckCreationController : C_GenericController
 
     public void SetStringToSideDeck( string aDeckPassed )
 	{
-		int currentCard = -1; // 1
+		int currentCard = -1;
         int j = 0;
-		bool first = true; // 2
+		bool first = true;
 		if (aDeckPassed.Length <= 0)
         {
             AllCardsTo(false);
@@ -591,7 +590,7 @@ public class C_DeckCreationController : C_GenericController
         }
 
        
-        for ( int i = 0; i < aDeckPassed.Length; i++ ) // 3 // aDeckPassed is the deck information in string form
+        for ( int i = 0; i < aDeckPassed.Length; i++ ) // aDeckPassed is the deck information in string form
         {
             if ( aDeckPassed[i].ToString() == "*" )
 			{
@@ -633,9 +632,9 @@ public class C_DeckCreationController : C_GenericController
 				else
 				{
 					//Captain is set, start filling up deck cards
-					string aux = aDeckPassed.Substring(0, i + 1);
-					aux = aux.Replace("*", string.Empty);
-					currentCard = int.Parse(aux);
+					string lIdText = aDeckPassed.Substring(0, i + 1);
+					lIdText = lIdText.Replace("*", string.Empty);
+					currentCard = int.Parse(lIdText);
 					aDeckPassed = aDeckPassed.Remove(0, i + 1);
                     // More ids than deck slots would run past the end of mDeckList.
                     mDeckList[j].SetCardValues(mCardsInformation.GetCard(currentCard));
