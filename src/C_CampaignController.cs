@@ -329,9 +329,7 @@ public class C_CampaignController : C_GenericController
 
 	public string GetQuestText(string aQuestToGet)
 	{
-		string lRetValue = mQuestInformation.GetQuest(aQuestToGet).GetQuestTitle() + "\n" +	mQuestInformation.GetQuest(aQuestToGet).GetQuestDescription();
-
-		return lRetValue;
+		return mQuestInformation.GetQuest(aQuestToGet).GetQuestTitle() + "\n" +	mQuestInformation.GetQuest(aQuestToGet).GetQuestDescription();
 	}
 
 	/// <summary>

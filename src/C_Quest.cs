@@ -169,21 +169,21 @@ public class C_Quest
     /// <summary>
     /// Slot numbers 1 to 3 select a reward; any other number changes nothing.
     /// </summary>
-    public void SetQuestReward(EQuestReward aQuestReward, int aQuestNumber)
+    public void SetQuestReward(EQuestReward aQuestReward, int aRewardNumber)
     {
-        if (aQuestNumber == 1)
+        if (aRewardNumber == 1)
         {
             mQuestReward1.sQuestReward = aQuestReward.sQuestReward;
             mQuestReward1.sRewardLevel = aQuestReward.sRewardLevel;
             mQuestReward1.sQuestRewardName_OnlyForCards = aQuestReward.sQuestRewardName_OnlyForCards;
         }
-        if (aQuestNumber == 2)
+        if (aRewardNumber == 2)
         {
             mQuestReward2.sQuestReward = aQuestReward.sQuestReward;
             mQuestReward2.sRewardLevel = aQuestReward.sRewardLevel;
             mQuestReward2.sQuestRewardName_OnlyForCards = aQuestReward.sQuestRewardName_OnlyForCards;
         }
-        if (aQuestNumber == 3)
+        if (aRewardNumber == 3)
         {
             mQuestReward3.sQuestReward = aQuestReward.sQuestReward;
             mQuestReward3.sRewardLevel = aQuestReward.sRewardLevel;
@@ -194,13 +194,13 @@ public class C_Quest
     /// <summary>
     /// Any number other than 1 or 2, including 0 or negative, returns the third reward.
     /// </summary>
-    public EQuestReward GetQuestReward(int aQuestNumber)
+    public EQuestReward GetQuestReward(int aRewardNumber)
     {
-        if (aQuestNumber == 1)
+        if (aRewardNumber == 1)
         {
             return mQuestReward1;
         }
-        else if (aQuestNumber == 2)
+        else if (aRewardNumber == 2)
         {
             return mQuestReward2;
         }

@@ -44,15 +44,15 @@ public class C_QuestOverviewManager : MonoBehaviour {
 		EndOverview ();
 	}
 	
-	public void StartOverview (ECardFaction aCardFaction, int mQuestNumber)
+	public void StartOverview (ECardFaction aCardFaction, int aQuestNumber)
 	{
 		AllSpritesTo (true);
 		// Quests are looked up by the quest number followed by the faction name, so quest 3 of
 		// Alenia uses the key "3Alenia".
-		AssignCaptainSprite (mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetQuestUsableCaptain1 (), 
-							mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetQuestUsableCaptain2 ());
-		mTitleQuest.text = mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetQuestTitle ();
-		mQuestText.text = mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetQuestDescription ();
+		AssignCaptainSprite (mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetQuestUsableCaptain1 (), 
+							mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetQuestUsableCaptain2 ());
+		mTitleQuest.text = mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetQuestTitle ();
+		mQuestText.text = mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetQuestDescription ();
 		// While the tutorial runs, the title, text and leader come from quest "0Alenia" instead,
 		// but the rewards, energy cost and progress below still come from the requested quest.
 		if (mMainGameController.IsTutorialRunning ()) {
@@ -64,28 +64,28 @@ public class C_QuestOverviewManager : MonoBehaviour {
 		// object.
 		gameObject.SetActive (true);
 		
-		AssignRewards (mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetQuestReward(1), 1);
-		AssignRewards (mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetQuestReward(2), 2);
-		AssignRewards (mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetQuestReward(3), 3);
-		mEnergyCost.text = mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetQuestEnergyCost ().ToString ();
+		AssignRewards (mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetQuestReward(1), 1);
+		AssignRewards (mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetQuestReward(2), 2);
+		AssignRewards (mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetQuestReward(3), 3);
+		mEnergyCost.text = mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetQuestEnergyCost ().ToString ();
 		
 		// Progress shows the quest number over a fixed quest count for each faction; a faction not
 		// listed here leaves the previous text in place.
 		switch (aCardFaction) {
 		case ECardFaction.Alenia:
-			mQuestProgression.text = mQuestNumber + "/10";
+			mQuestProgression.text = aQuestNumber + "/10";
 			break;
 		case ECardFaction.Kaar:
-			mQuestProgression.text = mQuestNumber + "/9";
+			mQuestProgression.text = aQuestNumber + "/9";
 			break;
 		case ECardFaction.Mirya:
-			mQuestProgression.text = mQuestNumber + "/12";
+			mQuestProgression.text = aQuestNumber + "/12";
 			break;
 		}
 		
 		// The start button is hidden on the last quest and shown on all others, so it must be
 		// reset every time.
-		if (mQuestInformation.GetQuest (mQuestNumber + aCardFaction.ToString ()).GetLastQuest ()) {
+		if (mQuestInformation.GetQuest (aQuestNumber + aCardFaction.ToString ()).GetLastQuest ()) {
 			mStartQuestButton.gameObject.SetActive(false);
 		} else {
 			mStartQuestButton.gameObject.SetActive(true);
@@ -143,13 +143,13 @@ public class C_QuestOverviewManager : MonoBehaviour {
 	/// <summary>
 	/// Positions 1 and 2 pick those slots, and any other value falls to slot 3.
 	/// </summary>
-	public void AssignRewards (EQuestReward aQuestReward, int aQuestPosition) {
-		if (aQuestPosition == 1) {
+	public void AssignRewards (EQuestReward aQuestReward, int aRewardPosition) {
+		if (aRewardPosition == 1) {
 			SetRewardSprite (aQuestReward.sQuestReward, mQuestRewardSprite1, aQuestReward.sQuestRewardName_OnlyForCards);
 			// The label reads level, reward type and card name, with the name part used only by
 			// card rewards.
 			mQuestRewardTextMesh1.text = aQuestReward.sRewardLevel + " " + aQuestReward.sQuestReward + " " + aQuestReward.sQuestRewardName_OnlyForCards;
-		} else if (aQuestPosition == 2) {
+		} else if (aRewardPosition == 2) {
 			SetRewardSprite (aQuestReward.sQuestReward, mQuestRewardSprite2, aQuestReward.sQuestRewardName_OnlyForCards);
 			mQuestRewardTextMesh2.text = aQuestReward.sRewardLevel + " " + aQuestReward.sQuestReward + " " + aQuestReward.sQuestRewardName_OnlyForCards;
 		} else {
