@@ -64,25 +64,25 @@ public class C_PopupWindowLoginEveryday : C_PopupWindow
     /// Shrinks the check from 4x to its scale and fades the marker in over `time` seconds. It uses
     /// real time, so Time.timeScale does not slow it.
     /// </summary>
-    private IEnumerator ScaleCheckAndGiveAlpha(tk2dSprite mSpriteToScale, tk2dSprite mSpriteToGiveAlpha, float time, EasingType ease = EasingType.Linear, Func<double, EasingType, float> easingFunction = null)
+    private IEnumerator ScaleCheckAndGiveAlpha(tk2dSprite aSpriteToScale, tk2dSprite aSpriteToGiveAlpha, float time, EasingType ease = EasingType.Linear, Func<double, EasingType, float> easingFunction = null)
     {
         easingFunction = easingFunction ?? Easing.EaseInOut;
         var t = 0.0f;
-        Vector3 originalScale = mSpriteToScale.scale;
+        Vector3 originalScale = aSpriteToScale.scale;
         Vector3 targetScale = originalScale * 4.0f;
         var lastTime = Time.realtimeSinceStartup;
-        Color initialColor = new Color(mSpriteToGiveAlpha.color.r,
-                               mSpriteToGiveAlpha.color.g,
-                               mSpriteToGiveAlpha.color.b, 0.0f);
-        Color coloredSprite = mSpriteToGiveAlpha.color;
+        Color initialColor = new Color(aSpriteToGiveAlpha.color.r,
+                               aSpriteToGiveAlpha.color.g,
+                               aSpriteToGiveAlpha.color.b, 0.0f);
+        Color coloredSprite = aSpriteToGiveAlpha.color;
 
-        mSpriteToScale.gameObject.SetActive(true);
-        mSpriteToGiveAlpha.gameObject.SetActive(true);
+        aSpriteToScale.gameObject.SetActive(true);
+        aSpriteToGiveAlpha.gameObject.SetActive(true);
 
         while (t < 1)
         {
-            mSpriteToScale.scale = Vector3.Lerp(targetScale, originalScale, easingFunction(t, ease));
-            mSpriteToGiveAlpha.color = Color.Lerp(initialColor, coloredSprite, easingFunction(t, ease));
+            aSpriteToScale.scale = Vector3.Lerp(targetScale, originalScale, easingFunction(t, ease));
+            aSpriteToGiveAlpha.color = Color.Lerp(initialColor, coloredSprite, easingFunction(t, ease));
             // With time = 1, t reaches 1 after about one real second.
             t += (Time.realtimeSinceStartup - lastTime) / time;
             lastTime = Time.realtimeSinceStartup;
