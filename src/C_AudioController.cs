@@ -69,9 +69,9 @@ public class C_AudioController : MonoBehaviour
 		}
 	}
 
-	public bool IsPlayingSong(ESong aSongThatIsPlaying)
+	public bool IsPlayingSong(ESong aSong)
 	{
-		switch(aSongThatIsPlaying)
+		switch(aSong)
 		{
 		case ESong.Ambiental:
 				return mAmbientalSong.isPlaying;
