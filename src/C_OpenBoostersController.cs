@@ -76,7 +76,7 @@ public class C_OpenBoostersController : C_GenericController
 	private	bool			mClickedCard2;
 	private	bool			mClickedCard3;
 	private	bool			mClickedCard4;
-	private bool			mIsRunningCoroutine;
+	private bool			mCardsLanded;
 
 	// The initial position of the cards
 	private Vector3			mCardsStartingPosition;
@@ -419,7 +419,7 @@ public class C_OpenBoostersController : C_GenericController
 		}
 		// Set only after the cards have landed. UpdateOpeningBoosters needs this flag before a
 		// click can dismiss the booster.
-		mIsRunningCoroutine = true;
+		mCardsLanded = true;
 	}
 	
 	/// <summary>
@@ -678,7 +678,7 @@ public class C_OpenBoostersController : C_GenericController
 		mClickedGoShop = aValue;
 		mClickedMainMenu = aValue;
 		FlushCardClicks(aValue);
-		mIsRunningCoroutine = aValue;
+		mCardsLanded = aValue;
 	}
 	
 	public void FlushCardClicks(bool aValue)
@@ -718,7 +718,7 @@ public class C_OpenBoostersController : C_GenericController
 		// StopAllCoroutines also cancels the screen fade. The caller starts ClearScreen only after
 		// this call, so the fade survives.
 		StopAllCoroutines();
-		mIsRunningCoroutine = false;
+		mCardsLanded = false;
 		FlushCardClicks(false);
 		
 		RarityMeshesTo(false);
@@ -736,7 +736,7 @@ public class C_OpenBoostersController : C_GenericController
 	public EGameState UpdateOpeningBoosters()
 	{
 		//if clicked and all cards are already revealed
-		if(Input.GetMouseButtonDown(0) && AllCardsClicked() && mIsRunningCoroutine)
+		if(Input.GetMouseButtonDown(0) && AllCardsClicked() && mCardsLanded)
 		{
 			StopCoroutines();
 			StartCoroutine(ClearScreen());
