@@ -83,12 +83,12 @@ public class C_ClientLogic : MonoBehaviour {
     }
     
     [RPC]
-    public void Register(string lUsername, string lPassword, string lEmail, int lAge, NetworkPlayer lPlayer)
+    public void Register(string aUsername, string aPassword, string aEmail, int aAge, NetworkPlayer aPlayer)
     {
     }
     
     [RPC]
-    public void Login(string Username, string Password, NetworkPlayer player)
+    public void Login(string aUsername, string aPassword, NetworkPlayer aPlayer)
     {
         if(Network.isClient)
         {
@@ -97,7 +97,7 @@ public class C_ClientLogic : MonoBehaviour {
     }
     
     [RPC]
-    public void RegisterError(string lUsername, string lPassword, NetworkPlayer lPlayer, string lErrorType)
+    public void RegisterError(string aUsername, string aPassword, NetworkPlayer aPlayer, string aErrorType)
     {
         
         if(Network.isClient)

@@ -4,22 +4,22 @@ using UnityEngine;
 
 public class C_ServerInformation
 {
-    public List<string> lLoggedPlayers;
+    public List<string> mLoggedPlayers;
 
-    public Dictionary<string, string> lIPToPlayerString;
+    public Dictionary<string, string> mIPToPlayerString;
 
     public void InitializeServerInformation()
     {
-        lLoggedPlayers = new List<String>();
-        lIPToPlayerString = new Dictionary<string, string>();
+        mLoggedPlayers = new List<String>();
+        mIPToPlayerString = new Dictionary<string, string>();
     }
 
     public bool IsLoggedPlayer(string aPlayerToCheck)
     {
-        for (int i = 0; i < lLoggedPlayers.Count; ++i)
+        for (int i = 0; i < mLoggedPlayers.Count; ++i)
         {
 
-            if (lLoggedPlayers[i] == aPlayerToCheck)
+            if (mLoggedPlayers[i] == aPlayerToCheck)
             {
                 return true;
             }
@@ -30,16 +30,16 @@ public class C_ServerInformation
 
     public void RemovePlayer(string aPlayerToRemove, NetworkPlayer aPlayer)
     {
-        lLoggedPlayers.Remove(aPlayerToRemove);
-        lIPToPlayerString.Remove(aPlayer.ipAddress);
+        mLoggedPlayers.Remove(aPlayerToRemove);
+        mIPToPlayerString.Remove(aPlayer.ipAddress);
     }
 
     public void AddPlayer(string aPlayerToAdd, NetworkPlayer aPlayer)
     {
-        if (!lLoggedPlayers.Contains(aPlayerToAdd))
+        if (!mLoggedPlayers.Contains(aPlayerToAdd))
         {
-            lLoggedPlayers.Add(aPlayerToAdd);
-            lIPToPlayerString.Add(aPlayer.ipAddress, aPlayerToAdd);
+            mLoggedPlayers.Add(aPlayerToAdd);
+            mIPToPlayerString.Add(aPlayer.ipAddress, aPlayerToAdd);
         }
         else
         {
@@ -48,9 +48,6 @@ public class C_ServerInformation
 
     public string GetPlayerFromNetworkPlayer(NetworkPlayer aNetworkPlayer)
     {
-        string lTempString;
-        lTempString = lIPToPlayerString[aNetworkPlayer.ipAddress];
-
-        return lTempString;
+        return mIPToPlayerString[aNetworkPlayer.ipAddress];
     }
 }

@@ -91,46 +91,46 @@ public class C_ServerNetworkLogic : MonoBehaviour
     }
 
     [RPC]
-    public void Login(string lUsername, string lPassword, NetworkPlayer lPlayer)
+    public void Login(string aUsername, string aPassword, NetworkPlayer aPlayer)
     {
-        string lSerializedUsernameData = mDatabase.GetPlayerStringStoredData(lUsername);
+        string lSerializedUsernameData = mDatabase.GetPlayerStringStoredData(aUsername);
 
-        if (lSerializedUsernameData.ToString() != string.Empty)
+        if (lSerializedUsernameData != string.Empty)
         {
-            C_ClientAccountStorage lClient = mDatabase.GetClientAccountStorage(lSerializedUsernameData.ToString());
-            if (CheckPassword(lPassword, lClient.mAccount.mPassword) && lClient.mAccount.mIsMember)
+            C_ClientAccountStorage lClient = mDatabase.GetClientAccountStorage(lSerializedUsernameData);
+            if (CheckPassword(aPassword, lClient.mAccount.mPassword) && lClient.mAccount.mIsMember)
             {
-                mServerInformation.AddPlayer(lUsername, lPlayer);
+                mServerInformation.AddPlayer(aUsername, aPlayer);
                 string lUsernameForClientsRPC = (string.Empty);
 
-                GetComponent<NetworkView>().RPC("Login", lPlayer, lUsername, lUsernameForClientsRPC, lPlayer);
+                GetComponent<NetworkView>().RPC("Login", aPlayer, aUsername, lUsernameForClientsRPC, aPlayer);
             }
         }
     }
 
     [RPC]
-    public void Register(string lUsername, string lPassword, string lEmail, int lAge, NetworkPlayer lPlayer)
+    public void Register(string aUsername, string aPassword, string aEmail, int aAge, NetworkPlayer aPlayer)
     {
         if (Network.isServer)
         {
-            if (!mDatabase.CheckExists(lUsername))
+            if (!mDatabase.CheckExists(aUsername))
             {
                 FlushClientData();
 
-                mClientData.mAccount.mUsername = lUsername;
-                mClientData.mAccount.mPassword = HashPassword(lPassword);
-                mClientData.mAccount.mEmail = lEmail;
-                mClientData.mAccount.mAge = lAge;
+                mClientData.mAccount.mUsername = aUsername;
+                mClientData.mAccount.mPassword = HashPassword(aPassword);
+                mClientData.mAccount.mEmail = aEmail;
+                mClientData.mAccount.mAge = aAge;
 
                 mClientData.mAccount.mIsMember = true;
 
-                mDatabase.WriteData(lUsername, mClientData);
+                mDatabase.WriteData(aUsername, mClientData);
             }
             else
             {
                 string lAdditionalInformation = (string.Empty);
 
-                GetComponent<NetworkView>().RPC("RegisterError", lPlayer, lUsername, lAdditionalInformation, lPlayer, "Username Already Taken");
+                GetComponent<NetworkView>().RPC("RegisterError", aPlayer, aUsername, lAdditionalInformation, aPlayer, "Username Already Taken");
             }
 
         }
@@ -157,41 +157,41 @@ public class C_ServerNetworkLogic : MonoBehaviour
     }
 
     [RPC]
-    public void RegisterError(string lUsername, string lPassword, NetworkPlayer lPlayer, string lErrorType)
+    public void RegisterError(string aUsername, string aPassword, NetworkPlayer aPlayer, string aErrorType)
     {
     }
 
     [RPC]
-    public void GetNews(string lUsername, NetworkPlayer lPlayer)
-    {
-        string lAdditionalInformation = (string.Empty);
-
-        GetComponent<NetworkView>().RPC("GetNews", lPlayer, lUsername, lAdditionalInformation, lPlayer, "news are: ");
-
-    }
-
-    [RPC]
-    public void GetNotifications(string lUsername, NetworkPlayer lPlayer)
+    public void GetNews(string aUsername, NetworkPlayer aPlayer)
     {
         string lAdditionalInformation = (string.Empty);
 
-        GetComponent<NetworkView>().RPC("GetNotifications", lPlayer, lUsername, lAdditionalInformation, lPlayer, "notifications are: ");
+        GetComponent<NetworkView>().RPC("GetNews", aPlayer, aUsername, lAdditionalInformation, aPlayer, "news are: ");
+
     }
 
     [RPC]
-    public void MakeCombat(string lUsername, NetworkPlayer lPlayer1, NetworkPlayer lPlayer2)
+    public void GetNotifications(string aUsername, NetworkPlayer aPlayer)
+    {
+        string lAdditionalInformation = (string.Empty);
+
+        GetComponent<NetworkView>().RPC("GetNotifications", aPlayer, aUsername, lAdditionalInformation, aPlayer, "notifications are: ");
+    }
+
+    [RPC]
+    public void MakeCombat(string aUsername, NetworkPlayer aPlayer1, NetworkPlayer aPlayer2)
     {
         string lDeck1;
         string lDeck2;
 
         string lBuffer;
 
-        lDeck1 = mDatabase.GetSerializedPlayerDeck(mServerInformation.GetPlayerFromNetworkPlayer(lPlayer1));
-        lDeck2 = mDatabase.GetSerializedPlayerDeck(mServerInformation.GetPlayerFromNetworkPlayer(lPlayer2));
+        lDeck1 = mDatabase.GetSerializedPlayerDeck(mServerInformation.GetPlayerFromNetworkPlayer(aPlayer1));
+        lDeck2 = mDatabase.GetSerializedPlayerDeck(mServerInformation.GetPlayerFromNetworkPlayer(aPlayer2));
 
         lBuffer = mServerGameLogic.DoCombatServer(lDeck1, lDeck2);
 
-        GetComponent<NetworkView>().RPC("DoCombat", lPlayer1, lBuffer);
+        GetComponent<NetworkView>().RPC("DoCombat", aPlayer1, lBuffer);
     }
 
     private void OnServerInitialized()
