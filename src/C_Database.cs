@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 /// </summary>
 public class C_Database
 {
-	private const string mAccountDataSuffix = "_AccountData.xml";
+	private const string cAccountDataSuffix = "_AccountData.xml";
 	private C_DatabaseWrapper mDatabaseWrapper;
 
 	public C_Database()
@@ -26,7 +26,7 @@ public class C_Database
 
 	public string GetPlayerStringStoredData(string aFileName)
 	{
-		return mDatabaseWrapper.LoadXML (aFileName + mAccountDataSuffix);
+		return mDatabaseWrapper.LoadXML (aFileName + cAccountDataSuffix);
 	}
 
 	public C_ClientAccountStorage GetClientAccountStorage(string aAccountStorage)
@@ -37,14 +37,14 @@ public class C_Database
 
 	public void WriteData(string aFileName, C_ClientAccountStorage aDataToWrite)
 	{
-		mDatabaseWrapper.CreateXML(aFileName + mAccountDataSuffix, aDataToWrite);
+		mDatabaseWrapper.CreateXML(aFileName + cAccountDataSuffix, aDataToWrite);
 	}
 
 
 	
 	public bool CheckExists(string aFileName)
 	{
-		return mDatabaseWrapper.ExistsFile (aFileName + mAccountDataSuffix);
+		return mDatabaseWrapper.ExistsFile (aFileName + cAccountDataSuffix);
 	}
 
 	public void CopyPlayerDeck(List<C_Card> aDeck, NetworkPlayer aPlayer)

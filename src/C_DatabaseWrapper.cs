@@ -26,15 +26,13 @@ public class C_DatabaseWrapper
 	private string UTF8ByteArrayToString(byte[] characters) 
 	{ 
 		System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();  
-		string constructedString = encoding.GetString(characters); 
-		return (constructedString); 
+		return encoding.GetString(characters); 
 	}
 	
 	private byte[] StringToUTF8ByteArray(string pXmlString) 
 	{ 
 		System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding(); 
-		byte[] byteArray = encoding.GetBytes(pXmlString); 
-		return byteArray; 
+		return encoding.GetBytes(pXmlString); 
 	}
 	
 	private string SerializeObject(object pObject) 
