@@ -89,42 +89,42 @@ public class C_DeckCreationController : C_GenericController
         {
             case ECaptain.Tyedan:
                 mCaptain.mCardSprite.SetSprite( "Tyedan" );
-                mCurrentCaptainRequirements = 7;
+                mCurrentCaptainRequirements = CaptainRequirements.TyedanRequirements;
                 mCurrentCaptainFactionString = ECardFaction.Mirya;
                 mCurrentCaptainNameString = "Tyedan";
                 break;
 
             case ECaptain.Dagaar:
                 mCaptain.mCardSprite.SetSprite("Dagaar");
-                mCurrentCaptainRequirements = 5;
+                mCurrentCaptainRequirements = CaptainRequirements.DagaarRequirements;
                 mCurrentCaptainFactionString = ECardFaction.Kaar;
                 mCurrentCaptainNameString = "Dagaar";
                 break;
 
             case ECaptain.Injros:
                 mCaptain.mCardSprite.SetSprite("Injros");
-                mCurrentCaptainRequirements = 2;
+                mCurrentCaptainRequirements = CaptainRequirements.InjrosRequirements;
                 mCurrentCaptainFactionString = ECardFaction.Alenia;
                 mCurrentCaptainNameString = "Injros";
                 break;
 
             case ECaptain.Nuala:
                 mCaptain.mCardSprite.SetSprite("Nuala");
-                mCurrentCaptainRequirements = 6;
+                mCurrentCaptainRequirements = CaptainRequirements.NualaRequirements;
                 mCurrentCaptainFactionString = ECardFaction.Alenia;
                 mCurrentCaptainNameString = "Nuala";
                 break; 
 
             case ECaptain.Torgund:
                 mCaptain.mCardSprite.SetSprite("Torgund");
-                mCurrentCaptainRequirements = 4;
+                mCurrentCaptainRequirements = CaptainRequirements.TorgundRequirements;
                 mCurrentCaptainFactionString = ECardFaction.Kaar;
                 mCurrentCaptainNameString = "Torgund";
                 break;
 
             case ECaptain.Vesth:
                 mCaptain.mCardSprite.SetSprite("Vesth");
-                mCurrentCaptainRequirements = 3;
+                mCurrentCaptainRequirements = CaptainRequirements.VesthRequirements;
                 mCurrentCaptainFactionString = ECardFaction.Mirya;
                 mCurrentCaptainNameString = "Vesth";
                 break;
