@@ -16,9 +16,9 @@ public class C_InsideCampaign : MonoBehaviour {
     /// </summary>
     void Clicked (tk2dUIItem clickedUIItem)
     {
-		for (int aCounter = 0; aCounter < mQuestPoints.Count; aCounter++) 
+		for (int lCounter = 0; lCounter < mQuestPoints.Count; lCounter++) 
 		{
-			if (clickedUIItem.name == "Quest" + aCounter)
+			if (clickedUIItem.name == "Quest" + lCounter)
 			{			}
 		}
     }
@@ -64,7 +64,7 @@ public class C_InsideCampaign : MonoBehaviour {
 
   private void SetQuestInfo()
 {
-for (int aCounter = 0; aCounter < mQuestPoints.Count; aCounter++) 
+for (int lCounter = 0; lCounter < mQuestPoints.Count; lCounter++) 
         {
         }SetSprites();}private void SetSprites()
 {}}

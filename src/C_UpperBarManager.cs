@@ -52,14 +52,14 @@ public class C_UpperBarManager : MonoBehaviour {
 	public void SetUpSeconds(int aTimeLeftToRechargeEnergy)
 	{
 		// Formats seconds as m:ss with zero padding, e.g. 125 gives "2:05" and 59 gives "0:59".
-		string desiredSecs = Mathf.Floor(aTimeLeftToRechargeEnergy / 60) + ":"; 
+		string lTimerText = Mathf.Floor(aTimeLeftToRechargeEnergy / 60) + ":"; 
 		if(aTimeLeftToRechargeEnergy %60 <= 9)
-			desiredSecs += "0" + (aTimeLeftToRechargeEnergy %60).ToString();
+			lTimerText += "0" + (aTimeLeftToRechargeEnergy %60).ToString();
 		
 		else
-			desiredSecs += (aTimeLeftToRechargeEnergy %60).ToString();		
+			lTimerText += (aTimeLeftToRechargeEnergy %60).ToString();		
 		
-		mEnergyTimer.text = desiredSecs;
+		mEnergyTimer.text = lTimerText;
 	}
 
 	public void ShowBar(bool aValue)
