@@ -201,17 +201,17 @@ public class C_BattlegroundMenuController : C_GenericController
 
 					bool lImPlayer1 = mMainGameController.CompareUsername(lPlayer1);
 
-					int lIWin = mMainGameController.DoCombat(lMyDeck, lEnemyDeck, lRandomString, lImPlayer1, lPlayerName, lOpponentName);
+					int lBattleResult = mMainGameController.DoCombat(lMyDeck, lEnemyDeck, lRandomString, lImPlayer1, lPlayerName, lOpponentName);
 
 					Dictionary<string, object> lArgs = new Dictionary<string, object>();
 
-					if(lIWin == 1) //Player1 won.
+					if(lBattleResult == 1) //Player1 won.
 					{
 						lArgs.Add("Winner", 1);
 						lArgs.Add("Looser", 2);
 						lArgs.Add("IsADraw", false);
 					}
-					else if (lIWin == 0) //Player2 won.
+					else if (lBattleResult == 0) //Player2 won.
 					{
 						lArgs.Add("Winner", 2);
 						lArgs.Add("Looser", 1);

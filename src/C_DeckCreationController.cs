@@ -462,21 +462,21 @@ public class C_DeckCreationController : C_GenericController
     private void DeckListCardClicked(int aNumCardClicked)
     {
         //RemoveCardInformation
-        int auxCurrent = aNumCardClicked;
+        int lSlot = aNumCardClicked;
 
         bool lEmptyCard = false;
         // Removing shifts each following active card down by one; it stops at the first inactive
         // slot, marking the slot before it invalid.
-        for ( ; auxCurrent < mDeckList.Count - 1 && lEmptyCard == false; auxCurrent++)
+        for ( ; lSlot < mDeckList.Count - 1 && lEmptyCard == false; lSlot++)
         {
-            if (mDeckList[auxCurrent + 1].gameObject.activeSelf == true)
+            if (mDeckList[lSlot + 1].gameObject.activeSelf == true)
             {
-                mDeckList[auxCurrent].CopyCard(mDeckList[auxCurrent + 1]);
+                mDeckList[lSlot].CopyCard(mDeckList[lSlot + 1]);
             }
             else
             {
                 lEmptyCard = true;
-                mDeckList[auxCurrent].SetValidCard(false);
+                mDeckList[lSlot].SetValidCard(false);
             }
         }
         //if no empty card found, means it needs to be disactivated
@@ -497,7 +497,7 @@ public class C_DeckCreationController : C_GenericController
         //Initialize deck graphic to add the deck card. return true or false if the card has been put in or not.
 
         bool lResult = false;
-        int auxCurrent = 0;
+        int lSlot = 0;
         if ( CheckIfHaveAllCardsOfIdInDeckAlready( aCardGraphic, aCardsQuantity ) == true )
         {
             StartCoroutine(MessageErrorAndFadeOut("Don't have enough copies of this card", 5f, EasingType.Linear));
@@ -505,20 +505,20 @@ public class C_DeckCreationController : C_GenericController
         }
 
         // Finds the first hidden slot; slots fill front to back, matching the shift on removal.
-        for (; auxCurrent < mDeckList.Count && lResult == false; auxCurrent++)
+        for (; lSlot < mDeckList.Count && lResult == false; lSlot++)
         {
-            if (mDeckList[auxCurrent].gameObject.activeSelf == false)
+            if (mDeckList[lSlot].gameObject.activeSelf == false)
                 lResult = true;
         }
 
         // The loop increments once more after setting lResult, so this steps back to the found
         // slot; with no slot free the index is unused.
-        auxCurrent--; //when found, loop added a unit 
+        lSlot--; //when found, loop added a unit 
 
         if (lResult == true)
         {
-            mDeckList[auxCurrent].CopyCard(aCardGraphic);
-            mDeckList[auxCurrent].SetValidCard(true);
+            mDeckList[lSlot].CopyCard(aCardGraphic);
+            mDeckList[lSlot].SetValidCard(true);
 
             mMovingCard.CopyCard(aCardGraphic);
             mMovingCard.SetValidCard(true);
