@@ -24,7 +24,6 @@ public class C_ClientLogic : MonoBehaviour {
 		}
 
 		string lFolderDatabaseForUsers = lDataPath + "/Database/Users/"; 
-		string lDataPersistence = lDataPath + "/Data/";
 		C_Database lDatabase = new C_Database();
 		lDatabase.InitializeDatabase(lFolderDatabaseForUsers);
     }

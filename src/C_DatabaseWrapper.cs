@@ -37,16 +37,13 @@ public class C_DatabaseWrapper
 	
 	private string SerializeObject(object pObject) 
 	{
-		string XmlizedString = null; 
 		MemoryStream memoryStream = new MemoryStream(); 
 		// Serializer is fixed to C_ClientAccountStorage whatever type pObject is.
 		XmlSerializer xs = new XmlSerializer(typeof(C_ClientAccountStorage)); 
 		XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, System.Text.Encoding.UTF8); 
 		xs.Serialize(xmlTextWriter, pObject); 
 		memoryStream = (MemoryStream)xmlTextWriter.BaseStream; 
-		XmlizedString = UTF8ByteArrayToString(memoryStream.ToArray());  
-
-		return XmlizedString; 
+		return UTF8ByteArrayToString(memoryStream.ToArray());  
 	}
 	private object DeserializeObject(string pXmlizedString) 
 	{ 
