@@ -33,7 +33,7 @@ public class C_LoginController : C_GenericController
     private bool mGodrays2GoingUpFloor;
     private bool mGodrays3GoingUpFloor;
 
-    private bool mLightsPaused;
+    private bool mSomeoneIsHavingJamaququen;
 
     private bool mLoggedIn;
 
@@ -113,7 +113,7 @@ public class C_LoginController : C_GenericController
         mGodrays2GoingUpFloor = LightFlow(mGodrays2Floor, mRandomLightSeed2Floor, mGodrays2GoingUpFloor);
         mGodrays3GoingUpFloor = LightFlow(mGodrays3Floor, mRandomLightSeed3Floor, mGodrays3GoingUpFloor);
 
-        if (!mLightsPaused)
+        if (!mSomeoneIsHavingJamaququen)
         {
         }
     }
